@@ -1,0 +1,2526 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+
+internal partial class Module1
+{
+	[FixedAddressValueType]
+	internal static int xd;
+
+	[FixedAddressValueType]
+	internal static c.Progress.State xg;
+
+	[FixedAddressValueType]
+	internal static bool xi;
+
+	[FixedAddressValueType]
+	internal static c.Progress.State xl;
+
+	[FixedAddressValueType]
+	internal static int xn;
+
+	[FixedAddressValueType]
+	internal static c.Progress.State xq;
+
+	[FixedAddressValueType]
+	internal static c.Progress.State xt;
+
+	[FixedAddressValueType]
+	internal static uint __exit_list_size_app_domain;
+
+	[FixedAddressValueType]
+	internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+
+	[FixedAddressValueType]
+	internal static unsafe delegate*<void>* __onexitend_app_domain;
+
+	[FixedAddressValueType]
+	internal static unsafe void* yi;
+
+	[FixedAddressValueType]
+	internal static int yj;
+
+	[DllImport("KERNEL32.dll", EntryPoint = "DecodePointer")]
+	[SecurityCritical]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern unsafe void* DecodePointer(void* Ptr);
+
+	[DllImport("MSVCR100.dll", EntryPoint = "_encoded_null", CallingConvention = CallingConvention.Cdecl)]
+	[SuppressUnmanagedCodeSecurity]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SecurityCritical]
+	public static extern unsafe void* _encoded_null();
+
+	[DllImport("KERNEL32.dll", EntryPoint = "EncodePointer")]
+	[SecurityCritical]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern unsafe void* EncodePointer(void* Ptr);
+
+	[DllImport("", EntryPoint = "?isTagQuote@RWWString@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe char* ajp(RWWString* p0);
+
+	[DllImport("", EntryPoint = "?isTagQuote@RWWString@@QAE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe char* ajq(RWWString* p0);
+
+	[DllImport("", EntryPoint = "?length@RWWString@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ajr(RWWString* p0);
+
+	[DllImport("", EntryPoint = "?length@HDFileName@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ajs(HDFileName* p0);
+
+	[DllImport("", EntryPoint = "?getFileType@ComponentLibrary@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ajt(ComponentLibrary* p0);
+
+	[DllImport("", EntryPoint = "?getLastFileVersion@ComponentLibrary@@QBE?AW4SaveAsVersion@1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ComponentLibrary.SaveAsVersion aju(ComponentLibrary* p0);
+
+	[DllImport("", EntryPoint = "?getLibraryFileName@CCompLibAccessor@@UAE?AVHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDFileName* ajv(CCompLibAccessor* p0);
+
+	[DllImport("", EntryPoint = "?operator=@HDFileName@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDFileName* ajw(CCompLibAccessor* p0, HDFileName* p1);
+
+	[DllImport("", EntryPoint = "?operator=@CCompLibAccessor@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDFileName* ajx(CCompLibAccessor* p0, HDFileName* p1);
+
+	[DllImport("", EntryPoint = "?subscribeToDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ajy(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
+
+	[DllImport("", EntryPoint = "?unsubscribeFromDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ajz(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
+
+	[DllImport("", EntryPoint = "?getDesktopCompLibCache@CDesktopCompLibAccessor@@IAEPAVCDesktopCompLibCache@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CDesktopCompLibCache* aka(CDesktopCompLibAccessor* p0);
+
+	[DllImport("", EntryPoint = "??_7CDesktopReadWriteCompLibAccessor@@6B@", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ComponentLibrary* akb(CDesktopReadWriteCompLibAccessor* p0);
+
+	[DllImport("", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAEPAVComponentLibrary@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ComponentLibrary* akc(CDesktopReadWriteCompLibAccessor* p0);
+
+	[DllImport("", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAE?AW4HDError@@W4HDSharingMode@@PAPAVComponentLibrary@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ComponentLibrary* akd(CDesktopReadWriteCompLibAccessor* p0);
+
+	[DllImport("", EntryPoint = "?getComponent@CDesktopReadWriteCompLibAccessor@@MAEPAVComponent@@PB_WW4CompType@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe Component* ake(CDesktopReadWriteCompLibAccessor* p0, char* p1, CompType p2);
+
+	[DllImport("", EntryPoint = "?onInitDialog@CCmpFileWarningDlg@@MAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void akf(CCmpFileWarningDlg* p0);
+
+	[DllImport("", EntryPoint = "?GetData@?$CSimpleStringT@_W$0A@@ATL@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe char* akg(ATL.av* p0);
+
+	[DllImport("", EntryPoint = "?GetAt@?$CSimpleStringT@_W$0A@@ATL@@QBE_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U2)]
+	internal static extern unsafe char akh(ATL.av* p0, int p1);
+
+	[DllImport("", EntryPoint = "?GetLength@?$CSimpleStringT@_W$0A@@ATL@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int aki(ATL.av* p0);
+
+	[DllImport("", EntryPoint = "?IsEmpty@?$CSimpleStringT@_W$0A@@ATL@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool akj(ATL.av* p0);
+
+	[DllImport("", EntryPoint = "?Come@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akk(ATL.ah* p0);
+
+	[DllImport("", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, ATL.ah* p1);
+
+	[DllImport("", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?Check@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void akl(ATL.ah* p0);
+
+	[DllImport("", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, ATL.ah* p1);
+
+	[DllImport("", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@PB_W0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?Mid@?$CSimpleStringT@_W$0A@@ATL@@QBE?AV12@HH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akn(ATL.ah* p0, ATL.av* p1);
+
+	[DllImport("", EntryPoint = "?Delete@String@@QBE?AVRWTValue@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akn(ATL.ah* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ako(ATL.ah* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int akp(ATL.ah* p0, char* p1, int p2);
+
+	[DllImport("", EntryPoint = "?Tail@String@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akq(ATL.ah* p0);
+
+	[DllImport("", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akr(ATL.ah* p0, ATL.ah* p1, int p2);
+
+	[DllImport("", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@II@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akr(ATL.ah* p0, ATL.ah* p1, int p2, int p3);
+
+	[DllImport("", EntryPoint = "?_RWC_NSTR_GROW_BY@@3IA", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int aks(char* p0);
+
+	[DllImport("", EntryPoint = "?SetString@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void akt(ATL.av* p0, char* p1, int p2, char* p3, int p4);
+
+	[DllImport("", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0PBVRWSubstring@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, ATL.IAtlStringMgr* p1);
+
+	[DllImport("", EntryPoint = "?GetManager@?$CSimpleStringT@_W$0A@@ATL@@QBEPAVIAtlStringMgr@2@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.IAtlStringMgr* aku(ATL.ah* p0);
+
+	[DllImport("", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int akv(ATL.ah* p0, char* p1);
+
+	[DllImport("KERNEL32.dll", EntryPoint = "LocalFree", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void* LocalFree(void* p0);
+
+	[DllImport("", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern int __CxxQueryExceptionSize();
+
+	[DllImport("", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int __CxxDetectRethrow(void* p0);
+
+	[DllImport("", EntryPoint = "?GetSafeOwner@CWnd@@QBEPAV1@PAV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CWnd* akx(CWnd* p0);
+
+	[DllImport("USER32.dll", EntryPoint = "GetParent", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CWnd* aky(HWND__* p0);
+
+	[DllImport("", EntryPoint = "?GetDlgItem@CWnd@@QBEPAV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CWnd* akz(CWnd* p0, int p1);
+
+	[DllImport("", EntryPoint = "?SetWindowText@CWnd@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ala(CWnd* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?SetWindowText@CWnd@@QAEXPAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void alb(CWnd* p0, ATL.ah* p1);
+
+	[DllImport("", EntryPoint = "?MoveWindow@CWnd@@QAEXHHHHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void alc(CWnd* p0, int p1, int p2, int p3, int p4, int p5);
+
+	[DllImport("", EntryPoint = "?MoveWindow@CWnd@@QAEXABVCRect@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ald(CWnd* p0, tagRECT* p1);
+
+	[DllImport("", EntryPoint = "?ShowWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ale(CWnd* p0, int p1);
+
+	[DllImport("", EntryPoint = "?EnableWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alf(CWnd* p0, int p1);
+
+	[DllImport("", EntryPoint = "?GetParent@CWnd@@QBEPAV1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CWnd* alg(CWnd* p0);
+
+	[DllImport("", EntryPoint = "?PostMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alh(CWnd* p0, char* p1, char* p2, uint p3);
+
+	[DllImport("", EntryPoint = "?SendMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ali(CWnd* p0, int p1);
+
+	[DllImport("", EntryPoint = "?UpdateData@CWnd@@UAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void alj(CWnd* p0);
+
+	[DllImport("", EntryPoint = "?SetFocus@CWnd@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void alk(CWnd* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void all(CWnd* p0, int p1);
+
+	[DllImport("", EntryPoint = "?GetWindowRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int GetWindowRect(HWND__* p0, tagRECT* p1);
+
+	[DllImport("", EntryPoint = "_ltow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe char* _ltow(int p0, char* p1, int p2);
+
+	[DllImport("KERNEL32.dll", EntryPoint = "DeleteCriticalSection", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+	[DllImport("", EntryPoint = "?MapDialogRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int MapDialogRect(HWND__* p0, tagRECT* p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alm(CAutoFontPropertySheet* p0);
+
+	[DllImport("", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void DDX_Text(CDataExchange* p0, int p1, ATL.ah* p2);
+
+	[DllImport("", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void DDX_Text(CDataExchange* p0, int p1, int* p2);
+
+	[DllImport("KERNEL32.dll", EntryPoint = "FindNextFileW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int FindNextFileW(void* p0, _WIN32_FIND_DATAW* p1);
+
+	[DllImport("", EntryPoint = "?SetModified@CPropertyPage@@IAEXI@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CPropertyPage* aln(CPropertyPage* p0, uint p1, uint p2, uint p3);
+
+	[DllImport("", EntryPoint = "?GetPSP@CPropertyPage@@IBEPAU_PROPSHEETPAGEW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe _PROPSHEETPAGEW* alo(CPropertyPage* p0);
+
+	[DllImport("", EntryPoint = "?OnCancel@CPropertyPage@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alp(CPropertyPage* p0);
+
+	[DllImport("", EntryPoint = "?OnSetActive@CPropertyPage@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alq(CPropertyPage* p0);
+
+	[DllImport("", EntryPoint = "?SetModified@CPropertyPage@@IAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void alr(CPropertyPage* p0);
+
+	[DllImport("", EntryPoint = "?PreTranslateMessage@CPropertyPage@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int als(CPropertyPage* p0, tagMSG* p1);
+
+	[DllImport("RPCRT4.dll", EntryPoint = "UuidToStringW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int UuidToStringW(_GUID* p0, ushort** p1);
+
+	[DllImport("", EntryPoint = "?Throw_Exception@C1IPEM@@QAEXPAVCIPEM__Exceptions@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
+
+	[DllImport("", EntryPoint = "?Detach@CGdiObject@@QAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alt(CGdiObject* p0);
+
+	[DllImport("", EntryPoint = "?DDX_CBIndex@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void DDX_CBIndex(CDataExchange* p0, int p1, int* p2);
+
+	[DllImport("", EntryPoint = "?WriteHDRegBool@@YAXPB_W0_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void WriteHDRegBool(char* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void alu(CCompMan* p0);
+
+	[DllImport("", EntryPoint = "?GetFileType@@YA?AW4FileType@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe FileType GetFileType(HDFileName* p0);
+
+	[DllImport("USER32.dll", EntryPoint = "GetParent", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HWND__* GetParent(HWND__* p0);
+
+	[DllImport("", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@0PBD@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* alv(RWWString* p0, RWWString* p1, char* p2);
+
+	[DllImport("KERNEL32.dll", EntryPoint = "FindClose", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int FindClose(void* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CProfessionalFileDlg* alw(CProfessionalFileDlg* p0, int p1, char* p2, char* p3, uint p4, char* p5, CWnd* p6);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int alx(CProfessionalFileDlg* p0);
+
+	[DllImport("USER32.dll", EntryPoint = "IsWindowEnabled", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int IsWindowEnabled(HWND__* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern void _com_issue_error(int p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aly(BXFileDialog* p0);
+
+	[DllImport("OLE32.dll", EntryPoint = "CoCreateGuid", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int CoCreateGuid(_GUID* p0);
+
+	[DllImport("", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
+
+	[DllImport("USER32.dll", EntryPoint = "GetClientRect", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int GetClientRect(HWND__* p0, tagRECT* p1);
+
+	[DllImport("", EntryPoint = "??3@YAXPAX@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void delete(void* p0);
+
+	[DllImport("", EntryPoint = "??0CDialog@@QAE@INPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CDialog* alz(CDialog* p0, uint p1, CWnd* p2);
+
+	[DllImport("", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ama(CDialog* p0, char* p1, CWnd* p2);
+
+	[DllImport("", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int amb(CDialog* p0);
+
+	[DllImport("", EntryPoint = "?OnInitDialog@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int amc(CDialog* p0);
+
+	[DllImport("", EntryPoint = "?OnOK@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amd(CDialog* p0);
+
+	[DllImport("", EntryPoint = "?OnCancel@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ame(CDialog* p0);
+
+	[DllImport("", EntryPoint = "?getFile@ComponentLibrary@@QBEPAVHDFileName@@ABV2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDFileName* amf(ComponentLibrary* p0, HDFileName* p1);
+
+	[DllImport("", EntryPoint = "?componentLibraryManagementDescription@ComponentLibrary@@QBE?AVRWWString@@W4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* amg(ComponentLibrary* p0, RWWString* p1, char* p2, char* p3);
+
+	[DllImport("", EntryPoint = "?isLibraryModified@ComponentLibrary@@QBE_NPB_W_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool amh(ComponentLibrary* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+	[DllImport("", EntryPoint = "?getListCount@ComponentLibrary@@QBEHHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ami(ComponentLibrary* p0, char* p1, int p2);
+
+	[DllImport("", EntryPoint = "?equalCase@RWWString@@QBE_NABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool amj(ComponentLibrary* p0, char* p1, char* p2);
+
+	[DllImport("", EntryPoint = "?setLibraryFileName@ComponentLibrary@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amk(ComponentLibrary* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?save@ComponentLibrary@@QAEXW4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aml(ComponentLibrary* p0, ComponentLibrary.SaveAsVersion p1);
+
+	[DllImport("", EntryPoint = "?saveComponents@ComponentLibrary@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amm(ComponentLibrary* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool ShowVarDlg(CWnd* p0, HDFileName* p1, CompType p2, char* p3, VariableEditing.EditMode p4, FormProc p5, [MarshalAs(UnmanagedType.U1)] bool p6, bool* p7, CVarSheet** p8, ushort p9, [MarshalAs(UnmanagedType.U1)] bool p10, HWND__* p11, VarHint* p12);
+
+	[DllImport("RPCRT4.dll", EntryPoint = "RpcStringFreeW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int RpcStringFreeW(ushort** p0);
+
+	[DllImport("", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+
+	[DllImport("", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amn(void* p0);
+
+	[DllImport("", EntryPoint = "?InitTableEntry@CRuntimeClass@@SCPAU1@PBDQAU1@PAUCArchiveObjectTableEntry@@H@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CRuntimeClass* amo();
+
+	[DllImport("", EntryPoint = "??0CPropertySheet@@QAE@PB_WPAVCWnd@@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CPropertySheet* amp(CPropertySheet* p0, char* p1, CWnd* p2, uint p3);
+
+	[DllImport("", EntryPoint = "?GetActivePage@CPropertySheet@@QBEPAVCPropertyPage@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CPropertyPage* amq(CPropertySheet* p0);
+
+	[DllImport("", EntryPoint = "?GetPageIndex@CPropertySheet@@QBEHPAVCPropertyPage@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int amr(CPropertySheet* p0, CPropertyPage* p1);
+
+	[DllImport("", EntryPoint = "?OnCancel@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ams(CPropertySheet* p0, CPropertyPage* p1);
+
+	[DllImport("", EntryPoint = "?OnInitDialog@CPropertySheet@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amt(CPropertySheet* p0, int p1);
+
+	[DllImport("", EntryPoint = "?OnOK@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amu(CPropertySheet* p0);
+
+	[DllImport("", EntryPoint = "?PreTranslateMessage@CPropertySheet@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int amv(CPropertySheet* p0, tagMSG* p1);
+
+	[DllImport("", EntryPoint = "?QueryDragIcon@CPropertySheet@@UAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int amw(CPropertySheet* p0, uint p1, int p2);
+
+	[DllImport("", EntryPoint = "?OnSysCommand@CPropertySheet@@MAEXIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amx(CPropertySheet* p0, uint p1, int p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool CanEditItemCompLibs(CWnd* p0, HDFileName* p1, [MarshalAs(UnmanagedType.U1)] bool p2, ushort p3, int* p4, int* p5);
+
+	[DllImport("", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@ABU2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDFileName* amy(HDFileName* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDFileName* amy(HDFileName* p0);
+
+	[DllImport("", EntryPoint = "?clear@HDFileName@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void amz(HDFileName* p0);
+
+	[DllImport("", EntryPoint = "?fileName@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* ana(HDFileName* p0, RWWString* p1);
+
+	[DllImport("", EntryPoint = "?isPaletteFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* anb(HDFileName* p0, RWWString* p1);
+
+	[DllImport("", EntryPoint = "?isPrevLibFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* anc(HDFileName* p0, RWWString* p1);
+
+	[DllImport("", EntryPoint = "?parent@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* ane(HDFileName* p0, RWWString* p1);
+
+	[DllImport("", EntryPoint = "?removePaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anf(HDFileName* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?setFileName@HDFileName@@QAEXPDH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ang(HDFileName* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?setPaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anh(HDFileName* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?size@HDFileName@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ani(HDFileName* p0);
+
+	[DllImport("", EntryPoint = "?AddString@CComboBox@@QAEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anj(CComboBox* p0, int p1, ATL.ah* p2);
+
+	[DllImport("", EntryPoint = "?ResetContent@CComboBox@@QAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void ank(CComboBox* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CHDBitmapButton* anl(CHDBitmapButton* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anm(CHDBitmapButton* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ann(CHDBitmapButton* p0, uint p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+	[DllImport("", EntryPoint = "?AfxMessageBox@@YAHIII@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int AfxMessageBox(char* p0, uint p1, uint p2);
+
+	[DllImport("USER32.dll", EntryPoint = "SetWindowPos", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int SetWindowPos(HWND__* p0, HWND__* p1, int p2, int p3, int p4, int p5, uint p6);
+
+	[DllImport("", EntryPoint = "?DDX_Control@@YGXPAVCDataExchange@@HAAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void DDX_Control(CDataExchange* p0, int p1, CWnd* p2);
+
+	[DllImport("", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
+
+	[DllImport("", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@D@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ano(RWWString* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?GetFileExt@@YAPADW4FileType@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe char* GetFileExt(FileType p0);
+
+	[DllImport("", EntryPoint = "?getComponentFileConversionErrorsAndWarnings@@YAXPBVComponentLibrary@@W4SaveAsVersion@1@AAVRWWString@@1@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void GetComponentFileConversionErrorsAndWarnings(ComponentLibrary* p0, ComponentLibrary.SaveAsVersion p1, RWWString* p2, RWWString* p3);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool CreateNewVar(CWnd* p0, CDesktopCompLibAccessor* p1, CompType p2, CompType* p3, FormProc p4, HWND__* p5, ushort p6);
+
+	[DllImport("USER32.dll", EntryPoint = "IsWindow", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int IsWindow(HWND__* p0);
+
+	[DllImport("", EntryPoint = "?OnPaint@CButton@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anp(CButton* p0);
+
+	[DllImport("", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@PB_WI@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ResourceMessageBox(CWnd* p0, char* p1, uint p2);
+
+	[DllImport("", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@III@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int ResourceMessageBox(CWnd* p0, uint p1, uint p2);
+
+	[DllImport("USER32.dll", EntryPoint = "SendMessageW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int SendMessageW(HWND__* p0, uint p1, uint p2, int p3);
+
+	[DllImport("", EntryPoint = "?GetHDRegBool@@YA_NPB_W0_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool GetHDRegBool(char* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+	[DllImport("", EntryPoint = "??0CCmpFileWarningDlg@@QAE@PB_WPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CCmpFileWarningDlg* anq(CCmpFileWarningDlg* p0, char* p1, CWnd* p2);
+
+	[DllImport("", EntryPoint = "?GetOFNW@CFileDialog@@QBEPAUtagOFNW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe tagOFNW* anr(CFileDialog* p0);
+
+	[DllImport("", EntryPoint = "?GetPathName@CFileDialog@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* ans(CFileDialog* p0, ATL.ah* p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CDontWarnAgainMsgBox* ant(CDontWarnAgainMsgBox* p0, CWnd* p1, uint p2);
+
+	[DllImport("KERNEL32.dll", EntryPoint = "FindFirstFileW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void* FindFirstFileW(char* p0, _WIN32_FIND_DATAW* p1);
+
+	[DllImport("", EntryPoint = "??4exception@std@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe std.exception* anu(std.exception* p0, std.exception* p1);
+
+	[DllImport("", EntryPoint = "??1exception@std@@UAE@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anv(std.exception* p0);
+
+	[DllImport("", EntryPoint = "?DDX_Check@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void DDX_Check(CDataExchange* p0, int p1, int* p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void anw(CComboBoxCS* p0);
+
+	[DllImport("", EntryPoint = "?chop@RWWString@@QAE?AV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* anx(RWWString* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?clear@RWWString@@QAEAATRWWString@@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* anx(RWWString* p0);
+
+	[DllImport("", EntryPoint = "?clear@RWWString@@QAEXW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void any(RWWString* p0);
+
+	[DllImport("", EntryPoint = "?data@RWWString@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* anz(RWWString* p0, char* p1);
+
+	[DllImport("", EntryPoint = "?compareTo@RWWString@@QBEHABV1@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int aoa(RWWString* p0, RWWString* p1, RWWString.caseCompare p2);
+
+	[DllImport("", EntryPoint = "?compareTo@RWWString@@QBEHPB_WW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int aoa(RWWString* p0, char* p1, RWWString.caseCompare p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CCmpComboBox* aob(CCmpComboBox* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int aoc(CCmpComboBox* p0, ComponentLibrary* p1, CompType p2, ATL.ah* p3);
+
+	[DllImport("", EntryPoint = "?getHDStringTable@CCEPrefsShared@@SAPAUHDStringTable@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe HDStringTable* aod(HDStringTable* p0);
+
+	[DllImport("", EntryPoint = "?size@HDStringTable@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe uint aoe(HDStringTable* p0);
+
+	[DllImport("", EntryPoint = "?Preallocate@?$CSimpleStringT@_W$0A@@ATL@@QAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aof(ATL.av* p0);
+
+	[DllImport("", EntryPoint = "?GetBuffer@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEPA_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, sbyte* p1);
+
+	[DllImport("", EntryPoint = "?DDV_MaxChars@@YGXPAVCDataExchange@@AAVRWTValue@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int aog(CWnd* p0, int p1, ATL.ah* p2);
+
+	[DllImport("", EntryPoint = "?SetDlgItemText@CWnd@@QAEXHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aoh(CWnd* p0, int p1, char* p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CCEPrefsVerifyDlg* aoi(CCEPrefsVerifyDlg* p0, CStringList* p1, CWnd* p2);
+
+	[DllImport("", EntryPoint = "_itow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe char* _itow(int p0, char* p1, int p2);
+
+	[DllImport("", EntryPoint = "?AfxGetModuleState@@YAPAVAFX_MODULE_STATE@@XZ", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe AFX_MODULE_STATE* AfxGetModuleState();
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aoj(char* p0, ATL.ah* p1, CWnd* p2);
+
+	[DllImport("", EntryPoint = "?free@HDStringTable@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aok(HDStringTable* p0);
+
+	[DllImport("", EntryPoint = "?operator[]@HDStringTable@@QAEAAV?$StrAsEI@VRWTValue@@@@I_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe RWWString* aol(HDStringTable* p0, RWWString* p1, int p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe CCEPrefsShared* aom(CCEPrefsShared* p0, CStringList* p1);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aon(CCEPrefsShared* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool aoo(CCEPrefsShared* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aop(CCEPrefsShared* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aoq(CCEPrefsShared* p0, ComponentLibrary.SaveAsVersion p1, ATL.ah* p2, ATL.ah* p3);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool aor(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, bool* p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool aos(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, int* p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static extern unsafe bool aot(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, ATL.ah* p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aou(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aov(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, int p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aow(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, char* p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aox(CCEPrefsShared* p0, HDStringTable* p1);
+
+	[DllImport("", EntryPoint = "_wtoi", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int _wtoi(char* p0);
+
+	[DllImport("", EntryPoint = "?OnFinalRelease@CCmdTarget@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aoy(CCmdTarget* p0);
+
+	[DllImport("", EntryPoint = "?PreSubclassWindow@CHSCheckListBox@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void aoz(CCmdTarget* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void apa(CHSCheckListBox* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe void* _getFiberPtrId();
+
+	[DllImport("", EntryPoint = "_amsg_exit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern void _amsg_exit(int p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern void __security_init_cookie();
+
+	[DllImport("KERNEL32.dll", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern void Sleep(uint p0);
+
+	[DllImport("", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern void _cexit();
+
+	[DllImport("", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
+
+	[DllImport("", EntryPoint = "terminate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	internal static extern void terminate();
+
+	internal static unsafe void abh(CObject* obj)
+	{
+	}
+
+	internal static unsafe void abj()
+	{
+		_atexit_m((delegate*<void>)(&abk));
+	}
+
+	internal static unsafe void abx(CCmpComboBox* comboBox)
+	{
+		anw((CComboBoxCS*)comboBox);
+	}
+
+	internal static unsafe CRuntimeClass* abz()
+	{
+		CRuntimeClass* result = amo();
+		return result;
+	}
+
+	/// <summary>
+	/// Adds the six pages at their fixed offsets, spaced 1968 bytes apart, and stores the sheet
+	/// pointer into each page at page+1964. The pages read their parent sheet from there.
+	/// </summary>
+	internal static unsafe void acg(CComponentFileProperties* sheet)
+	{
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 868));
+		*(int*)((nint)sheet + 868 + 1964) = (int)sheet;
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2836));
+		*(int*)((nint)sheet + 2836 + 1964) = (int)sheet;
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 4804));
+		*(int*)((nint)sheet + 4804 + 1964) = (int)sheet;
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 6772));
+		*(int*)((nint)sheet + 6772 + 1964) = (int)sheet;
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 8740));
+		*(int*)((nint)sheet + 8740 + 1964) = (int)sheet;
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 10708));
+		*(int*)((nint)sheet + 10708 + 1964) = (int)sheet;
+		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) | 128;
+		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) & -513;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 868)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 2836)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 4804)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 6772)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 8740)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 10708)) + 4) &= -33;
+		// ack runs before aci, which refreshes every page.
+		ack(sheet);
+		aci(sheet);
+	}
+
+	/// <summary>
+	/// Refreshes each page through adi, then calls ali with 0 only when the page window handle at
+	/// +32 exists. Pages that are not yet created get only the adi step.
+	/// </summary>
+	internal static unsafe void aci(CComponentFileProperties* sheet)
+	{
+		adi((CComponentFilePropertiesPage*)((nint)sheet + 868));
+		if (*(int*)((nint)sheet + 868 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 868), 0);
+		}
+		adi((CComponentFilePropertiesPage*)((nint)sheet + 2836));
+		if (*(int*)((nint)sheet + 2836 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 2836), 0);
+		}
+		adi((CComponentFilePropertiesPage*)((nint)sheet + 4804));
+		if (*(int*)((nint)sheet + 4804 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 4804), 0);
+		}
+		adi((CComponentFilePropertiesPage*)((nint)sheet + 6772));
+		if (*(int*)((nint)sheet + 6772 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 6772), 0);
+		}
+		adi((CComponentFilePropertiesPage*)((nint)sheet + 8740));
+		if (*(int*)((nint)sheet + 8740 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 8740), 0);
+		}
+		adi((CComponentFilePropertiesPage*)((nint)sheet + 10708));
+		if (*(int*)((nint)sheet + 10708 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 10708), 0);
+		}
+	}
+
+	/// <summary>
+	/// Shows or hides and enables or disables the two controls at +12688 and +12804. The value 5 is
+	/// SW_SHOW and 0 is SW_HIDE.
+	/// </summary>
+	internal static unsafe void acj(CComponentFileProperties* sheet, [MarshalAs(UnmanagedType.U1)] bool bShow)
+	{
+		if (*(int*)((nint)sheet + 12688 + 32) != 0)
+		{
+			int nCmdShow = (bShow ? 5 : 0);
+			ale((CWnd*)((nint)sheet + 12688), nCmdShow);
+			alf((CWnd*)((nint)sheet + 12688), bShow ? 1 : 0);
+		}
+		// This test reads the handle of the control at +12688, yet the block acts on the control
+		// at +12804.
+		if (*(int*)((nint)sheet + 12688 + 32) != 0)
+		{
+			int nCmdShow2 = (bShow ? 5 : 0);
+			ale((CWnd*)((nint)sheet + 12804), nCmdShow2);
+			alf((CWnd*)((nint)sheet + 12804), bShow ? 1 : 0);
+		}
+	}
+
+	/// <summary>
+	/// sheet is taken here as a pointer 212 bytes past the start of the sheet object, so 212 is
+	/// subtracted before the page offsets are added.
+	/// </summary>
+	internal static unsafe void acl(CComponentFileProperties* sheet, char* compFile)
+	{
+		aep((CComponentFilePropertiesPage*)((nint)sheet - 212 + 868));
+		aep((CComponentFilePropertiesPage*)((nint)sheet - 212 + 2836));
+		aep((CComponentFilePropertiesPage*)((nint)sheet - 212 + 4804));
+		aep((CComponentFilePropertiesPage*)((nint)sheet - 212 + 6772));
+		aep((CComponentFilePropertiesPage*)((nint)sheet - 212 + 8740));
+		aep((CComponentFilePropertiesPage*)((nint)sheet - 212 + 10708));
+	}
+
+	/// <summary>
+	/// Re-enables the window whose pointer is held at +192 before the base handler runs, so that
+	/// window is not left disabled.
+	/// </summary>
+	internal static unsafe void aco(CComponentFileProperties* sheet, int nRet)
+	{
+		alf((CWnd*)(*(int*)((nint)sheet + 192)), 1);
+		amt((CPropertySheet*)sheet, nRet);
+	}
+
+	/// <summary>
+	/// A key-up message (257, WM_KEYUP) for key 112 (VK_F1) opens help for the active page and is
+	/// consumed. Every other message goes to the base handler.
+	/// </summary>
+	internal static unsafe int acp(CComponentFileProperties* sheet, tagMSG* pMsg)
+	{
+		int result;
+		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
+		{
+			ade(sheet);
+			result = 1;
+		}
+		else
+		{
+			result = amv((CPropertySheet*)sheet, pMsg);
+		}
+		return result;
+	}
+
+	internal static unsafe AFX_MSGMAP* acq(CComponentFileProperties* sheet)
+	{
+		AFX_MSGMAP* result = acr();
+		return result;
+	}
+
+	/// <summary>
+	/// The low 4 bits of a system command are masked off as the API requires. 61824 is 0xF180,
+	/// SC_CONTEXTHELP, and it is routed to page help.
+	/// </summary>
+	internal static unsafe void acs(CComponentFileProperties* sheet, uint nID, int lParam)
+	{
+		if ((nID & 0xFFF0) == 61824)
+		{
+			ade(sheet);
+		}
+		else
+		{
+			amx((CPropertySheet*)sheet, nID, lParam);
+		}
+	}
+
+	internal static unsafe void act(CComponentFileProperties* sheet)
+	{
+		ada(sheet);
+	}
+
+	internal static unsafe int acv(CComponentFileProperties* sheet, uint wParam, int lParam)
+	{
+		int result = amw((CPropertySheet*)sheet, wParam, lParam);
+		return result;
+	}
+
+	internal static unsafe void acw(CComponentFileProperties* sheet)
+	{
+		ael((CComponentFilePropertiesPage*)((nint)sheet + 6772), true);
+	}
+
+	internal static unsafe void acx(CComponentFileProperties* sheet)
+	{
+		ael((CComponentFilePropertiesPage*)((nint)sheet + 6772), false);
+	}
+
+	/// <summary>
+	/// The help id of -1 from adf is passed on unchanged when the active page is not one of the
+	/// six.
+	/// </summary>
+	internal static unsafe void ade(CComponentFileProperties* sheet)
+	{
+		int helpId = adf(sheet, amq((CPropertySheet*)sheet));
+		all((CWnd*)sheet, helpId);
+	}
+
+	/// <summary>
+	/// Maps each page by its offset to help ids 55 to 60, and returns -1 for any other page.
+	/// </summary>
+	internal static unsafe int adf(CComponentFileProperties* sheet, CPropertyPage* activePage)
+	{
+		int result;
+		if ((nint)activePage == (nint)sheet + 868)
+		{
+			result = 55;
+		}
+		else if ((nint)activePage == (nint)sheet + 2836)
+		{
+			result = 56;
+		}
+		else if ((nint)activePage == (nint)sheet + 4804)
+		{
+			result = 57;
+		}
+		else if ((nint)activePage == (nint)sheet + 6772)
+		{
+			result = 58;
+		}
+		else if ((nint)activePage == (nint)sheet + 8740)
+		{
+			result = 59;
+		}
+		else if ((nint)activePage == (nint)sheet + 10708)
+		{
+			result = 60;
+		}
+		else
+		{
+			result = -1;
+		}
+		return result;
+	}
+
+	internal static unsafe int adl(CComponentFilePropertiesPage* page, tagMSG* pMsg)
+	{
+		int result;
+		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
+		{
+			adm(page);
+			result = 1;
+		}
+		else
+		{
+			result = als((CPropertyPage*)page, pMsg);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Picks the help id from the page's template id at +1944. Ids 10962 to 10968 are matched by
+	/// their offset from 10962, and unknown templates show no help.
+	/// </summary>
+	internal static unsafe void adm(CComponentFilePropertiesPage* page)
+	{
+		int num = -1;
+		switch (*(int*)((nint)page + 1944))
+		{
+		case 107:
+			num = 55;
+			break;
+		case 10961:
+			num = 57;
+			break;
+		default:
+			switch (*(int*)((nint)page + 1944) - 10962)
+			{
+			case 0:
+				num = 59;
+				break;
+			case 5:
+				num = 56;
+				break;
+			case 6:
+				num = 58;
+				break;
+			case 2:
+				num = 60;
+				break;
+			}
+			break;
+		}
+		if (num != -1)
+		{
+			all((CWnd*)page, num);
+		}
+	}
+
+	/// <summary>
+	/// Exchanges data for the controls of the template at +1944, using the data block whose pointer
+	/// is at +1940. The offsets are fixed into that block, so each template only touches its own
+	/// fields.
+	/// </summary>
+	internal static unsafe void adn(CComponentFilePropertiesPage* page, CDataExchange* pDX)
+	{
+		switch (*(int*)((nint)page + 1944))
+		{
+		case 107:
+			DDX_Text(pDX, 10745, (ATL.ah*)(*(int*)((nint)page + 1940) + 4));
+			DDX_Text(pDX, 10848, (ATL.ah*)(*(int*)((nint)page + 1940) + 8));
+			DDX_Control(pDX, 11138, (CWnd*)(*(int*)((nint)page + 1940) + 12));
+			DDX_Text(pDX, 11138, (ATL.ah*)(*(int*)((nint)page + 1940) + 128));
+			DDX_Control(pDX, 10847, (CWnd*)(*(int*)((nint)page + 1940) + 132));
+			DDX_Text(pDX, 10847, (ATL.ah*)(*(int*)((nint)page + 1940) + 248));
+			DDX_Text(pDX, 11118, (ATL.ah*)(*(int*)((nint)page + 1940) + 252));
+			break;
+		case 10961:
+			DDX_Text(pDX, 10794, (ATL.ah*)(*(int*)((nint)page + 1940) + 316));
+			DDX_Check(pDX, 10802, (int*)(*(int*)((nint)page + 1940) + 320));
+			DDX_Check(pDX, 10798, (int*)(*(int*)((nint)page + 1940) + 324));
+			DDX_Check(pDX, 10806, (int*)(*(int*)((nint)page + 1940) + 328));
+			DDX_Check(pDX, 11020, (int*)(*(int*)((nint)page + 1940) + 336));
+			DDX_Check(pDX, 10996, (int*)(*(int*)((nint)page + 1940) + 340));
+			DDX_Check(pDX, 10997, (int*)(*(int*)((nint)page + 1940) + 344));
+			DDX_Check(pDX, 10982, (int*)(*(int*)((nint)page + 1940) + 348));
+			DDX_Control(pDX, 10823, (CWnd*)(*(int*)((nint)page + 1940) + 352));
+			DDX_Text(pDX, 10823, (ATL.ah*)(*(int*)((nint)page + 1940) + 468));
+			DDX_Text(pDX, 11115, (ATL.ah*)(*(int*)((nint)page + 1940) + 472));
+			DDX_Control(pDX, 11098, (CWnd*)((nint)page + 928));
+			DDX_Text(pDX, 11002, (ATL.ah*)(*(int*)((nint)page + 1940) + 476));
+			DDX_Text(pDX, 11120, (ATL.ah*)(*(int*)((nint)page + 1940) + 480));
+			DDX_Text(pDX, 11126, (ATL.ah*)(*(int*)((nint)page + 1940) + 484));
+			DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 488));
+			break;
+		default:
+			switch (*(int*)((nint)page + 1944) - 10962)
+			{
+			case 0:
+				DDX_Check(pDX, 10808, (int*)(*(int*)((nint)page + 1940) + 592));
+				DDX_Check(pDX, 10988, (int*)(*(int*)((nint)page + 1940) + 596));
+				DDX_Check(pDX, 10989, (int*)(*(int*)((nint)page + 1940) + 600));
+				DDX_Check(pDX, 10991, (int*)(*(int*)((nint)page + 1940) + 612));
+				DDX_Check(pDX, 10992, (int*)(*(int*)((nint)page + 1940) + 616));
+				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 628));
+				DDX_Check(pDX, 11248, (int*)(*(int*)((nint)page + 1940) + 608));
+				DDX_Check(pDX, 11250, (int*)(*(int*)((nint)page + 1940) + 624));
+				DDX_Check(pDX, 11282, (int*)(*(int*)((nint)page + 1940) + 632));
+				break;
+			case 5:
+				DDX_Check(pDX, 11095, (int*)(*(int*)((nint)page + 1940) + 276));
+				DDX_Text(pDX, 11140, (ATL.ah*)(*(int*)((nint)page + 1940) + 280));
+				DDX_Control(pDX, 11140, (CWnd*)((nint)page + 1684));
+				DDX_Control(pDX, 11097, (CWnd*)((nint)page + 172));
+				DDX_Check(pDX, 11019, (int*)(*(int*)((nint)page + 1940) + 272));
+				DDX_Check(pDX, 10755, (int*)(*(int*)((nint)page + 1940) + 284));
+				DDX_Check(pDX, 11196, (int*)(*(int*)((nint)page + 1940) + 288));
+				DDX_CBIndex(pDX, 10955, (int*)(*(int*)((nint)page + 1940) + 292));
+				DDX_Check(pDX, 10973, (int*)(*(int*)((nint)page + 1940) + 296));
+				DDX_Check(pDX, 10723, (int*)(*(int*)((nint)page + 1940) + 300));
+				DDX_Check(pDX, 11276, (int*)(*(int*)((nint)page + 1940) + 304));
+				DDX_Text(pDX, 10841, (ATL.ah*)(*(int*)((nint)page + 1940) + 308));
+				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 312));
+				break;
+			case 6:
+				DDX_Check(pDX, 11021, (int*)(*(int*)((nint)page + 1940) + 492));
+				DDX_Check(pDX, 11022, (int*)(*(int*)((nint)page + 1940) + 496));
+				DDX_Check(pDX, 11024, (int*)(*(int*)((nint)page + 1940) + 504));
+				DDX_Check(pDX, 11025, (int*)(*(int*)((nint)page + 1940) + 508));
+				DDX_Check(pDX, 11026, (int*)(*(int*)((nint)page + 1940) + 512));
+				DDX_Check(pDX, 11027, (int*)(*(int*)((nint)page + 1940) + 516));
+				DDX_Check(pDX, 11028, (int*)(*(int*)((nint)page + 1940) + 520));
+				DDX_Check(pDX, 11029, (int*)(*(int*)((nint)page + 1940) + 524));
+				DDX_Check(pDX, 11030, (int*)(*(int*)((nint)page + 1940) + 528));
+				DDX_Check(pDX, 11031, (int*)(*(int*)((nint)page + 1940) + 532));
+				DDX_Check(pDX, 11032, (int*)(*(int*)((nint)page + 1940) + 536));
+				DDX_Check(pDX, 11033, (int*)(*(int*)((nint)page + 1940) + 540));
+				DDX_Check(pDX, 11034, (int*)(*(int*)((nint)page + 1940) + 544));
+				DDX_Check(pDX, 11035, (int*)(*(int*)((nint)page + 1940) + 548));
+				DDX_Check(pDX, 11036, (int*)(*(int*)((nint)page + 1940) + 552));
+				DDX_Check(pDX, 11037, (int*)(*(int*)((nint)page + 1940) + 556));
+				DDX_Check(pDX, 11038, (int*)(*(int*)((nint)page + 1940) + 560));
+				DDX_Check(pDX, 11039, (int*)(*(int*)((nint)page + 1940) + 564));
+				DDX_Check(pDX, 11099, (int*)(*(int*)((nint)page + 1940) + 568));
+				DDX_Check(pDX, 11275, (int*)(*(int*)((nint)page + 1940) + 572));
+				DDX_Check(pDX, 3273, (int*)(*(int*)((nint)page + 1940) + 576));
+				DDX_Check(pDX, 11272, (int*)(*(int*)((nint)page + 1940) + 580));
+				DDX_Check(pDX, 11273, (int*)(*(int*)((nint)page + 1940) + 584));
+				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 588));
+				break;
+			case 2:
+				DDX_Text(pDX, 10817, (ATL.ah*)(*(int*)((nint)page + 1940) + 644));
+				DDX_Text(pDX, 10819, (ATL.ah*)(*(int*)((nint)page + 1940) + 636));
+				DDX_Check(pDX, 10821, (int*)(*(int*)((nint)page + 1940) + 640));
+				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 648));
+				break;
+			}
+			break;
+		}
+	}
+
+	internal static unsafe AFX_MSGMAP* ado(CComponentFilePropertiesPage* page)
+	{
+		AFX_MSGMAP* result = adp();
+		return result;
+	}
+
+	internal static unsafe void adr(CComponentFilePropertiesPage* page)
+	{
+	}
+
+	/// <summary>
+	/// Cancel step: the base cancel runs, then the page is refreshed. Template 10967 also runs aeo,
+	/// and the parent sheet's extra controls are shown only for template 10968.
+	/// </summary>
+	internal static unsafe int adt(CComponentFilePropertiesPage* page)
+	{
+		alp((CPropertyPage*)page);
+		ali((CWnd*)page, 0);
+		aeb(page);
+		if (*(int*)((nint)page + 1944) == 10967)
+		{
+			aeo(page);
+		}
+		byte nShowFlagsIn = ((*(int*)((nint)page + 1944) == 10968) ? ((byte)1) : ((byte)0));
+		// The parent sheet is reached through the native parent of this page's window. The page
+		// window handle at +32 must be valid here.
+		CComponentFileProperties* wnd = (CComponentFileProperties*)aky(GetParent((HWND__*)(*(int*)((nint)page + 32))));
+		acj(wnd, nShowFlagsIn != 0);
+		int result = 1;
+		return result;
+	}
+
+	internal static unsafe void adx(CComponentFilePropertiesPage* page)
+	{
+		adi(page);
+		ali((CWnd*)page, 0);
+	}
+
+	internal static unsafe int ady(CComponentFilePropertiesPage* page)
+	{
+		alq((CPropertyPage*)page);
+		ali((CWnd*)page, 1);
+		int result = 1;
+		return result;
+	}
+
+	/// <summary>
+	/// Template 10967 runs aeo only when its control at +1684 has a live window; before creation
+	/// the handle is 0.
+	/// </summary>
+	internal static unsafe void aec(CComponentFilePropertiesPage* page)
+	{
+		ali((CWnd*)page, 1);
+		adx(page);
+		aeb(page);
+		if (*(int*)((nint)page + 1944) == 10967 && *(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
+		{
+			aeo(page);
+		}
+	}
+
+	internal static unsafe void aed(CComponentFilePropertiesPage* page)
+	{
+		ali((CWnd*)page, 1);
+		adk(page);
+	}
+
+	internal static unsafe void aee(CComponentFilePropertiesPage* page)
+	{
+		aeb(page);
+	}
+
+	internal static unsafe void aef(CComponentFilePropertiesPage* page)
+	{
+		aeb(page);
+	}
+
+	internal static unsafe void aeg(CComponentFilePropertiesPage* page)
+	{
+		aeb(page);
+	}
+
+	internal static unsafe void aeq(CComponentFilePropertiesPage* page)
+	{
+		aeb(page);
+	}
+
+	internal static unsafe void aer(CComponentFilePropertiesPage* page)
+	{
+		aeb(page);
+	}
+
+	/// <summary>
+	/// Only template 10967 acts on a variable-name change. The name is stored first, then aeo runs
+	/// only when its control is live and enabled.
+	/// </summary>
+	internal static unsafe void aew(CComponentFilePropertiesPage* page, ATL.ah* varName)
+	{
+		if (*(int*)((nint)page + 1944) == 10967)
+		{
+			ali((CWnd*)page, 1);
+			akm((ATL.ah*)(*(int*)((nint)page + 1940) + 280), varName);
+			if (*(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0 && IsWindowEnabled((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
+			{
+				ali((CWnd*)page, 0);
+				aeo(page);
+			}
+		}
+	}
+
+	internal static unsafe void aey(CProfessionalFileDlg* dialog)
+	{
+		aly((BXFileDialog*)dialog);
+	}
+
+	internal static unsafe void aff(CCompManFolioPropDlg* dialog, CDataExchange* pDX)
+	{
+		DDX_Text(pDX, 11005, (ATL.ah*)((nint)dialog + 148));
+		DDX_Text(pDX, 11122, (ATL.ah*)((nint)dialog + 152));
+	}
+
+	internal static unsafe AFX_MSGMAP* afg(CCompManFolioPropDlg* dialog)
+	{
+		AFX_MSGMAP* result = afh();
+		return result;
+	}
+
+	/// <summary>
+	/// Reads the application pointer stored at +4 of the module state.
+	/// </summary>
+	internal static unsafe CWinApp* AfxGetApp()
+	{
+		AFX_MODULE_STATE* ptr = AfxGetModuleState();
+		CWinApp* result = (CWinApp*)(*(int*)((nint)ptr + 4));
+		return result;
+	}
+
+	internal static unsafe CRuntimeClass* afk()
+	{
+		CRuntimeClass* result = amo();
+		return result;
+	}
+
+	/// <summary>
+	/// The same six-page setup as acg, using 2172-byte spacing, but without the back-pointer store.
+	/// </summary>
+	internal static unsafe void afq(CComponentFilePropsMult* sheet)
+	{
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 668));
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2840));
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 5012));
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 7184));
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 9356));
+		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 11528));
+		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) | 128;
+		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) & -513;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 668)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 2840)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 5012)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 7184)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 9356)) + 4) &= -33;
+		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 11528)) + 4) &= -33;
+		afs(sheet);
+	}
+
+	internal static unsafe void afs(CComponentFilePropsMult* sheet)
+	{
+		if (*(int*)((nint)sheet + 668 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 668), 0);
+		}
+		if (*(int*)((nint)sheet + 2840 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 2840), 0);
+		}
+		if (*(int*)((nint)sheet + 5012 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 5012), 0);
+		}
+		if (*(int*)((nint)sheet + 7184 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 7184), 0);
+		}
+		if (*(int*)((nint)sheet + 9356 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 9356), 0);
+		}
+		if (*(int*)((nint)sheet + 11528 + 32) != 0)
+		{
+			ali((CWnd*)((nint)sheet + 11528), 0);
+		}
+	}
+
+	internal static unsafe void afu(CComponentFilePropsMult* sheet, int nRet)
+	{
+		alf((CWnd*)(*(int*)((nint)sheet + 192)), 1);
+		amt((CPropertySheet*)sheet, nRet);
+	}
+
+	internal static unsafe int afv(CComponentFilePropsMult* sheet, tagMSG* pMsg)
+	{
+		int result;
+		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
+		{
+			afz(sheet);
+			result = 1;
+		}
+		else
+		{
+			result = amv((CPropertySheet*)sheet, pMsg);
+		}
+		return result;
+	}
+
+	internal static unsafe AFX_MSGMAP* afw(CComponentFilePropsMult* sheet)
+	{
+		AFX_MSGMAP* result = afx();
+		return result;
+	}
+
+	internal static unsafe void afy(CComponentFilePropsMult* sheet, uint nID, int lParam)
+	{
+		if ((nID & 0xFFF0) == 61824)
+		{
+			afz(sheet);
+		}
+		else
+		{
+			amx((CPropertySheet*)sheet, nID, lParam);
+		}
+	}
+
+	internal static unsafe void afz(CComponentFilePropsMult* sheet)
+	{
+		int helpId = aga(sheet, amq((CPropertySheet*)sheet));
+		all((CWnd*)sheet, helpId);
+	}
+
+	internal static unsafe int aga(CComponentFilePropsMult* sheet, CPropertyPage* activePage)
+	{
+		int result;
+		if ((nint)activePage == (nint)sheet + 668)
+		{
+			result = 55;
+		}
+		else if ((nint)activePage == (nint)sheet + 2840)
+		{
+			result = 56;
+		}
+		else if ((nint)activePage == (nint)sheet + 5012)
+		{
+			result = 57;
+		}
+		else if ((nint)activePage == (nint)sheet + 7184)
+		{
+			result = 58;
+		}
+		else if ((nint)activePage == (nint)sheet + 9356)
+		{
+			result = 59;
+		}
+		else if ((nint)activePage == (nint)sheet + 11528)
+		{
+			result = 60;
+		}
+		else
+		{
+			result = -1;
+		}
+		return result;
+	}
+
+	internal static unsafe void agb(CComponentFilePropsMult* sheet)
+	{
+		agg(sheet);
+	}
+
+	/// <summary>
+	/// Ends the dialog through afu with return code 2, the value of IDCANCEL.
+	/// </summary>
+	internal static unsafe void agg(CComponentFilePropsMult* sheet)
+	{
+		afu(sheet, 2);
+	}
+
+	internal static unsafe int agp(CComponentFilePropsMultPage* page, tagMSG* pMsg)
+	{
+		int result;
+		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
+		{
+			agq(page);
+			result = 1;
+		}
+		else
+		{
+			result = als((CPropertyPage*)page, pMsg);
+		}
+		return result;
+	}
+
+	internal static unsafe void agq(CComponentFilePropsMultPage* page)
+	{
+		int num = -1;
+		switch (*(int*)((nint)page + 2152))
+		{
+		case 107:
+			num = 55;
+			break;
+		case 10961:
+			num = 57;
+			break;
+		default:
+			switch (*(int*)((nint)page + 2152) - 10962)
+			{
+			case 0:
+				num = 59;
+				break;
+			case 5:
+				num = 56;
+				break;
+			case 6:
+				num = 58;
+				break;
+			case 2:
+				num = 60;
+				break;
+			}
+			break;
+		}
+		if (num != -1)
+		{
+			all((CWnd*)page, num);
+		}
+	}
+
+	/// <summary>
+	/// When saving (the first field of pDX is 0) with the flag at +2169 set, the exchange is
+	/// skipped so values are not written back. Any load clears that flag.
+	/// </summary>
+	internal static unsafe void agr(CComponentFilePropsMultPage* page, CDataExchange* pDX)
+	{
+		if (*(int*)pDX == 0 && *(byte*)((nint)page + 2169) != 0)
+		{
+			return;
+		}
+		switch (*(int*)((nint)page + 2152))
+		{
+		case 107:
+			DDX_Control(pDX, 11138, (CWnd*)((nint)page + 1800));
+			DDX_Control(pDX, 10847, (CWnd*)((nint)page + 1916));
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)1);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)2);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)0);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)3);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)4);
+			break;
+		case 10961:
+			DDX_Control(pDX, 10823, (CWnd*)((nint)page + 2032));
+			DDX_Control(pDX, 11098, (CWnd*)((nint)page + 928));
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)16);
+			// Each call to ago binds one shared preference type, and the order of the calls
+			// follows the order the page lists them in.
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)17);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)18);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)19);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)22);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)20);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)21);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)23);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)24);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)25);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)26);
+			ago(page, pDX, (CCEPrefsShared.SharedPrefType)27);
+			break;
+		default:
+			switch (*(int*)((nint)page + 2152) - 10962)
+			{
+			case 0:
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)52);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)53);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)55);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)57);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)54);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)56);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)58);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)59);
+				break;
+			case 5:
+				DDX_Control(pDX, 11140, (CWnd*)((nint)page + 1684));
+				DDX_Control(pDX, 11097, (CWnd*)((nint)page + 172));
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)8);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)9);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)10);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)7);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)11);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)12);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)13);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)14);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)15);
+				break;
+			case 6:
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)28);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)30);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)29);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)43);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)46);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)45);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)47);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)32);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)33);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)34);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)35);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)36);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)37);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)38);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)39);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)40);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)41);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)42);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)44);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)48);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)49);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)50);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)51);
+				break;
+			case 2:
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)60);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)61);
+				ago(page, pDX, (CCEPrefsShared.SharedPrefType)62);
+				break;
+			}
+			break;
+		}
+		if (*(int*)pDX != 0)
+		{
+			*(sbyte*)((nint)page + 2169) = 0;
+		}
+	}
+
+	internal static unsafe AFX_MSGMAP* ags(CComponentFilePropsMultPage* page)
+	{
+		AFX_MSGMAP* result = agt();
+		return result;
+	}
+
+	/// <summary>
+	/// When the page has the value at +156 set, it loads the controls and marks +2169 so that the
+	/// following save through the base cancel is skipped.
+	/// </summary>
+	internal static unsafe int agy(CComponentFilePropsMultPage* page)
+	{
+		if (*(int*)((nint)page + 156) != 0)
+		{
+			ali((CWnd*)page, 0);
+			*(sbyte*)((nint)page + 2169) = 1;
+		}
+		alp((CPropertyPage*)page);
+		ahb(page);
+		if (*(int*)((nint)page + 2152) == 10967)
+		{
+			agx(page);
+		}
+		int result = 1;
+		return result;
+	}
+
+	/// <summary>
+	/// The flag at +2168 guards against re-entry while the selection message is sent. The combo
+	/// index at +2164 is set to 0 when it is negative.
+	/// </summary>
+	internal static unsafe void agz(CComponentFilePropsMultPage* page)
+	{
+		if (*(byte*)((nint)page + 2168) != 0)
+		{
+			return;
+		}
+		if (!ahg(page))
+		{
+			*(sbyte*)((nint)page + 2168) = 1;
+			// Message 334 is CB_SETCURSEL and 327 is CB_GETCURSEL; the current selection is saved
+			// afterward for the next restore.
+			int wParam = ((*(int*)((nint)page + 2164) >= 0) ? (*(int*)((nint)page + 2164)) : 0);
+			SendMessageW((HWND__*)(*(int*)((nint)page + 1800 + 32)), 334u, (uint)wParam, 0);
+			*(sbyte*)((nint)page + 2168) = 0;
+		}
+		*(int*)((nint)page + 2164) = SendMessageW((HWND__*)(*(int*)((nint)page + 1800 + 32)), 327u, 0u, 0);
+	}
+
+	internal static unsafe int aha(CComponentFilePropsMultPage* page)
+	{
+		int result = 1;
+		return result;
+	}
+
+	internal static unsafe void ahc(CComponentFilePropsMultPage* page)
+	{
+		ahb(page);
+	}
+
+	/// <summary>
+	/// Ends the dialog with OK only when its window still exists.
+	/// </summary>
+	internal static unsafe void ahe(CComponentFilePropsMultPage* page)
+	{
+		if (*(int*)((nint)page + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 32))) != 0)
+		{
+			amd((CDialog*)page);
+		}
+	}
+
+	/// <summary>
+	/// Reports whether the native load reason allows managed initialisation. The uint.MaxValue
+	/// value means the reason is unset; reasons 0 and 1 block it.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ahl()
+	{
+		bool result;
+		if (__native_dllmain_reason == uint.MaxValue)
+		{
+			result = true;
+		}
+		else if (__native_vcclrit_reason != uint.MaxValue)
+		{
+			result = true;
+		}
+		else
+		{
+			result = __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
+		}
+		return result;
+	}
+
+	internal static void ahm(System.Exception innerException, System.Exception nestedException)
+	{
+		throw new c.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+	}
+
+	internal static void ahn(string errorMessage)
+	{
+		throw new c.ModuleLoadException(errorMessage);
+	}
+
+	internal static void ahn(string errorMessage, System.Exception innerException)
+	{
+		throw new c.ModuleLoadException(errorMessage, innerException);
+	}
+
+	internal static void aho(System.EventHandler handler)
+	{
+		c.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+	}
+
+	/// <summary>
+	/// Builds a System.Guid from a native GUID field by field: a 4-byte value, two 2-byte values,
+	/// then 8 single bytes. This matches the native GUID layout.
+	/// </summary>
+	[SecuritySafeCritical]
+	internal static unsafe System.Guid ahp(_GUID* guid)
+	{
+		System.Guid result = new System.Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
+		return result;
+	}
+
+	/// <summary>
+	/// Keeps the argument alive and always returns 0.
+	/// </summary>
+	[SecuritySafeCritical]
+	internal unsafe static int ahs(void* cookie)
+	{
+		System.GC.KeepAlive(int.MaxValue);
+		return 0;
+	}
+
+	/// <summary>
+	/// True when a not-yet-run initialisation is due, for either of the two paths tested.
+	/// </summary>
+	[SecuritySafeCritical]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ahv()
+	{
+		return (aht() && !xv) || (ahu() && !xx && __native_startup_state == __enative_startup_state.__uninitialized);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ahw()
+	{
+		return xw;
+	}
+
+	internal static void ahy()
+	{
+		xn = 0;
+	}
+
+	internal static void ahz()
+	{
+		xd = 0;
+	}
+
+	internal static void aia()
+	{
+		xi = false;
+	}
+
+	internal static void aib()
+	{
+		xq = (c.Progress.State)0;
+	}
+
+	internal static void aic()
+	{
+		xl = (c.Progress.State)0;
+	}
+
+	internal static void aid()
+	{
+		xt = (c.Progress.State)0;
+	}
+
+	internal static void aie()
+	{
+		xg = (c.Progress.State)0;
+	}
+
+	[SecurityCritical]
+	internal unsafe static void aig(c.LanguageSupport* lptr)
+	{
+		aiw((er*)lptr, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		ahx();
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal unsafe static void aik(c.LanguageSupport* lptr)
+	{
+		aiw((er*)lptr, "The C++ module failed to load during registration for the unload events.\n");
+		aho(new System.EventHandler(aip));
+	}
+
+	[SecurityCritical]
+	internal static void aim()
+	{
+		_app_exit_callback();
+	}
+
+	/// <summary>
+	/// Runs the exit callbacks. The C runtime shutdown through _cexit happens only if yb is set,
+	/// and yb is then cleared so it cannot run twice.
+	/// </summary>
+	[SecurityCritical]
+	internal unsafe static int ain(void* cookie)
+	{
+		_exit_callback();
+		xv = false;
+		if (yb)
+		{
+			_cexit();
+			__native_startup_state = __enative_startup_state.__uninitialized;
+			yb = false;
+		}
+		xx = false;
+		return 0;
+	}
+
+	/// <summary>
+	/// Unload handler. xn must be nonzero, and the exchange on xd lets only the first caller
+	/// proceed, so the cleanup runs at most once.
+	/// </summary>
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[PrePrepareMethod]
+	[SecurityCritical]
+	internal static void aip(object source, System.EventArgs arguments)
+	{
+		if (xn != 0 && System.Threading.Interlocked.Exchange(ref xd, 1) == 0)
+		{
+			// The decrement and the zero test are one atomic step, so only one caller sees the
+			// last reference.
+			bool lastReference = System.Threading.Interlocked.Decrement(ref xy) == 0;
+			aim();
+			if (lastReference)
+			{
+				aio();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Cleanup after a failed load. The last reference triggers aio, and a second failure is
+	/// wrapped together with the first.
+	/// </summary>
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal unsafe static void aiq(c.LanguageSupport* lptr, System.Exception innerException)
+	{
+		try
+		{
+			bool lastReference = System.Threading.Interlocked.Decrement(ref xy) == 0;
+			aim();
+			if (lastReference)
+			{
+				aio();
+			}
+		}
+		catch (System.Exception ex)
+		{
+			ahm(innerException, ex);
+		}
+		catch
+		{
+			ahm(innerException, null);
+		}
+	}
+
+	[SecurityCritical]
+	internal unsafe static c.LanguageSupport* air(c.LanguageSupport* lptr)
+	{
+		aiu((er*)lptr);
+		return lptr;
+	}
+
+	[SecurityCritical]
+	internal unsafe static void ais(c.LanguageSupport* lptr)
+	{
+		aiv((er*)lptr);
+	}
+
+	/// <summary>
+	/// Runs the module initialisation with failure handling. Any exception is rethrown as a
+	/// ModuleLoadException carrying the last message stored through aiw.
+	/// </summary>
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal unsafe static void ait(c.LanguageSupport* lptr)
+	{
+		bool flag = false;
+		RuntimeHelpers.PrepareConstrainedRegions();
+		try
+		{
+			aiw((er*)lptr, "The C++ module failed to load.\n");
+			// The increment sits in a finally block of a constrained region, so it cannot be cut
+			// off by an asynchronous abort. This keeps flag in step with the count in xy.
+			RuntimeHelpers.PrepareConstrainedRegions();
+			try
+			{
+			}
+			finally
+			{
+				System.Threading.Interlocked.Increment(ref xy);
+				flag = true;
+			}
+			ail(lptr);
+		}
+		catch (System.Exception ex)
+		{
+			// Undo the reference only if it was actually taken; otherwise the count would go below
+			// its true value.
+			if (flag)
+			{
+				aiq(lptr, ex);
+			}
+			ahn(aix((er*)lptr), ex);
+		}
+		catch
+		{
+			if (flag)
+			{
+				aiq(lptr, null);
+			}
+			ahn(aix((er*)lptr), (System.Exception)null);
+		}
+	}
+
+	/// <summary>
+	/// Allocates an empty GCHandle and stores it in the first 4 bytes of the root. The handle must
+	/// later be freed by aiv or it leaks.
+	/// </summary>
+	[SecuritySafeCritical]
+	[DebuggerStepThroughAttribute]
+	internal unsafe static er* aiu(er* gcroot)
+	{
+		System.IntPtr value = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
+		*(int*)gcroot = (int)value.ToPointer();
+		return gcroot;
+	}
+
+	/// <summary>
+	/// Frees the handle and zeroes the slot so a stale handle is not reused.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal unsafe static void aiv(er* gcroot)
+	{
+		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
+		gCHandle.Free();
+		*(int*)gcroot = 0;
+	}
+
+	/// <summary>
+	/// Stores the message in the handle, so a failure can later be reported with the text of the
+	/// step that was running.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal unsafe static er* aiw(er* gcroot, string value)
+	{
+		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
+		gCHandle.Target = value;
+		return gcroot;
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static string aix(er* gcroot)
+	{
+		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
+		return (string)gCHandle.Target;
+	}
+
+	/// <summary>
+	/// Returns the boxed GCHandle stored in yi, or null when nothing has been stored.
+	/// </summary>
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal unsafe static System.ValueType aiz()
+	{
+		if (yi != null)
+		{
+			System.IntPtr value = new System.IntPtr(yi);
+			return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(value);
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Clears yi before handing the new value to ajb.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal unsafe static void aja(object value)
+	{
+		yi = null;
+		ajb(value);
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecuritySafeCritical]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool aje()
+	{
+		return ajc() != null;
+	}
+
+	/// <summary>
+	/// Increments a reference count on the lock object and creates it on first use. The count is
+	/// reset to 0 when a new object is made, so the increment leaves it at 1.
+	/// </summary>
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal static void ajf()
+	{
+		if (!aje())
+		{
+			aja(new object());
+			yj = 0;
+		}
+		yj++;
+	}
+
+	/// <summary>
+	/// Drops one reference; at zero the lock object is released through ajd. Calls must pair with
+	/// ajf or the count goes out of balance.
+	/// </summary>
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal static void ajg()
+	{
+		yj--;
+		if (yj == 0)
+		{
+			ajd();
+		}
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal static void ajh()
+	{
+		System.Threading.Monitor.Enter(ajc());
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal static void aji()
+	{
+		System.Threading.Monitor.Exit(ajc());
+	}
+
+	/// <summary>
+	/// Enters the monitor only if the lock object exists, and reports whether it did. A true result
+	/// must be matched by ajk.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ajj()
+	{
+		bool result = false;
+		if (aje())
+		{
+			ajh();
+			result = true;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Exits the monitor only if the lock object exists. This mirrors ajj, so the enter and exit
+	/// must see the same object.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ajk()
+	{
+		bool result = false;
+		if (aje())
+		{
+			aji();
+			result = true;
+		}
+		return result;
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ajl()
+	{
+		ajf();
+		return aje();
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal static void ajm()
+	{
+		ajg();
+	}
+
+	/// <summary>
+	/// Appends func to an encoded exit list, growing the buffer when full. Returns 0 on success and
+	/// -1 when func is null, the lock is unavailable or memory runs out; on failure the list is
+	/// left as it was.
+	/// </summary>
+	[SecurityCritical]
+	internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+	{
+		bool flag = true;
+		if (func == null)
+		{
+			return -1;
+		}
+		bool flag2 = false;
+		if (ajj() == flag)
+		{
+			try
+			{
+				delegate*<void>* ptr = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
+				delegate*<void>* ptr2 = (delegate*<void>*)DecodePointer(*__ponexitend_e);
+				// Byte distance between the decoded begin and end pointers; each entry is 4 bytes,
+				// so num >> 2 is the count of entries in use.
+				int num = (int)((nint)ptr2 - (nint)ptr);
+				// True when the slots in use have reached the capacity in *__pexit_list_size. A
+				// capacity of zero wraps to uint.MaxValue under the unsigned subtraction, so it
+				// never triggers a grow.
+				if ((uint)(*__pexit_list_size - 1) < (uint)(num >> 2))
+				{
+					try
+					{
+						// The buffer grows by its own size up to 2048 bytes per step. For example,
+						// 32 entries is 128 bytes and becomes 256; at 512 entries or more each
+						// step adds 2048 bytes.
+						uint currentBytes = *__pexit_list_size * 4;
+						uint growBytes = ((currentBytes < 2048) ? currentBytes : 2048u);
+						System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(ptr), new System.IntPtr((int)(currentBytes + growBytes)));
+						// The end pointer is rebuilt from the new base plus the old byte offset,
+						// because ReAllocHGlobal may move the block.
+						ptr2 = (delegate*<void>*)((nint)intPtr.ToPointer() + num);
+						ptr = (delegate*<void>*)intPtr.ToPointer();
+						*__pexit_list_size += ((*__pexit_list_size < 512) ? *__pexit_list_size : 512);
+					}
+					catch (System.OutOfMemoryException)
+					{
+						// Fallback when the larger grow fails: it tries a grow of just two entries
+						// (8 bytes) yet raises the capacity by 4. If this also throws, the outer
+						// catch leaves flag2 false and the call returns -1.
+						System.IntPtr intPtr2 = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(ptr), new System.IntPtr((int)(*__pexit_list_size * 4 + 8)));
+						// The end pointer is rebased by the same offset it had in the old block.
+						ptr2 = (delegate*<void>*)((nint)intPtr2.ToPointer() - (nint)ptr + (nint)ptr2);
+						ptr = (delegate*<void>*)intPtr2.ToPointer();
+						*__pexit_list_size += 4;
+					}
+				}
+				*ptr2 = func;
+				// Advances by one 4-byte slot, matching the 32-bit pointer size this layout
+				// assumes.
+				ptr2 = (delegate*<void>*)((nint)ptr2 + 4);
+				flag2 = true;
+				*__ponexitbegin_e = (delegate*<void>*)EncodePointer(ptr);
+				*__ponexitend_e = (delegate*<void>*)EncodePointer(ptr2);
+			}
+			catch (System.OutOfMemoryException)
+			{
+			}
+			finally
+			{
+				// Releases the lock taken by ajj on every path, including a swallowed
+				// OutOfMemoryException.
+				ajk();
+			}
+		}
+		return flag2 ? 0 : (-1);
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal unsafe static int _initatexit_m()
+	{
+		bool result = true;
+		int num = 0;
+		if (ajl() == result)
+		{
+			// The initial list is 128 bytes, which holds 32 four-byte entries; this is why the
+			// size field is set to 32.
+			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+			yg = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			// An empty list has its end pointer equal to its begin pointer.
+			yh = yg;
+			yf = 32u;
+			num = 1;
+		}
+		return num;
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThroughAttribute]
+	internal unsafe static int _initatexit_app_domain()
+	{
+		bool flag = true;
+		if (ajl() == flag)
+		{
+			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitend_app_domain = __onexitbegin_app_domain;
+			__exit_list_size_app_domain = 32u;
+		}
+		return 1;
+	}
+
+	/// <summary>
+	/// The module is looked up through a type defined in it, so the token resolves against this
+	/// module.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	internal static System.ModuleHandle ajn()
+	{
+		return typeof(c.ThisModule).Module.ModuleHandle;
+	}
+
+	[DebuggerStepThroughAttribute]
+	[SecurityCritical]
+	internal unsafe static delegate*<void*> ajo(delegate*<void*> methodToken)
+	{
+		RuntimeMethodHandle value = ajn().ResolveMethodHandle((int)methodToken);
+		System.IntPtr functionPointer = value.GetFunctionPointer();
+		return (delegate*<void*>)functionPointer.ToPointer();
+	}
+}
