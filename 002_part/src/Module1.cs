@@ -61,199 +61,199 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* EncodePointer(void* Ptr);
 
-	[DllImport("", EntryPoint = "?isTagQuote@RWWString@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?isTagQuote@RWWString@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe char* ajp(RWWString* p0);
 
-	[DllImport("", EntryPoint = "?isTagQuote@RWWString@@QAE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?isTagQuote@RWWString@@QAE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe char* ajq(RWWString* p0);
 
-	[DllImport("", EntryPoint = "?length@RWWString@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?length@RWWString@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ajr(RWWString* p0);
 
-	[DllImport("", EntryPoint = "?length@HDFileName@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?length@HDFileName@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ajs(HDFileName* p0);
 
-	[DllImport("", EntryPoint = "?getFileType@ComponentLibrary@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getFileType@ComponentLibrary@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ajt(ComponentLibrary* p0);
 
-	[DllImport("", EntryPoint = "?getLastFileVersion@ComponentLibrary@@QBE?AW4SaveAsVersion@1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getLastFileVersion@ComponentLibrary@@QBE?AW4SaveAsVersion@1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ComponentLibrary.SaveAsVersion aju(ComponentLibrary* p0);
 
-	[DllImport("", EntryPoint = "?getLibraryFileName@CCompLibAccessor@@UAE?AVHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getLibraryFileName@CCompLibAccessor@@UAE?AVHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDFileName* ajv(CCompLibAccessor* p0);
 
-	[DllImport("", EntryPoint = "?operator=@HDFileName@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?operator=@HDFileName@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDFileName* ajw(CCompLibAccessor* p0, HDFileName* p1);
 
-	[DllImport("", EntryPoint = "?operator=@CCompLibAccessor@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?operator=@CCompLibAccessor@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDFileName* ajx(CCompLibAccessor* p0, HDFileName* p1);
 
-	[DllImport("", EntryPoint = "?subscribeToDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?subscribeToDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ajy(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
 
-	[DllImport("", EntryPoint = "?unsubscribeFromDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?unsubscribeFromDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ajz(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
 
-	[DllImport("", EntryPoint = "?getDesktopCompLibCache@CDesktopCompLibAccessor@@IAEPAVCDesktopCompLibCache@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getDesktopCompLibCache@CDesktopCompLibAccessor@@IAEPAVCDesktopCompLibCache@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CDesktopCompLibCache* aka(CDesktopCompLibAccessor* p0);
 
-	[DllImport("", EntryPoint = "??_7CDesktopReadWriteCompLibAccessor@@6B@", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??_7CDesktopReadWriteCompLibAccessor@@6B@", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ComponentLibrary* akb(CDesktopReadWriteCompLibAccessor* p0);
 
-	[DllImport("", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAEPAVComponentLibrary@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAEPAVComponentLibrary@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ComponentLibrary* akc(CDesktopReadWriteCompLibAccessor* p0);
 
-	[DllImport("", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAE?AW4HDError@@W4HDSharingMode@@PAPAVComponentLibrary@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAE?AW4HDError@@W4HDSharingMode@@PAPAVComponentLibrary@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ComponentLibrary* akd(CDesktopReadWriteCompLibAccessor* p0);
 
-	[DllImport("", EntryPoint = "?getComponent@CDesktopReadWriteCompLibAccessor@@MAEPAVComponent@@PB_WW4CompType@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getComponent@CDesktopReadWriteCompLibAccessor@@MAEPAVComponent@@PB_WW4CompType@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe Component* ake(CDesktopReadWriteCompLibAccessor* p0, char* p1, CompType p2);
 
-	[DllImport("", EntryPoint = "?onInitDialog@CCmpFileWarningDlg@@MAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?onInitDialog@CCmpFileWarningDlg@@MAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void akf(CCmpFileWarningDlg* p0);
 
-	[DllImport("", EntryPoint = "?GetData@?$CSimpleStringT@_W$0A@@ATL@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetData@?$CSimpleStringT@_W$0A@@ATL@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe char* akg(ATL.av* p0);
 
-	[DllImport("", EntryPoint = "?GetAt@?$CSimpleStringT@_W$0A@@ATL@@QBE_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetAt@?$CSimpleStringT@_W$0A@@ATL@@QBE_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U2)]
 	internal static extern unsafe char akh(ATL.av* p0, int p1);
 
-	[DllImport("", EntryPoint = "?GetLength@?$CSimpleStringT@_W$0A@@ATL@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetLength@?$CSimpleStringT@_W$0A@@ATL@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int aki(ATL.av* p0);
 
-	[DllImport("", EntryPoint = "?IsEmpty@?$CSimpleStringT@_W$0A@@ATL@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?IsEmpty@?$CSimpleStringT@_W$0A@@ATL@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static extern unsafe bool akj(ATL.av* p0);
 
-	[DllImport("", EntryPoint = "?Come@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Come@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akk(ATL.ah* p0);
 
-	[DllImport("", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, ATL.ah* p1);
 
-	[DllImport("", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?Check@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Check@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void akl(ATL.ah* p0);
 
-	[DllImport("", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, ATL.ah* p1);
 
-	[DllImport("", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@PB_W0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@PB_W0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?Mid@?$CSimpleStringT@_W$0A@@ATL@@QBE?AV12@HH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Mid@?$CSimpleStringT@_W$0A@@ATL@@QBE?AV12@HH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akn(ATL.ah* p0, ATL.av* p1);
 
-	[DllImport("", EntryPoint = "?Delete@String@@QBE?AVRWTValue@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Delete@String@@QBE?AVRWTValue@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akn(ATL.ah* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ako(ATL.ah* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int akp(ATL.ah* p0, char* p1, int p2);
 
-	[DllImport("", EntryPoint = "?Tail@String@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Tail@String@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akq(ATL.ah* p0);
 
-	[DllImport("", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akr(ATL.ah* p0, ATL.ah* p1, int p2);
 
-	[DllImport("", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@II@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@II@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akr(ATL.ah* p0, ATL.ah* p1, int p2, int p3);
 
-	[DllImport("", EntryPoint = "?_RWC_NSTR_GROW_BY@@3IA", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?_RWC_NSTR_GROW_BY@@3IA", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int aks(char* p0);
 
-	[DllImport("", EntryPoint = "?SetString@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetString@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void akt(ATL.av* p0, char* p1, int p2, char* p3, int p4);
 
-	[DllImport("", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0PBVRWSubstring@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0PBVRWSubstring@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, ATL.IAtlStringMgr* p1);
 
-	[DllImport("", EntryPoint = "?GetManager@?$CSimpleStringT@_W$0A@@ATL@@QBEPAVIAtlStringMgr@2@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetManager@?$CSimpleStringT@_W$0A@@ATL@@QBEPAVIAtlStringMgr@2@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.IAtlStringMgr* aku(ATL.ah* p0);
 
-	[DllImport("", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int akv(ATL.ah* p0, char* p1);
@@ -263,17 +263,17 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* LocalFree(void* p0);
 
-	[DllImport("", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int __CxxQueryExceptionSize();
 
-	[DllImport("", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __CxxDetectRethrow(void* p0);
 
-	[DllImport("", EntryPoint = "?GetSafeOwner@CWnd@@QBEPAV1@PAV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetSafeOwner@CWnd@@QBEPAV1@PAV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CWnd* akx(CWnd* p0);
@@ -283,62 +283,62 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CWnd* aky(HWND__* p0);
 
-	[DllImport("", EntryPoint = "?GetDlgItem@CWnd@@QBEPAV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetDlgItem@CWnd@@QBEPAV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CWnd* akz(CWnd* p0, int p1);
 
-	[DllImport("", EntryPoint = "?SetWindowText@CWnd@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetWindowText@CWnd@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ala(CWnd* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?SetWindowText@CWnd@@QAEXPAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetWindowText@CWnd@@QAEXPAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void alb(CWnd* p0, ATL.ah* p1);
 
-	[DllImport("", EntryPoint = "?MoveWindow@CWnd@@QAEXHHHHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?MoveWindow@CWnd@@QAEXHHHHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void alc(CWnd* p0, int p1, int p2, int p3, int p4, int p5);
 
-	[DllImport("", EntryPoint = "?MoveWindow@CWnd@@QAEXABVCRect@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?MoveWindow@CWnd@@QAEXABVCRect@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ald(CWnd* p0, tagRECT* p1);
 
-	[DllImport("", EntryPoint = "?ShowWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?ShowWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ale(CWnd* p0, int p1);
 
-	[DllImport("", EntryPoint = "?EnableWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?EnableWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int alf(CWnd* p0, int p1);
 
-	[DllImport("", EntryPoint = "?GetParent@CWnd@@QBEPAV1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetParent@CWnd@@QBEPAV1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CWnd* alg(CWnd* p0);
 
-	[DllImport("", EntryPoint = "?PostMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?PostMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int alh(CWnd* p0, char* p1, char* p2, uint p3);
 
-	[DllImport("", EntryPoint = "?SendMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SendMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ali(CWnd* p0, int p1);
 
-	[DllImport("", EntryPoint = "?UpdateData@CWnd@@UAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?UpdateData@CWnd@@UAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void alj(CWnd* p0);
 
-	[DllImport("", EntryPoint = "?SetFocus@CWnd@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetFocus@CWnd@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void alk(CWnd* p0);
@@ -347,12 +347,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void all(CWnd* p0, int p1);
 
-	[DllImport("", EntryPoint = "?GetWindowRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetWindowRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int GetWindowRect(HWND__* p0, tagRECT* p1);
 
-	[DllImport("", EntryPoint = "_ltow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "_ltow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe char* _ltow(int p0, char* p1, int p2);
@@ -362,7 +362,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-	[DllImport("", EntryPoint = "?MapDialogRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?MapDialogRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int MapDialogRect(HWND__* p0, tagRECT* p1);
@@ -371,12 +371,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int alm(CAutoFontPropertySheet* p0);
 
-	[DllImport("", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DDX_Text(CDataExchange* p0, int p1, ATL.ah* p2);
 
-	[DllImport("", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DDX_Text(CDataExchange* p0, int p1, int* p2);
@@ -386,32 +386,32 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int FindNextFileW(void* p0, _WIN32_FIND_DATAW* p1);
 
-	[DllImport("", EntryPoint = "?SetModified@CPropertyPage@@IAEXI@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetModified@CPropertyPage@@IAEXI@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CPropertyPage* aln(CPropertyPage* p0, uint p1, uint p2, uint p3);
 
-	[DllImport("", EntryPoint = "?GetPSP@CPropertyPage@@IBEPAU_PROPSHEETPAGEW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPSP@CPropertyPage@@IBEPAU_PROPSHEETPAGEW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe _PROPSHEETPAGEW* alo(CPropertyPage* p0);
 
-	[DllImport("", EntryPoint = "?OnCancel@CPropertyPage@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnCancel@CPropertyPage@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int alp(CPropertyPage* p0);
 
-	[DllImport("", EntryPoint = "?OnSetActive@CPropertyPage@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnSetActive@CPropertyPage@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int alq(CPropertyPage* p0);
 
-	[DllImport("", EntryPoint = "?SetModified@CPropertyPage@@IAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetModified@CPropertyPage@@IAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void alr(CPropertyPage* p0);
 
-	[DllImport("", EntryPoint = "?PreTranslateMessage@CPropertyPage@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?PreTranslateMessage@CPropertyPage@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int als(CPropertyPage* p0, tagMSG* p1);
@@ -421,22 +421,22 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int UuidToStringW(_GUID* p0, ushort** p1);
 
-	[DllImport("", EntryPoint = "?Throw_Exception@C1IPEM@@QAEXPAVCIPEM__Exceptions@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Throw_Exception@C1IPEM@@QAEXPAVCIPEM__Exceptions@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
-	[DllImport("", EntryPoint = "?Detach@CGdiObject@@QAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Detach@CGdiObject@@QAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int alt(CGdiObject* p0);
 
-	[DllImport("", EntryPoint = "?DDX_CBIndex@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_CBIndex@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DDX_CBIndex(CDataExchange* p0, int p1, int* p2);
 
-	[DllImport("", EntryPoint = "?WriteHDRegBool@@YAXPB_W0_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?WriteHDRegBool@@YAXPB_W0_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void WriteHDRegBool(char* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
@@ -445,7 +445,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void alu(CCompMan* p0);
 
-	[DllImport("", EntryPoint = "?GetFileType@@YA?AW4FileType@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetFileType@@YA?AW4FileType@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe FileType GetFileType(HDFileName* p0);
@@ -455,7 +455,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HWND__* GetParent(HWND__* p0);
 
-	[DllImport("", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@0PBD@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@0PBD@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* alv(RWWString* p0, RWWString* p1, char* p2);
@@ -491,7 +491,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int CoCreateGuid(_GUID* p0);
 
-	[DllImport("", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
@@ -501,79 +501,79 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int GetClientRect(HWND__* p0, tagRECT* p1);
 
-	[DllImport("", EntryPoint = "??3@YAXPAX@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??3@YAXPAX@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void delete(void* p0);
 
-	[DllImport("", EntryPoint = "??0CDialog@@QAE@INPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??0CDialog@@QAE@INPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CDialog* alz(CDialog* p0, uint p1, CWnd* p2);
 
-	[DllImport("", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ama(CDialog* p0, char* p1, CWnd* p2);
 
-	[DllImport("", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int amb(CDialog* p0);
 
-	[DllImport("", EntryPoint = "?OnInitDialog@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnInitDialog@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int amc(CDialog* p0);
 
-	[DllImport("", EntryPoint = "?OnOK@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnOK@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amd(CDialog* p0);
 
-	[DllImport("", EntryPoint = "?OnCancel@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnCancel@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ame(CDialog* p0);
 
-	[DllImport("", EntryPoint = "?getFile@ComponentLibrary@@QBEPAVHDFileName@@ABV2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getFile@ComponentLibrary@@QBEPAVHDFileName@@ABV2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDFileName* amf(ComponentLibrary* p0, HDFileName* p1);
 
-	[DllImport("", EntryPoint = "?componentLibraryManagementDescription@ComponentLibrary@@QBE?AVRWWString@@W4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?componentLibraryManagementDescription@ComponentLibrary@@QBE?AVRWWString@@W4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* amg(ComponentLibrary* p0, RWWString* p1, char* p2, char* p3);
 
-	[DllImport("", EntryPoint = "?isLibraryModified@ComponentLibrary@@QBE_NPB_W_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?isLibraryModified@ComponentLibrary@@QBE_NPB_W_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static extern unsafe bool amh(ComponentLibrary* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
-	[DllImport("", EntryPoint = "?getListCount@ComponentLibrary@@QBEHHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getListCount@ComponentLibrary@@QBEHHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ami(ComponentLibrary* p0, char* p1, int p2);
 
-	[DllImport("", EntryPoint = "?equalCase@RWWString@@QBE_NABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?equalCase@RWWString@@QBE_NABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static extern unsafe bool amj(ComponentLibrary* p0, char* p1, char* p2);
 
-	[DllImport("", EntryPoint = "?setLibraryFileName@ComponentLibrary@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?setLibraryFileName@ComponentLibrary@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amk(ComponentLibrary* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?save@ComponentLibrary@@QAEXW4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?save@ComponentLibrary@@QAEXW4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aml(ComponentLibrary* p0, ComponentLibrary.SaveAsVersion p1);
 
-	[DllImport("", EntryPoint = "?saveComponents@ComponentLibrary@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?saveComponents@ComponentLibrary@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amm(ComponentLibrary* p0);
@@ -588,62 +588,62 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int RpcStringFreeW(ushort** p0);
 
-	[DllImport("", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-	[DllImport("", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amn(void* p0);
 
-	[DllImport("", EntryPoint = "?InitTableEntry@CRuntimeClass@@SCPAU1@PBDQAU1@PAUCArchiveObjectTableEntry@@H@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?InitTableEntry@CRuntimeClass@@SCPAU1@PBDQAU1@PAUCArchiveObjectTableEntry@@H@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CRuntimeClass* amo();
 
-	[DllImport("", EntryPoint = "??0CPropertySheet@@QAE@PB_WPAVCWnd@@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??0CPropertySheet@@QAE@PB_WPAVCWnd@@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CPropertySheet* amp(CPropertySheet* p0, char* p1, CWnd* p2, uint p3);
 
-	[DllImport("", EntryPoint = "?GetActivePage@CPropertySheet@@QBEPAVCPropertyPage@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetActivePage@CPropertySheet@@QBEPAVCPropertyPage@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CPropertyPage* amq(CPropertySheet* p0);
 
-	[DllImport("", EntryPoint = "?GetPageIndex@CPropertySheet@@QBEHPAVCPropertyPage@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPageIndex@CPropertySheet@@QBEHPAVCPropertyPage@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int amr(CPropertySheet* p0, CPropertyPage* p1);
 
-	[DllImport("", EntryPoint = "?OnCancel@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnCancel@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ams(CPropertySheet* p0, CPropertyPage* p1);
 
-	[DllImport("", EntryPoint = "?OnInitDialog@CPropertySheet@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnInitDialog@CPropertySheet@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amt(CPropertySheet* p0, int p1);
 
-	[DllImport("", EntryPoint = "?OnOK@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnOK@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amu(CPropertySheet* p0);
 
-	[DllImport("", EntryPoint = "?PreTranslateMessage@CPropertySheet@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?PreTranslateMessage@CPropertySheet@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int amv(CPropertySheet* p0, tagMSG* p1);
 
-	[DllImport("", EntryPoint = "?QueryDragIcon@CPropertySheet@@UAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?QueryDragIcon@CPropertySheet@@UAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int amw(CPropertySheet* p0, uint p1, int p2);
 
-	[DllImport("", EntryPoint = "?OnSysCommand@CPropertySheet@@MAEXIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnSysCommand@CPropertySheet@@MAEXIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amx(CPropertySheet* p0, uint p1, int p2);
@@ -653,67 +653,67 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static extern unsafe bool CanEditItemCompLibs(CWnd* p0, HDFileName* p1, [MarshalAs(UnmanagedType.U1)] bool p2, ushort p3, int* p4, int* p5);
 
-	[DllImport("", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@ABU2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@ABU2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDFileName* amy(HDFileName* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDFileName* amy(HDFileName* p0);
 
-	[DllImport("", EntryPoint = "?clear@HDFileName@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@HDFileName@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void amz(HDFileName* p0);
 
-	[DllImport("", EntryPoint = "?fileName@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?fileName@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* ana(HDFileName* p0, RWWString* p1);
 
-	[DllImport("", EntryPoint = "?isPaletteFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?isPaletteFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* anb(HDFileName* p0, RWWString* p1);
 
-	[DllImport("", EntryPoint = "?isPrevLibFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?isPrevLibFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* anc(HDFileName* p0, RWWString* p1);
 
-	[DllImport("", EntryPoint = "?parent@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?parent@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* ane(HDFileName* p0, RWWString* p1);
 
-	[DllImport("", EntryPoint = "?removePaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?removePaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void anf(HDFileName* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?setFileName@HDFileName@@QAEXPDH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?setFileName@HDFileName@@QAEXPDH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ang(HDFileName* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?setPaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?setPaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void anh(HDFileName* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?size@HDFileName@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?size@HDFileName@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ani(HDFileName* p0);
 
-	[DllImport("", EntryPoint = "?AddString@CComboBox@@QAEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?AddString@CComboBox@@QAEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void anj(CComboBox* p0, int p1, ATL.ah* p2);
 
-	[DllImport("", EntryPoint = "?ResetContent@CComboBox@@QAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?ResetContent@CComboBox@@QAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ank(CComboBox* p0);
@@ -730,7 +730,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ann(CHDBitmapButton* p0, uint p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
-	[DllImport("", EntryPoint = "?AfxMessageBox@@YAHIII@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?AfxMessageBox@@YAHIII@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int AfxMessageBox(char* p0, uint p1, uint p2);
@@ -740,27 +740,27 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int SetWindowPos(HWND__* p0, HWND__* p1, int p2, int p3, int p4, int p5, uint p6);
 
-	[DllImport("", EntryPoint = "?DDX_Control@@YGXPAVCDataExchange@@HAAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Control@@YGXPAVCDataExchange@@HAAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DDX_Control(CDataExchange* p0, int p1, CWnd* p2);
 
-	[DllImport("", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-	[DllImport("", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@D@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@D@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ano(RWWString* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?GetFileExt@@YAPADW4FileType@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetFileExt@@YAPADW4FileType@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe char* GetFileExt(FileType p0);
 
-	[DllImport("", EntryPoint = "?getComponentFileConversionErrorsAndWarnings@@YAXPBVComponentLibrary@@W4SaveAsVersion@1@AAVRWWString@@1@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getComponentFileConversionErrorsAndWarnings@@YAXPBVComponentLibrary@@W4SaveAsVersion@1@AAVRWWString@@1@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void GetComponentFileConversionErrorsAndWarnings(ComponentLibrary* p0, ComponentLibrary.SaveAsVersion p1, RWWString* p2, RWWString* p3);
@@ -775,17 +775,17 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int IsWindow(HWND__* p0);
 
-	[DllImport("", EntryPoint = "?OnPaint@CButton@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnPaint@CButton@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void anp(CButton* p0);
 
-	[DllImport("", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@PB_WI@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@PB_WI@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ResourceMessageBox(CWnd* p0, char* p1, uint p2);
 
-	[DllImport("", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@III@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@III@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int ResourceMessageBox(CWnd* p0, uint p1, uint p2);
@@ -795,23 +795,23 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int SendMessageW(HWND__* p0, uint p1, uint p2, int p3);
 
-	[DllImport("", EntryPoint = "?GetHDRegBool@@YA_NPB_W0_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetHDRegBool@@YA_NPB_W0_N@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static extern unsafe bool GetHDRegBool(char* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
-	[DllImport("", EntryPoint = "??0CCmpFileWarningDlg@@QAE@PB_WPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??0CCmpFileWarningDlg@@QAE@PB_WPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CCmpFileWarningDlg* anq(CCmpFileWarningDlg* p0, char* p1, CWnd* p2);
 
-	[DllImport("", EntryPoint = "?GetOFNW@CFileDialog@@QBEPAUtagOFNW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetOFNW@CFileDialog@@QBEPAUtagOFNW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe tagOFNW* anr(CFileDialog* p0);
 
-	[DllImport("", EntryPoint = "?GetPathName@CFileDialog@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPathName@CFileDialog@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* ans(CFileDialog* p0, ATL.ah* p1);
@@ -825,17 +825,17 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* FindFirstFileW(char* p0, _WIN32_FIND_DATAW* p1);
 
-	[DllImport("", EntryPoint = "??4exception@std@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??4exception@std@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe std.exception* anu(std.exception* p0, std.exception* p1);
 
-	[DllImport("", EntryPoint = "??1exception@std@@UAE@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "??1exception@std@@UAE@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void anv(std.exception* p0);
 
-	[DllImport("", EntryPoint = "?DDX_Check@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Check@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DDX_Check(CDataExchange* p0, int p1, int* p2);
@@ -844,32 +844,32 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void anw(CComboBoxCS* p0);
 
-	[DllImport("", EntryPoint = "?chop@RWWString@@QAE?AV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?chop@RWWString@@QAE?AV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* anx(RWWString* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?clear@RWWString@@QAEAATRWWString@@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@RWWString@@QAEAATRWWString@@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* anx(RWWString* p0);
 
-	[DllImport("", EntryPoint = "?clear@RWWString@@QAEXW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@RWWString@@QAEXW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void any(RWWString* p0);
 
-	[DllImport("", EntryPoint = "?data@RWWString@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?data@RWWString@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* anz(RWWString* p0, char* p1);
 
-	[DllImport("", EntryPoint = "?compareTo@RWWString@@QBEHABV1@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?compareTo@RWWString@@QBEHABV1@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int aoa(RWWString* p0, RWWString* p1, RWWString.caseCompare p2);
 
-	[DllImport("", EntryPoint = "?compareTo@RWWString@@QBEHPB_WW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?compareTo@RWWString@@QBEHPB_WW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int aoa(RWWString* p0, char* p1, RWWString.caseCompare p2);
@@ -882,32 +882,32 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int aoc(CCmpComboBox* p0, ComponentLibrary* p1, CompType p2, ATL.ah* p3);
 
-	[DllImport("", EntryPoint = "?getHDStringTable@CCEPrefsShared@@SAPAUHDStringTable@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?getHDStringTable@CCEPrefsShared@@SAPAUHDStringTable@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HDStringTable* aod(HDStringTable* p0);
 
-	[DllImport("", EntryPoint = "?size@HDStringTable@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?size@HDStringTable@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe uint aoe(HDStringTable* p0);
 
-	[DllImport("", EntryPoint = "?Preallocate@?$CSimpleStringT@_W$0A@@ATL@@QAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?Preallocate@?$CSimpleStringT@_W$0A@@ATL@@QAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aof(ATL.av* p0);
 
-	[DllImport("", EntryPoint = "?GetBuffer@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEPA_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?GetBuffer@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEPA_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, sbyte* p1);
 
-	[DllImport("", EntryPoint = "?DDV_MaxChars@@YGXPAVCDataExchange@@AAVRWTValue@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?DDV_MaxChars@@YGXPAVCDataExchange@@AAVRWTValue@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int aog(CWnd* p0, int p1, ATL.ah* p2);
 
-	[DllImport("", EntryPoint = "?SetDlgItemText@CWnd@@QAEXHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?SetDlgItemText@CWnd@@QAEXHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aoh(CWnd* p0, int p1, char* p2);
@@ -916,12 +916,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CCEPrefsVerifyDlg* aoi(CCEPrefsVerifyDlg* p0, CStringList* p1, CWnd* p2);
 
-	[DllImport("", EntryPoint = "_itow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "_itow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe char* _itow(int p0, char* p1, int p2);
 
-	[DllImport("", EntryPoint = "?AfxGetModuleState@@YAPAVAFX_MODULE_STATE@@XZ", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?AfxGetModuleState@@YAPAVAFX_MODULE_STATE@@XZ", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe AFX_MODULE_STATE* AfxGetModuleState();
@@ -930,12 +930,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aoj(char* p0, ATL.ah* p1, CWnd* p2);
 
-	[DllImport("", EntryPoint = "?free@HDStringTable@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?free@HDStringTable@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aok(HDStringTable* p0);
 
-	[DllImport("", EntryPoint = "?operator[]@HDStringTable@@QAEAAV?$StrAsEI@VRWTValue@@@@I_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?operator[]@HDStringTable@@QAEAAV?$StrAsEI@VRWTValue@@@@I_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe RWWString* aol(HDStringTable* p0, RWWString* p1, int p2);
@@ -992,17 +992,17 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aox(CCEPrefsShared* p0, HDStringTable* p1);
 
-	[DllImport("", EntryPoint = "_wtoi", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "_wtoi", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int _wtoi(char* p0);
 
-	[DllImport("", EntryPoint = "?OnFinalRelease@CCmdTarget@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?OnFinalRelease@CCmdTarget@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aoy(CCmdTarget* p0);
 
-	[DllImport("", EntryPoint = "?PreSubclassWindow@CHSCheckListBox@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "?PreSubclassWindow@CHSCheckListBox@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void aoz(CCmdTarget* p0);
@@ -1015,7 +1015,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* _getFiberPtrId();
 
-	[DllImport("", EntryPoint = "_amsg_exit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "_amsg_exit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void _amsg_exit(int p0);
@@ -1029,17 +1029,17 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void Sleep(uint p0);
 
-	[DllImport("", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void _cexit();
 
-	[DllImport("", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-	[DllImport("", EntryPoint = "terminate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("PropertiesModule.dll", EntryPoint = "terminate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void terminate();
@@ -1145,9 +1145,7 @@ internal partial class Module1
 			ale((CWnd*)((nint)sheet + 12688), nCmdShow);
 			alf((CWnd*)((nint)sheet + 12688), bShow ? 1 : 0);
 		}
-		// This test reads the handle of the control at +12688, yet the block acts on the control
-		// at +12804.
-		if (*(int*)((nint)sheet + 12688 + 32) != 0)
+		if (*(int*)((nint)sheet + 12804 + 32) != 0)
 		{
 			int nCmdShow2 = (bShow ? 5 : 0);
 			ale((CWnd*)((nint)sheet + 12804), nCmdShow2);
@@ -2439,10 +2437,10 @@ internal partial class Module1
 					}
 					catch (System.OutOfMemoryException)
 					{
-						// Fallback when the larger grow fails: it tries a grow of just two entries
-						// (8 bytes) yet raises the capacity by 4. If this also throws, the outer
-						// catch leaves flag2 false and the call returns -1.
-						System.IntPtr intPtr2 = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(ptr), new System.IntPtr((int)(*__pexit_list_size * 4 + 8)));
+						// Fallback when the larger grow fails: it tries a grow of just four entries
+						// (16 bytes). If this also throws, the outer catch leaves flag2 false and
+						// the call returns -1.
+						System.IntPtr intPtr2 = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(ptr), new System.IntPtr((int)(*__pexit_list_size * 4 + 16)));
 						// The end pointer is rebased by the same offset it had in the old block.
 						ptr2 = (delegate*<void>*)((nint)intPtr2.ToPointer() - (nint)ptr + (nint)ptr2);
 						ptr = (delegate*<void>*)intPtr2.ToPointer();

@@ -1,0 +1,315 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace c
+{
+	internal class Progress
+	{
+		internal enum State
+		{
+			NotStarted,
+			Started,
+			Completed
+		}
+	}
+
+	/// <summary>
+	/// The module's start-up object. Its first bytes are the root that holds the message of the
+	/// start-up step that is running.
+	/// </summary>
+	internal struct LanguageSupport
+	{
+		internal er ErrorMessage;
+	}
+
+	internal class ModuleLoadException : System.Exception
+	{
+		internal ModuleLoadException(string message)
+			: base(message)
+		{
+		}
+
+		internal ModuleLoadException(string message, System.Exception innerException)
+			: base(message, innerException)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A failure of the cleanup that followed a failed load: the first failure is the inner
+	/// exception and the cleanup's own failure is kept as NestedException.
+	/// </summary>
+	internal class ModuleLoadExceptionHandlerException : ModuleLoadException
+	{
+		internal System.Exception NestedException;
+
+		internal ModuleLoadExceptionHandlerException(string message, System.Exception innerException, System.Exception nestedException)
+			: base(message, innerException)
+		{
+			NestedException = nestedException;
+		}
+	}
+
+	/// <summary>
+	/// Hooks the module's unload handler to both the domain unload and the process exit, whichever
+	/// comes first; the handler itself lets only the first call through.
+	/// </summary>
+	internal class ModuleUninitializer
+	{
+		internal static ModuleUninitializer _ModuleUninitializer = new ModuleUninitializer();
+
+		internal void AddHandler(System.EventHandler handler)
+		{
+			System.AppDomain.CurrentDomain.DomainUnload += handler;
+			System.AppDomain.CurrentDomain.ProcessExit += handler;
+		}
+	}
+
+	/// <summary>
+	/// A type defined in this module, so that its module handle can be looked up.
+	/// </summary>
+	internal class ThisModule
+	{
+	}
+}
+
+/// <summary>
+/// A GCHandle kept in native memory: its first 4 bytes hold the handle value.
+/// </summary>
+internal struct er
+{
+	internal int handle;
+}
+
+internal enum __enative_startup_state
+{
+	__uninitialized,
+	__initializing,
+	__initialized
+}
+
+internal partial class Module1
+{
+	[FixedAddressValueType]
+	internal static uint __native_dllmain_reason = uint.MaxValue;
+
+	[FixedAddressValueType]
+	internal static uint __native_vcclrit_reason = uint.MaxValue;
+
+	[FixedAddressValueType]
+	internal static __enative_startup_state __native_startup_state;
+
+	[FixedAddressValueType]
+	internal static bool xv;
+
+	[FixedAddressValueType]
+	internal static bool xw;
+
+	[FixedAddressValueType]
+	internal static bool xx;
+
+	[FixedAddressValueType]
+	internal static bool yb;
+
+	[FixedAddressValueType]
+	internal static int xy;
+
+	[FixedAddressValueType]
+	internal static uint yf;
+
+	[FixedAddressValueType]
+	internal static unsafe delegate*<void>* yg;
+
+	[FixedAddressValueType]
+	internal static unsafe delegate*<void>* yh;
+
+	/// <summary>
+	/// The per-domain initialisation may run only when the native load reason allows managed code.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool aht()
+	{
+		return ahl();
+	}
+
+	/// <summary>
+	/// The native start-up and the process exit list belong to the default domain.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ahu()
+	{
+		return System.AppDomain.CurrentDomain.IsDefaultAppDomain();
+	}
+
+	/// <summary>
+	/// Default domain start-up. The C runtime is started here only when no native start-up ran
+	/// before; yb records it so that ain shuts it down. Then the process exit list is made, the
+	/// module's exit-time destructor is registered on it, and xw marks the uninitialisation as due.
+	/// </summary>
+	internal static void ahx()
+	{
+		if (!xx && __native_startup_state == __enative_startup_state.__uninitialized)
+		{
+			__native_startup_state = __enative_startup_state.__initializing;
+			__security_init_cookie();
+			__native_startup_state = __enative_startup_state.__initialized;
+			yb = true;
+		}
+		xx = true;
+		_initatexit_m();
+		abj();
+		xw = true;
+	}
+
+	/// <summary>
+	/// The initialisation chain: the start-up fields are reset, the default domain gets its own
+	/// step, the domain's exit list is made, and the unload handler is registered last. xn then
+	/// marks the domain as initialised, so aip cleans it up.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	internal unsafe static void ail(c.LanguageSupport* lptr)
+	{
+		ahy();
+		ahz();
+		aia();
+		aib();
+		aic();
+		aid();
+		aie();
+		if (ahu())
+		{
+			aig(lptr);
+		}
+		_initatexit_app_domain();
+		xv = true;
+		aik(lptr);
+		xn = 1;
+	}
+
+	/// <summary>
+	/// Uninitialises the default domain once, after its last reference is gone.
+	/// </summary>
+	internal unsafe static void aio()
+	{
+		if (ahw())
+		{
+			ain(null);
+			xw = false;
+		}
+	}
+
+	internal unsafe static void _app_exit_callback()
+	{
+		fixed (uint* size = &__exit_list_size_app_domain)
+		fixed (delegate*<void>** end = &__onexitend_app_domain)
+		fixed (delegate*<void>** begin = &__onexitbegin_app_domain)
+		{
+			_exit_helper(size, end, begin);
+		}
+	}
+
+	internal unsafe static void _exit_callback()
+	{
+		fixed (uint* size = &yf)
+		fixed (delegate*<void>** end = &yh)
+		fixed (delegate*<void>** begin = &yg)
+		{
+			_exit_helper(size, end, begin);
+		}
+	}
+
+	/// <summary>
+	/// Runs an exit list made by _initatexit_m or _initatexit_app_domain, last registered first.
+	/// Each entry is cleared before it runs and the pointers are read again after it, since it may
+	/// register another. The list is then freed and the lock reference its set-up took is dropped.
+	/// </summary>
+	internal unsafe static void _exit_helper(uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+	{
+		if (*__pexit_list_size == 0)
+		{
+			return;
+		}
+		delegate*<void>* ptr;
+		while (true)
+		{
+			ptr = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
+			delegate*<void>* ptr2 = (delegate*<void>*)DecodePointer(*__ponexitend_e);
+			while ((nint)ptr2 > (nint)ptr && *(delegate*<void>*)((nint)ptr2 - 4) == null)
+			{
+				ptr2 = (delegate*<void>*)((nint)ptr2 - 4);
+			}
+			if ((nint)ptr2 <= (nint)ptr)
+			{
+				break;
+			}
+			delegate*<void> func = *(delegate*<void>*)((nint)ptr2 - 4);
+			*(delegate*<void>*)((nint)ptr2 - 4) = null;
+			func();
+		}
+		System.Runtime.InteropServices.Marshal.FreeHGlobal(new System.IntPtr(ptr));
+		*__ponexitbegin_e = (delegate*<void>*)_encoded_null();
+		*__ponexitend_e = *__ponexitbegin_e;
+		*__pexit_list_size = 0u;
+		ajm();
+	}
+
+	/// <summary>
+	/// Appends func to the process exit list that ain runs. Returns 0, or -1 when it failed.
+	/// </summary>
+	internal unsafe static int _atexit_m(delegate*<void> func)
+	{
+		fixed (uint* size = &yf)
+		fixed (delegate*<void>** end = &yh)
+		fixed (delegate*<void>** begin = &yg)
+		{
+			return _atexit_helper(func, size, end, begin);
+		}
+	}
+
+	/// <summary>
+	/// Stores the lock object in a new GCHandle kept in yi, or in the one already there.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	internal unsafe static void ajb(object value)
+	{
+		if (yi == null)
+		{
+			yi = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(value)).ToPointer();
+		}
+		else
+		{
+			System.Runtime.InteropServices.GCHandle gCHandle = System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(yi));
+			gCHandle.Target = value;
+		}
+	}
+
+	/// <summary>
+	/// Returns the lock object, or null when none is held.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	internal static object ajc()
+	{
+		System.ValueType value = aiz();
+		if (value != null)
+		{
+			return ((System.Runtime.InteropServices.GCHandle)value).Target;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Frees the GCHandle in yi and clears it, so the next ajf makes a new lock object.
+	/// </summary>
+	[DebuggerStepThroughAttribute]
+	internal unsafe static void ajd()
+	{
+		System.ValueType value = aiz();
+		if (value != null)
+		{
+			((System.Runtime.InteropServices.GCHandle)value).Free();
+			yi = null;
+		}
+	}
+}
