@@ -540,7 +540,7 @@ namespace EvmeDex.Server.Interview
 
         private int AddToolbarTextButton(string id, ButtonClickedDel clickedDel, string statusText, string toolTip, ButtonActiveDel activeDel, string toolTipActive, string captionText, int buttonIndex)
         {
-            ToolbarButton tbb = new ToolbarButton(id, DialogControl.MayInvokeButton, clickedDel, null, null, statusText, toolTip, null, null, null, toolTipActive);
+            ToolbarButton tbb = new ToolbarButton(id, DialogControl.MayInvokeButton, clickedDel, null, null, statusText, toolTip, activeDel, null, null, toolTipActive);
 
             Border border = new Border() { Tag = tbb, Style = Application.Current.Resources["ToolbarButtonBorderStyle"] as Style, Height = 22 };
 
@@ -708,7 +708,7 @@ namespace EvmeDex.Server.Interview
                         Image image = (frameworkElement as Border).Child as Image;
                         if (image != null)
                         {
-                            if (frameworkElement.Name == internalName)
+                            if (image.Name == internalName)
                             {
                                 image.Source = ToolbarButton.GetImageSource(imageNormal, true);
                                 break;
@@ -1290,7 +1290,7 @@ namespace EvmeDex.Server.Interview
             // the root. Any other refresh passes a null root, so the outline keeps its tree and at
             // most moves the selection. The selection is -1 (meaning none) unless the current node
             // changed and there is a current outline node.
-            InterviewNode root = ((int)e.UpdateFlags & OutlineRefreshFlags) != 0 ? _interview.Root : null;
+            RootNode root = ((int)e.UpdateFlags & OutlineRefreshFlags) != 0 ? _interview.Root : null;
             int selectedNodeID = e.CurrentNodeChanged && _interview.CurrentOutlineNode != null ? ((BaseInterviewNode)_interview.CurrentOutlineNode).ID : -1;
             _outlineControl.Update(root, selectedNodeID);
         }

@@ -521,7 +521,7 @@ namespace EvmeDex.Server.Interview {
 
 		[ScriptableMember]
 		public void AddValue(string valType, string varName, object indices, object value, bool marked, bool set) {
-			AddValue(valType, varName, indices, value, marked, false, true, true);
+			AddValue(valType, varName, indices, value, marked, set, true, true);
 		}
 
 		[ScriptableMember]
@@ -1162,7 +1162,7 @@ namespace EvmeDex.Server.Interview {
 					} else if (_ansSumColumns == 2) {
 						align += " colspan='2'";
 					}
-					ansSummary.Append("<td class='HDASDlgElem' style='" + pad1 + "'" + align + ">" + strLabel + "</td>");
+					ansSummary.Append("<tr><td class='HDASDlgElem' style='" + pad1 + "'" + align + ">" + strLabel + "</td>");
 					ansSummary.Append("</tr>");
 				}
 			}
