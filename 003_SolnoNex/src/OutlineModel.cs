@@ -98,7 +98,7 @@ namespace SolnoNex
                 // The queued callback runs after the save completes; it rebuilds only if the
                 // document is then saved, so a cancelled or failed save leaves the bookmarks
                 // cleared.
-                Dispatcher.CurrentDispatcher.BeginInvoke(new Action(delegate
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
                 {
                     try
                     {
@@ -117,6 +117,22 @@ namespace SolnoNex
         public bool BookmarkExists(string bookmarkName)
         {
             return _doc.Bookmarks.Exists(bookmarkName);
+        }
+
+        /// <summary>
+        /// Returns null when the bookmark is gone, for instance deleted with its field.
+        /// </summary>
+        public IBookmark GetBookmark(string bookmarkName)
+        {
+            return BookmarkExists(bookmarkName) ? new Bookmark(_doc.Bookmarks[bookmarkName]) : null;
+        }
+
+        /// <summary>
+        /// Selects the field that the bookmark marks, with its closing ».
+        /// </summary>
+        public void SelectBookmark(string bookmarkName)
+        {
+            _doc.Bookmarks[bookmarkName].Range.Select();
         }
 
         /// <summary>

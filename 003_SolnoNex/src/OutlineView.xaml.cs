@@ -51,6 +51,15 @@ namespace SolnoNex
             set { if (value != this.DataContext) { this.DataContext = value; } }
         }
 
+        /// <summary>
+        /// Every change of the tree's selection, by a click or by the view model syncing to the
+        /// cursor, goes to the view model, which tells the two apart.
+        /// </summary>
+        private void OutlineTreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            ViewModel.OutlineNodeSelectedCommand.Execute(e.NewValue);
+        }
+
         private void viewModel_ScrollOutlineNodeIntoView(object sender, OutlineNodeEventArgs e)
         {
             // We need to traverse the node tree root-to-leaf, getting the associated

@@ -707,6 +707,7 @@ namespace SolnoNex
     private bool ColorNoneVisitor(OutlineNode outlineNode, int level, object userState)
     {
       outlineNode.NodeForegroundColor = Colors.Black;
+      outlineNode.NodeBackgroundColor = Colors.White;
       return true;
     }
 

@@ -13,7 +13,7 @@ namespace SolnoNex
         [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "10.0.0.0")]
         internal Microsoft.Office.Interop.Word.Application Application;
 
-        public ThisAddIn(Microsoft.Office.Tools.Word.Factory factory, System.IServiceProvider serviceProvider)
+        public ThisAddIn(Microsoft.Office.Tools.Word.ApplicationFactory factory, System.IServiceProvider serviceProvider)
             : base(factory, serviceProvider, "AddIn", "ThisAddIn")
         {
             Globals.Factory = factory;

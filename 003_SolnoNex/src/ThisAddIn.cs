@@ -355,6 +355,21 @@ namespace SolnoNex
             }
         }
 
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            _taskPanes = new Dictionary<Word.Document, Microsoft.Office.Tools.CustomTaskPane>();
+            _outlineViews = new Dictionary<Word.Document, OutlineView>();
+
+            Application.DocumentBeforeSave += Application_DocumentBeforeSave;
+            Application.DocumentChange += Application_DocumentChange;
+        }
+
+        private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
+        {
+            Application.DocumentBeforeSave -= Application_DocumentBeforeSave;
+            Application.DocumentChange -= Application_DocumentChange;
+        }
+
         #region VSTO generated code
 
         private void InternalStartup()

@@ -77,7 +77,7 @@ namespace SolnoNex
         /// Calls the application's Run method late-bound, with the macro name as the first argument
         /// followed by macroArgs in order.
         /// </summary>
-        public static void RunMacro(string macroName, object[] macroArgs)
+        public static void RunMacro(string macroName, params object[] macroArgs)
         {
             /* Strangely, the way to do this seems to be to call Application.Run(macroName, arg1, arg2, .... arg5) */
             object[] fullMacroArgs = new object[macroArgs.Length + 1];
