@@ -178,9 +178,9 @@ namespace EvmeDex.UploadPlugin
             entry.SiteName = siteName;
             entry.Url = url;
             entry.IsEnabled = true;
-            // With a single entry, no site separator exists yet; inserting one at 0 keeps the new
-            // site ahead of the fixed items.
-            if (_contextMenuEntries.Count == 1) // then there's just a SaveLocally entry and we need a separator
+            // With only the three fixed entries, no site separator exists yet; inserting one at 0
+            // keeps the new site ahead of the fixed items.
+            if (_contextMenuEntries.Count == 3) // then there's just Save Locally, its separator and Edit, and we need a separator
                 AddSeparator(0);
             int position = -1;
             for (int i = 0; i < _contextMenuEntries.Count; i++)

@@ -9,6 +9,7 @@ using System.Windows;
 using System.Collections.Generic;
 using EvmeDex.UploadPlugin.Model;
 using EvmeDex.UploadPlugin.Model.Interfaces;
+using Application = EvmeDex.Host.Application;
 
 namespace EvmeDex.UploadPlugin
 {
@@ -40,7 +41,7 @@ namespace EvmeDex.UploadPlugin
 
 		public HDPlugin()
 		{
-            PluginApplication = null;
+            _pluginApplication = null;
 		}
 
 
@@ -54,7 +55,7 @@ namespace EvmeDex.UploadPlugin
                 _pleaseWait.Show();
                 string error = string.Empty;
 
-                if (PluginApplication != null)
+                if (_pluginApplication != null)
                     return; //ignore additional commands once we've created the library item collection
 
                 // A missing SDK only sets the error. The following steps all skip on a non-empty
@@ -155,9 +156,9 @@ namespace EvmeDex.UploadPlugin
 	                    string url = le.FilePath;
 
 	                    string path = url;
-	                    var itemType = UploadItemType.Unknown;
+	                    var itemType = UploadItemType.hdpkg;
 
-                        // Templates keep the Unknown type. A template is accepted only when its
+                        // Templates keep the hdpkg type. A template is accepted only when its
                         // ".cmp" component file is present.
                         if (HelperClass.IsTemplateFile(path))
                         {
@@ -174,7 +175,7 @@ namespace EvmeDex.UploadPlugin
                         }
                         else if (HelperClass.IsLibraryFile(path))
 	                    {
-	                        itemType = UploadItemType.LibraryFile;
+	                        itemType = UploadItemType.templateLibrary;
 	                    }
 	                    else if (File.Exists(path))
 	                    {
@@ -202,9 +203,9 @@ namespace EvmeDex.UploadPlugin
 
 	            var hasLocalExtension = _libraryItemCollection != null && _libraryItemCollection.UploadUrl == ".";
 	            // Every branch except the template branch sets a type or an error, so "all
-	            // Unknown" means templates only. An empty collection passes because All is true on
+	            // hdpkg" means templates only. An empty collection passes because All is true on
 	            // an empty sequence.
-	            if (_libraryItemCollection != null && !_libraryItemCollection.Items.All(t => t.UploadItemType == UploadItemType.Unknown))
+	            if (_libraryItemCollection != null && !_libraryItemCollection.Items.All(t => t.UploadItemType == UploadItemType.hdpkg))
 	            {
 	                // Save Locally command only applies to template files
 	                if (hasLocalExtension)
@@ -216,7 +217,7 @@ namespace EvmeDex.UploadPlugin
                 if (error.Length > 0)
                 {
                     _pleaseWait.Close();
-                    MessageBox.Show(error, _messageBoxCaption, MessageBoxButton.OK, MessageBoxImage.Stop);
+                    System.Windows.Forms.MessageBox.Show(error, _messageBoxCaption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Stop);
                 }
                 else
                 {
@@ -236,6 +237,7 @@ namespace EvmeDex.UploadPlugin
                     // The callback reads these back by the same keys with AppDomain.GetData.
                     domain2.SetData("LibraryItemCollection", _libraryItemCollection);
                     domain2.SetData("PleaseWaitHandle", _pleaseWait.Handle);
+                    domain2.SetData("HDPlugin", this);
 
                     CrossAppDomainDelegate call = delegate()
                     {
@@ -259,6 +261,9 @@ namespace EvmeDex.UploadPlugin
 
                             // Pass control to the application object
                             PluginApplication.Run();
+
+                            // Tell the plugin in the host's domain that it may take commands again
+                            ((HDPlugin)AppDomain.CurrentDomain.GetData("HDPlugin")).PluginApplicationEnded();
                         });
 
                         thread.SetApartmentState(System.Threading.ApartmentState.STA);
@@ -281,6 +286,7 @@ namespace EvmeDex.UploadPlugin
                     // filled in.
                     domain2.SetData("startupPosition", _windowStartupPosition);
 
+                    _pluginApplication = domain2;
                     domain2.DoCallBack(call);
                 }
             }
@@ -306,7 +312,7 @@ namespace EvmeDex.UploadPlugin
         /// </summary>
         public void ContextGetMenuEntry(int menuPosition, ref string menuText, ref bool enabled, ref bool callAgain, int commandId)
 		{
-            if (PluginApplication != null)
+            if (_pluginApplication != null)
                 return; //ignore additional commands once we've created the library item collection
 
             if (menuPosition >= 0 && menuPosition < _contextMenuEntries.Count)
@@ -337,7 +343,7 @@ namespace EvmeDex.UploadPlugin
                 return;
             }
 
-            if (PluginApplication != null)
+            if (_pluginApplication != null)
                 return; //ignore additional commands once we've created the library item collection
 
             _contextMenuEntries = ContextMenuList.Entries;
@@ -366,7 +372,7 @@ namespace EvmeDex.UploadPlugin
 	        }
 	        finally
             {//clean up any references
-                Marshal.ReleaseComObject(caretEntry);
+                if (Marshal.IsComObject(caretEntry)) Marshal.ReleaseComObject(caretEntry);
             }
 
 		    menuTitle = "Upload";
@@ -447,7 +453,7 @@ namespace EvmeDex.UploadPlugin
 	                    {
 	                        allpaths.Add(path);
 	                        libraryEntryParent = _selectedLibraryEntries.Where(le2 => le2.FilePath.ToLower() == libraryEntryChild.FilePath.ToLower()).FirstOrDefault();
-	                        libraryEntryParent.HDLibraryPath = libraryEntryParent.HDLibraryPath + "\\U0001" + libraryEntryChild.HDLibraryPath;
+	                        libraryEntryParent.HDLibraryPath = libraryEntryParent.HDLibraryPath + "|" + libraryEntryChild.HDLibraryPath;
 	                    }
 	                }
 	            }
@@ -495,7 +501,7 @@ namespace EvmeDex.UploadPlugin
 
 		public void ContextInitialize()
 		{
-            if (PluginApplication != null)
+            if (_pluginApplication != null)
                 return; //ignore additional commands once we've created the library item collection
 		}
 
@@ -513,7 +519,17 @@ namespace EvmeDex.UploadPlugin
 			}
 		}
 
-		internal static App PluginApplication { get; set; }
+		/// <summary>
+		/// Typed object, so HDPlugin loads where PresentationFramework is missing. In the host's
+		/// domain it holds the upload window's domain until that window's application has ended.
+		/// </summary>
+		private static object _pluginApplication;
+		internal static App PluginApplication { get { return (App)_pluginApplication; } set { _pluginApplication = value; } }
+
+		public void PluginApplicationEnded()
+		{
+			_pluginApplication = null;
+		}
 
 
 		/// <summary>

@@ -51,6 +51,15 @@ namespace EvmeDex.UploadPlugin.View
             }
 
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+
+            // HDPlugin records where the window sits centred on the library window.
+            object startupPosition = System.AppDomain.CurrentDomain.GetData("startupPosition");
+            if (startupPosition is Point)
+            {
+                this.Left = ((Point)startupPosition).X;
+                this.Top = ((Point)startupPosition).Y;
+                this.WindowStartupLocation = WindowStartupLocation.Manual;
+            }
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

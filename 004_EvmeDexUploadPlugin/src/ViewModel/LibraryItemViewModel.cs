@@ -92,23 +92,23 @@ namespace EvmeDex.UploadPlugin.ViewModel
         {
             get
             {
-                // An interview is valid only with at least one required file, the server enabled
-                // and no error text; templates and interview packages are always valid,
-                // multi-edition templates and unknown types never.
+                // A template package is valid only with at least one required file, the server
+                // enabled and no error text; files and urls are always valid, template libraries
+                // and unknown types never.
                 switch (_libraryItem.UploadItemType)
                 {
-                    case UploadItemType.Interview:
+                    case UploadItemType.hdpkg:
                         return (_libraryItem.RequiredFiles.Count > 0 && 
                             this._libraryItem.ServerIsEnabled &&
                             string.IsNullOrEmpty(this._libraryItem.Error));
 
-                    case UploadItemType.Template:
+                    case UploadItemType.File:
                         return true;
 
-                    case UploadItemType.MultiEditionTemplate:
+                    case UploadItemType.templateLibrary:
                         return false;
 
-                    case UploadItemType.InterviewPackage:
+                    case UploadItemType.Url:
                         return true;
 
                     default:

@@ -445,7 +445,7 @@ namespace EvmeDex.UploadPlugin.ViewModel
 		public bool PublishViewModel_onsubmit(IHTMLEventObj pEvtObj)
 		{
 			pEvtObj.returnValue = Submit();
-			return pEvtObj.returnValue;
+			return (bool)pEvtObj.returnValue;
 		}
 
 		public bool ReadyForSubmit
@@ -528,6 +528,41 @@ namespace EvmeDex.UploadPlugin.ViewModel
 
 			// Always false so the browser never submits the form itself.
 			return false;
+		}
+
+		/// <summary>
+		/// Called when the upload site's page has loaded: keeps the browser and the page's form,
+		/// queues the next items (one per HD_Upload{i} field of the form) and hooks the form's
+		/// submit to PublishViewModel_onsubmit. Nothing is queued once every item was posted.
+		/// </summary>
+		public void UrlLoaded(System.Windows.Controls.WebBrowser webBrowser, System.Windows.Navigation.NavigationEventArgs e)
+		{
+			_webBrowser = webBrowser;
+			HTMLDocument document = webBrowser.Document as HTMLDocument;
+			if (document == null || LibraryItemCollection == null)
+			{
+				return;
+			}
+
+			HTMLFormElement form = document.forms.Cast<object>().OfType<HTMLFormElement>().FirstOrDefault(f => f.all("HD_Upload0") != null);
+			if (form == null)
+			{
+				return;
+			}
+
+			_uploadingItems.Clear();
+			while (_libraryItemIndex < LibraryItemCollection.Items.Count &&
+				form.all("HD_Upload" + _uploadingItems.Count) != null)
+			{
+				_uploadingItems.Add(LibraryItemCollection.Items[_libraryItemIndex++]);
+			}
+
+			if (_uploadingItems.Count > 0)
+			{
+				_subscribedForm = form;
+				_dnsubscribedForm = form;
+				form.onsubmit += PublishViewModel_onsubmit;
+			}
 		}
 
 		#endregion Web Browser Script Events
@@ -691,8 +726,8 @@ namespace EvmeDex.UploadPlugin.ViewModel
 					viewModel.AddErrorString("Error: This template must be enabled for use with EvmeDex Server (in Component File Properties) before uploading.");
 				}
 				// Path.GetExtension returns the extension with its leading dot, so this compares
-				// that result to "cmp" ignoring case.
-				if (0 == string.Compare(Path.GetExtension(libraryItem.FileName), "cmp", StringComparison.OrdinalIgnoreCase) &&
+				// that result to ".cmp" ignoring case.
+				if (0 == string.Compare(Path.GetExtension(libraryItem.FileName), ".cmp", StringComparison.OrdinalIgnoreCase) &&
 					!libraryItem.UseInterviewComputation)
 				{
 					viewModel.AddErrorString("Error: The custom interview preference in this component file must be enabled.  Please check the \"Use custom interview\" box in the \"Interview\" tab of the component file properties dialog.");

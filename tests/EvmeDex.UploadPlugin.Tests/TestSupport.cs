@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using EvmeDex.Host;
+using EvmeDex.UploadPlugin;
+using Microsoft.Win32;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EvmeDex.UploadPlugin.Tests
+{
+    /// <summary>
+    /// Each test gets its own folder, no saved sites or sizes, and the Silverlight 5 SDK key as
+    /// its installer writes it. Mono keeps HKLM under MONO_REGISTRY_PATH (a folder of this run)
+    /// and HKCU under ~/.mono/registry, where only the plug-in's own keys are cleared.
+    /// </summary>
+    public abstract class PluginTest : IDisposable
+    {
+        internal const string SitesKey = @"Software\EvmeDex\EvmeDex\UploadLocations";
+        internal const string SdkKey = @"SOFTWARE\Microsoft\Microsoft SDKs\Silverlight\v5.0";
+
+        static PluginTest()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "EvmeDexUploadTests-" + Guid.NewGuid().ToString("N")));
+        }
+
+        protected readonly string Dir = Path.Combine(Path.GetTempPath(), "EvmeDexUploadTest-" + Guid.NewGuid().ToString("N"));
+
+        protected PluginTest()
+        {
+            Directory.CreateDirectory(Dir);
+            ClearUserKeys();
+            Registry.LocalMachine.CreateSubKey(SdkKey).Close();
+        }
+
+        public void Dispose()
+        {
+            ClearUserKeys();
+            Directory.Delete(Dir, true);
+        }
+
+        private static void ClearUserKeys()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(SitesKey, false);
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\EvmeDex\EvmeDex\UploadPlugin", false);
+        }
+
+        protected string WriteFile(string relativePath, string content = "x")
+        {
+            string path = Path.Combine(Dir, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, content);
+            return path;
+        }
+
+        protected static void SetSites(params string[] nameThenUrl)
+        {
+            using (var key = Registry.CurrentUser.CreateSubKey(SitesKey))
+                for (int i = 0; i < nameThenUrl.Length; i += 2)
+                    key.SetValue(nameThenUrl[i], nameThenUrl[i + 1]);
+        }
+
+        protected static Dictionary<string, object> SitesInRegistry()
+        {
+            using (var key = Registry.CurrentUser.OpenSubKey(SitesKey))
+                return key.GetValueNames().ToDictionary(n => n, n => key.GetValue(n));
+        }
+
+        internal static T Field<T>(object target, string name)
+        {
+            var type = target as Type ?? target.GetType();
+            return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+                .GetValue(target is Type ? null : target);
+        }
+    }
+
+    /// <summary>
+    /// The library window's part: hands HDPlugin the host stand-in with a selection, builds the
+    /// Upload submenu (command ids 100, 101, ...) and runs a command.
+    /// </summary>
+    internal class LibraryWindow
+    {
+        public readonly LibraryWindowApplication Host = new LibraryWindowApplication();
+        public readonly HDPlugin Plugin = new HDPlugin();
+        public string Title;
+        public int Position;
+        public bool SeparatorBefore, SeparatorAfter;
+        public readonly List<string> Entries = new List<string>();
+        public readonly List<bool> Enabled = new List<bool>();
+
+        public LibraryWindow Select(params ManagedLibraryEntity[] entities)
+        {
+            Host.Selection.AddRange(entities);
+            return this;
+        }
+
+        public LibraryWindow OpenMenu()
+        {
+            typeof(HDPlugin).GetField("_evmeDexApplication", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Host);
+            Plugin.ContextInitialize();
+            object[] args = { string.Empty, Host.Selection.FirstOrDefault() ?? new ManagedLibraryEntity("Library", null, null), null, 0, true, false, false };
+            typeof(HDPlugin).GetMethod("ContextGetMenuTitle").Invoke(Plugin, args);
+            Title = (string)args[2];
+            Position = (int)args[3];
+            SeparatorBefore = (bool)args[5];
+            SeparatorAfter = (bool)args[6];
+            bool callAgain = true;
+            for (int i = 0; callAgain; i++)
+            {
+                string text = null;
+                bool enabled = false;
+                Plugin.ContextGetMenuEntry(i, ref text, ref enabled, ref callAgain, 100 + i);
+                if (callAgain)
+                {
+                    Entries.Add(text);
+                    Enabled.Add(enabled);
+                }
+            }
+            return this;
+        }
+
+        /// <summary>Clicks the entry; gives the titles/messages of the dialogs it opened.</summary>
+        public List<string> Click(string entry, Action<Form> answer = null)
+        {
+            try
+            {
+                return Dialogs.Run(() => Plugin.ContextCommand(100 + Entries.IndexOf(entry)), answer);
+            }
+            finally
+            {
+                var collection = PluginTest.Field<Model.Interfaces.ILibraryItemCollection>(Plugin, "_libraryItemCollection");
+                if (collection != null)
+                    collection.ILibraryItemCollection_Dispose();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs code that opens modal dialogs: a WinForms timer hands each new modal form to the
+    /// innermost answer (default: cancel it), so nothing waits for a user.
+    /// </summary>
+    internal static class Dialogs
+    {
+        private static readonly Stack<Action<Form>> Answers = new Stack<Action<Form>>();
+        private static readonly HashSet<Form> Seen = new HashSet<Form>();
+
+        public static List<string> Run(Action action, Action<Form> answer = null)
+        {
+            var shown = new List<string>();
+            Answers.Push(form =>
+            {
+                shown.Add(Describe(form));
+                (answer ?? (f => f.DialogResult = DialogResult.Cancel))(form);
+            });
+            int depth = Answers.Count;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    if (Answers.Count != depth)
+                        return;
+                    var form = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && !Seen.Contains(f));
+                    if (form == null)
+                        return;
+                    Seen.Add(form);
+                    Answers.Peek()(form);
+                };
+                timer.Start();
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    Answers.Pop();
+                }
+            }
+            return shown;
+        }
+
+        /// <summary>A message box's text, or the dialog's type name.</summary>
+        public static string Describe(Form form)
+        {
+            var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return text != null ? (string)text.GetValue(form) : form.GetType().Name;
+        }
+
+        /// <summary>Clicks the named button of a message box.</summary>
+        public static void Press(Form messageBox, string button)
+        {
+            PluginTest.Field<Button[]>(messageBox, "buttons").First(b => b != null && b.Text.Replace("&", "") == button).PerformClick();
+        }
+
+        public static void Click(Form form, string buttonField)
+        {
+            PluginTest.Field<Button>(form, buttonField).PerformClick();
+        }
+    }
+}
