@@ -121,12 +121,14 @@ namespace EvmeDex.Server.Dialog.DotCodeParserUtil
                 if ((styles & style) != 0) formatter.Style(style, false);
         }
 
-        /// <summary>The answer's text, the interview's unanswered text when it has none, or null to leave the reference.</summary>
+        /// <summary>The answer's text (at the repeat indices, else outside repeats), the interview's unanswered text when it has
+        /// none, or null to leave the reference.</summary>
         private static string AnswerText(Engine.Engine engine, string name)
         {
             Answer answer = engine.GetAnswer(name, engine.GetValueType(name));
             Value value;
-            if (answer != null && answer.Values.TryGetValue(Answer.Key(engine.RepeatIndices), out value) && value.IsAnswered) return value.Text;
+            if (answer != null && (answer.Values.TryGetValue(Answer.Key(engine.RepeatIndices), out value) || answer.Values.TryGetValue(string.Empty, out value))
+                && value.IsAnswered) return value.Text;
             return engine.DefaultUnansweredText;
         }
     }

@@ -197,6 +197,8 @@ namespace EvmeDex.Server.Engine
         private readonly Stack<string> _templates = new Stack<string>();
         private readonly Stack<int> _repeatIndices = new Stack<int>();
         private readonly string _loadError;
+        /// <summary>The main interview, which holds every dialog of the definition, popup ones too.</summary>
+        private readonly Interview _main;
         private string _answerDTD;
         private int _bulkChanges;
         private bool _changedInBulk;
@@ -226,7 +228,7 @@ namespace EvmeDex.Server.Engine
             InterviewOutlineInitialWidth = (int?)d.Attribute("outlineWidth") ?? 0;
             DefaultUnansweredText = (string)d.Attribute("unansweredText");
             PreferenceCache = new PreferenceCache(d);
-            CurrentInterview = new Interview(this, d, template, false);
+            CurrentInterview = _main = new Interview(this, d, template, false);
         }
 
         internal static bool Flag(XElement e, string name)
@@ -331,7 +333,7 @@ namespace EvmeDex.Server.Engine
         /// <summary>The type of the variable in the definition, else of its answers; a missing variable is text.</summary>
         public ValueType GetValueType(string name)
         {
-            Variable v = CurrentInterview.FindVariable(name);
+            Variable v = _main.FindVariable(name);
             if (v != null) return v.ValueType;
             Answer a = _answers.Values.FirstOrDefault(x => x.Name == name);
             return a != null ? a.Type : ValueType.Text;

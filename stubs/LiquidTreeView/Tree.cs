@@ -162,6 +162,8 @@ namespace Liquid
 
         public void ScrollIntoPosition()
         {
+            // Lays out first: a node that was just added or whose parent just expanded has no place to scroll to yet.
+            UpdateLayout();
             if (_selected != null) _selected.BringIntoView();
         }
 

@@ -1,12 +1,13 @@
 // Stand-in for the Silverlight-only members of Application, StartupEventArgs and XamlReader that app.cs and
 // InterviewControl.cs use, as C# 14 extension members over WPF's types. The plug-in's area in the page is a
-// WPF window here: RootVisual is its content, Host.Content its size. InitParams are the start arguments
+// WPF window here: RootVisual is its content, Host.Content its client area. InitParams are the start arguments
 // given as name=value.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 namespace EvmeDex.Server.Interview
 {
@@ -53,8 +54,11 @@ namespace EvmeDex.Server.Interview
 
     public class PluginContent
     {
-        public double ActualWidth => Application.Current.MainWindow?.ActualWidth ?? 0;
-        public double ActualHeight => Application.Current.MainWindow?.ActualHeight ?? 0;
+        /// <summary>The window's client area, its template's root: the window's own size takes in its frame.</summary>
+        private static FrameworkElement Area => Application.Current.MainWindow is Window w && VisualTreeHelper.GetChildrenCount(w) > 0
+            ? VisualTreeHelper.GetChild(w, 0) as FrameworkElement : null;
+        public double ActualWidth => Area?.ActualWidth ?? 0;
+        public double ActualHeight => Area?.ActualHeight ?? 0;
         /// <summary>WPF sizes are already in device-independent units: no browser zoom to take out.</summary>
         public double ZoomFactor => 1;
 
