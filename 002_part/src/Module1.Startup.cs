@@ -145,11 +145,16 @@ internal partial class Module1
 
 	/// <summary>
 	/// Default domain start-up. The C runtime is started here only when no native start-up ran
-	/// before; yb records it so that ain shuts it down. Then the process exit list is made, the
-	/// module's exit-time destructor is registered on it, and xw marks the uninitialisation as due.
+	/// before; yb records it so that ain shuts it down, and a native start-up still running is a
+	/// conflict (run-time error 31). Then the process exit list is made, the module's exit-time
+	/// destructor is registered on it, xv marks that done and xw marks the uninitialisation as due.
 	/// </summary>
 	internal static void ahx()
 	{
+		if (__native_startup_state == __enative_startup_state.__initializing)
+		{
+			_amsg_exit(31);
+		}
 		if (!xx && __native_startup_state == __enative_startup_state.__uninitialized)
 		{
 			__native_startup_state = __enative_startup_state.__initializing;
@@ -160,13 +165,14 @@ internal partial class Module1
 		xx = true;
 		_initatexit_m();
 		abj();
+		xv = true;
 		xw = true;
 	}
 
 	/// <summary>
 	/// The initialisation chain: the start-up fields are reset, the default domain gets its own
-	/// step, the domain's exit list is made, and the unload handler is registered last. xn then
-	/// marks the domain as initialised, so aip cleans it up.
+	/// step when one is due (ahv), the domain's exit list is made, and the unload handler is
+	/// registered last. xn then marks the domain as initialised, so aip cleans it up.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	internal unsafe static void ail(c.LanguageSupport* lptr)
@@ -178,12 +184,11 @@ internal partial class Module1
 		aic();
 		aid();
 		aie();
-		if (ahu())
+		if (ahu() && ahv())
 		{
 			aig(lptr);
 		}
 		_initatexit_app_domain();
-		xv = true;
 		aik(lptr);
 		xn = 1;
 	}
