@@ -531,6 +531,14 @@ namespace EvmeDex.UploadPlugin
 			_pluginApplication = null;
 		}
 
+		/// <summary>
+		/// No lease: the upload window's domain calls back when it ends, however long it stayed open.
+		/// </summary>
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+
 
 		/// <summary>
 		/// Waits 30 seconds on every registration. Any failure is swallowed, so COM registration

@@ -126,16 +126,7 @@ namespace EvmeDex.UploadPlugin.Tests
         /// <summary>Clicks the entry; gives the titles/messages of the dialogs it opened.</summary>
         public List<string> Click(string entry, Action<Form> answer = null)
         {
-            try
-            {
-                return Dialogs.Run(() => Plugin.ContextCommand(100 + Entries.IndexOf(entry)), answer);
-            }
-            finally
-            {
-                var collection = PluginTest.Field<Model.Interfaces.ILibraryItemCollection>(Plugin, "_libraryItemCollection");
-                if (collection != null)
-                    collection.ILibraryItemCollection_Dispose();
-            }
+            return Dialogs.Run(() => Plugin.ContextCommand(100 + Entries.IndexOf(entry)), answer);
         }
     }
 

@@ -19,7 +19,6 @@ namespace EvmeDex.UploadPlugin.Model
             UploadUrl = string.Empty;
             UploadSiteName = string.Empty;
             TemporaryPackagePath = Path.Combine(Path.GetTempPath(), "EvmeDexUpload_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(TemporaryPackagePath);
         }
 
         public string UploadUrl { get; set; }
@@ -36,9 +35,11 @@ namespace EvmeDex.UploadPlugin.Model
         /// Prepares each item in turn, reporting its index once it is done and the progress within
         /// [progress, progress + total]. Templates sharing a Template ID are joined through
         /// OtherItemsWithSameTemplateId. Returns false when an item failed or the user cancelled.
+        /// The temporary folder is made here, so a command that fails its checks leaves none.
         /// </summary>
         public bool PrepareUpload(IProgressContext progressContext, double progress, double total)
         {
+            Directory.CreateDirectory(TemporaryPackagePath);
             bool success = true;
             for (int i = 0; i < Items.Count; i++)
             {

@@ -550,6 +550,8 @@ namespace EvmeDex.UploadPlugin.ViewModel
 				return;
 			}
 
+			// Items queued for a form that was never submitted are queued again for this one.
+			_libraryItemIndex -= _uploadingItems.Count;
 			_uploadingItems.Clear();
 			while (_libraryItemIndex < LibraryItemCollection.Items.Count &&
 				form.all("HD_Upload" + _uploadingItems.Count) != null)
