@@ -516,9 +516,19 @@ namespace EvmeDex.Server.Dialog
             if (c != null) c.Focus();
         }
 
-        /// <summary>Tab past the last control, or Shift+Tab before the first, hands the focus to the client.</summary>
+        /// <summary>
+        /// Tab past the last control, or Shift+Tab before the first, hands the focus to the client. A text box
+        /// would keep PageUp/PageDown and Ctrl+Home/End for itself: they go on to the client's navigation keys.
+        /// </summary>
         private void DialogControl_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            if (e.OriginalSource is TextBox && (e.Key == Key.PageUp || e.Key == Key.PageDown
+                || ((e.Key == Key.Home || e.Key == Key.End) && (Keyboard.Modifiers & ModifierKeys.Control) != 0)))
+            {
+                e.Handled = true;
+                RaiseEvent(new KeyEventArgs(e.KeyboardDevice, e.InputSource, e.Timestamp, e.Key) { RoutedEvent = Keyboard.KeyDownEvent });
+                return;
+            }
             if (e.Key != Key.Tab || FocusLeaving == null) return;
             FocusDirection direction = (Keyboard.Modifiers & ModifierKeys.Shift) != 0 ? FocusDirection.Backward : FocusDirection.Forward;
             List<Control> controls = Focusables;

@@ -364,7 +364,6 @@ namespace EvmeDex.Server.Engine
         {
             get { return Parent.Type == InterviewNodeType.Repeat ? string.Format("{0} ({1})", Dialog.Caption, IterationNumber + 1) : Dialog.Caption; }
         }
-        public override bool ShowInOutline { get { return true; } }
     }
 
     public class DialogItemNode
@@ -487,8 +486,10 @@ namespace EvmeDex.Server.Engine
             if (RefreshDialogContent != null) RefreshDialogContent(this, e);
         }
 
+        /// <summary>Goes to target once the page allows it. The answer being edited is committed first, as Step does.</summary>
         private void Navigate(InterviewNode target, bool raiseEvents, bool keepFocus, DialogControl.NavigationCallback callback)
         {
+            Engine.DoAnswerSync();
             if (target == null || NavigationPending)
             {
                 callback(false, null);
@@ -513,8 +514,10 @@ namespace EvmeDex.Server.Engine
             else args.CallBack(args);
         }
 
+        /// <summary>The next (or previous) page that fits, with the answer being edited committed first.</summary>
         private InterviewNode Step(int direction, Func<InterviewNode, bool> fits)
         {
+            Engine.DoAnswerSync();
             List<InterviewNode> pages = Pages.ToList();
             for (int i = pages.IndexOf(_current) + direction; i >= 0 && i < pages.Count; i += direction)
                 if (fits(pages[i])) return pages[i];
