@@ -67,7 +67,16 @@ namespace LibraryWindowHost
                 Console.Error.WriteLine("No menu entry \"{0}\".", args[0]);
                 return 1;
             }
-            plugin.ContextCommand(commandId);
+            try
+            {
+                plugin.ContextCommand(commandId);
+            }
+            catch (Exception e)
+            {
+                // What a COM call hands back to the library window as a failed HRESULT.
+                Console.Error.WriteLine("ContextCommand failed: " + e.Message);
+                return 1;
+            }
             return 0;
         }
     }
