@@ -459,8 +459,12 @@ namespace EvmeDex.Server.Dialog
                     break;
                 default:
                     TextBox box = new TextBox() { Text = answered ? TextOf(engine, v, indices) : string.Empty };
+                    string committed = box.Text;
+                    // Saves the box's text once it differs from what it last saved (an answer sync and the
+                    // focus leaving may both ask for it).
                     Action commit = () =>
                     {
+                        if (box.Text == committed) return;
                         string t = box.Text.Trim();
                         double n;
                         DateTime d;
@@ -472,6 +476,7 @@ namespace EvmeDex.Server.Dialog
                         _saving = true;
                         save(value);
                         _saving = false;
+                        committed = box.Text;
                     };
                     box.GotFocus += (s, e) => _commitEdit = commit;
                     box.LostFocus += (s, e) => commit();

@@ -486,7 +486,7 @@ namespace EvmeDex.Server.Engine
             if (RefreshDialogContent != null) RefreshDialogContent(this, e);
         }
 
-        /// <summary>Goes to target once the page allows it. The answer being edited is committed first, as Step does.</summary>
+        /// <summary>Goes to target once the page allows it, with the answer being edited committed first (Step has done so already).</summary>
         private void Navigate(InterviewNode target, bool raiseEvents, bool keepFocus, DialogControl.NavigationCallback callback)
         {
             Engine.DoAnswerSync();
