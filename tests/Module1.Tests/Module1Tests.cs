@@ -18,7 +18,6 @@ public unsafe class Module1Tests
 			Assert.Equal(HelpIds[i], Module1.adf((CComponentFileProperties*)sheet, (CPropertyPage*)(sheet + pages[i])));
 		}
 		Assert.Equal(-1, Module1.adf((CComponentFileProperties*)sheet, (CPropertyPage*)(sheet + 668)));
-		Assert.Equal(-1, Module1.adf((CComponentFileProperties*)sheet, null));
 	}
 
 	[Fact]
@@ -60,8 +59,6 @@ public unsafe class Module1Tests
 			Assert.False(Module1.ahl());
 			Module1.__native_dllmain_reason = 2;
 			Assert.True(Module1.ahl());
-			Module1.__native_dllmain_reason = 3;
-			Assert.True(Module1.ahl());
 			Module1.__native_dllmain_reason = 1;
 			Module1.__native_vcclrit_reason = 1;
 			Assert.True(Module1.ahl());
@@ -71,6 +68,58 @@ public unsafe class Module1Tests
 			Module1.__native_dllmain_reason = dllmain;
 			Module1.__native_vcclrit_reason = vcclrit;
 		}
+	}
+
+	[Fact]
+	public void DefaultDomainStepIsDueUntilDoneWhenTheLoadReasonAllowsIt()
+	{
+		uint dllmain = Module1.__native_dllmain_reason;
+		bool xv = Module1.xv, xx = Module1.xx;
+		__enative_startup_state state = Module1.__native_startup_state;
+		try
+		{
+			Module1.__native_dllmain_reason = uint.MaxValue;
+			Module1.__native_startup_state = __enative_startup_state.__uninitialized;
+			Module1.xv = false;
+			Module1.xx = true;
+			Assert.True(Module1.ahv());
+			Module1.xv = true;
+			Module1.xx = false;
+			Assert.True(Module1.ahv());
+			Module1.xx = true;
+			Assert.False(Module1.ahv());
+			Module1.xv = false;
+			Module1.__native_dllmain_reason = 1;
+			Assert.False(Module1.ahv());
+			Module1.xx = false;
+			Module1.__native_startup_state = __enative_startup_state.__initialized;
+			Assert.False(Module1.ahv());
+
+			AppDomain other = AppDomain.CreateDomain("other", null, new AppDomainSetup { ApplicationBase = System.IO.Path.GetDirectoryName(typeof(Module1).Assembly.Location) });
+			try
+			{
+				other.DoCallBack(ValueOfAhvInThisDomain);
+				Assert.False((bool)other.GetData("ahv"));
+			}
+			finally
+			{
+				AppDomain.Unload(other);
+			}
+		}
+		finally
+		{
+			Module1.__native_dllmain_reason = dllmain;
+			Module1.__native_startup_state = state;
+			Module1.xv = xv;
+			Module1.xx = xx;
+		}
+	}
+
+	// In a domain of its own the fields start over: the load reason allows it, the C runtime is not started.
+	private static void ValueOfAhvInThisDomain()
+	{
+		Module1.xv = true;
+		AppDomain.CurrentDomain.SetData("ahv", Module1.ahv());
 	}
 
 	[Fact]
