@@ -199,6 +199,7 @@ namespace EvmeDex.Server.Dialog
         private Action _commitEdit;
         private bool _saving;
         private bool _started;
+        private bool _focusSet;
         private PageMode _pageMode = PageMode.WindowsWizard;
 
         public DialogControl(Engine.Interview interview)
@@ -219,12 +220,17 @@ namespace EvmeDex.Server.Dialog
             _resourcePane = new Border() { Child = _resource, BorderBrush = Brushes.Gray, BorderThickness = new Thickness(0, 1, 0, 0), Visibility = Visibility.Collapsed };
             if (engine.ResourcePaneInitialHeight > 0) _resourcePane.Height = engine.ResourcePaneInitialHeight;
 
-            DockPanel root = new DockPanel();
-            DockPanel.SetDock(_navigationbar, Dock.Bottom);
-            DockPanel.SetDock(_resourcePane, Dock.Bottom);
-            root.Children.Add(_navigationbar);
+            // Tab goes through the rows in the order they are added (the page, the resource pane, the navigation bar);
+            // the page's scroll viewer is no stop of its own.
+            Grid root = new Grid();
+            root.RowDefinitions.Add(new RowDefinition());
+            root.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+            root.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+            Grid.SetRow(_resourcePane, 1);
+            Grid.SetRow(_navigationbar, 2);
+            root.Children.Add(new ScrollViewer() { Content = _page, VerticalScrollBarVisibility = ScrollBarVisibility.Auto, Focusable = false });
             root.Children.Add(_resourcePane);
-            root.Children.Add(new ScrollViewer() { Content = _page, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
+            root.Children.Add(_navigationbar);
             Content = root;
 
             interview.RefreshDialogContent += (s, e) =>
@@ -506,28 +512,29 @@ namespace EvmeDex.Server.Dialog
 
         private List<Control> Focusables
         {
-            get { return _editors.Concat(_buttons.Values).Where(c => c.IsVisible && c.IsEnabled).ToList(); }
+            get { return _editors.Concat(_primary.Children.OfType<Button>()).Concat(_secondary.Children.OfType<Button>()).Where(c => c.IsVisible && c.IsEnabled).ToList(); }
         }
 
         public void SetFocusToFirstControl()
         {
             Control c = Focusables.FirstOrDefault();
-            if (c != null) c.Focus();
+            if (c != null) _focusSet = c.Focus();
         }
 
         public void SetFocusToLastControl()
         {
             Control c = Focusables.LastOrDefault();
-            if (c != null) c.Focus();
+            if (c != null) _focusSet = c.Focus();
         }
 
         /// <summary>
-        /// Tab past the last control, or Shift+Tab before the first, hands the focus to the client. A text box
-        /// would keep PageUp/PageDown and Ctrl+Home/End for itself: they go on to the client's navigation keys.
+        /// Tab past the last control, or Shift+Tab before the first, hands the focus to the client; the key goes on
+        /// when the client did not set the focus. The page's controls and its scroll viewer would keep
+        /// PageUp/PageDown and Ctrl+Home/End for themselves: they go on to the client's navigation keys.
         /// </summary>
         private void DialogControl_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.OriginalSource is TextBox && (e.Key == Key.PageUp || e.Key == Key.PageDown
+            if (_page.IsKeyboardFocusWithin && (e.Key == Key.PageUp || e.Key == Key.PageDown
                 || ((e.Key == Key.Home || e.Key == Key.End) && (Keyboard.Modifiers & ModifierKeys.Control) != 0)))
             {
                 e.Handled = true;
@@ -540,8 +547,9 @@ namespace EvmeDex.Server.Dialog
             Control edge = direction == FocusDirection.Forward ? controls.LastOrDefault() : controls.FirstOrDefault();
             if (edge != null && edge.IsKeyboardFocusWithin)
             {
-                e.Handled = true;
+                _focusSet = false;
                 FocusLeaving(this, new FocusLeavingEventArgs(direction));
+                e.Handled = _focusSet || !edge.IsKeyboardFocusWithin;
             }
         }
 

@@ -535,7 +535,7 @@ namespace EvmeDex.Server.Engine
         /// <summary>Moves to the first page of the next (or previous) dialog.</summary>
         internal void GotoPage(int direction, DialogControl.NavigationCallback callback)
         {
-            InterviewNode target = Step(direction, p => p.Dialog != _current.Dialog);
+            InterviewNode target = Step(direction, p => _current == null || p.Dialog != _current.Dialog);
             if (target != null && direction < 0) target = Pages.First(p => p.Dialog == target.Dialog);
             Navigate(target, true, false, callback);
         }
