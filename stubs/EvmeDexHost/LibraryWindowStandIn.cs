@@ -1,5 +1,6 @@
 // Stand-in for the EvmeDex library window (the host program is not rebuilt here): an application
 // object whose selection is a list of managed library entities made from folders and files.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -52,12 +53,24 @@ namespace EvmeDex.Host
     {
         private readonly List<ManagedLibraryEntity> _children = new List<ManagedLibraryEntity>();
         private readonly ManagedLibraryEntity _parent;
+        private readonly string _file;
 
+        /// <summary>
+        /// templatePath is a file, which switches may follow (" /x"), a URL, or null for a folder.
+        /// The window gives a file in its Windows form, where '/' only starts a switch, and a URL
+        /// as it is.
+        /// </summary>
         public ManagedLibraryEntity(string title, string templatePath, ManagedLibraryEntity parent)
         {
             Title = title;
             Description = string.Empty;
-            TemplatePath = templatePath;
+            TemplatePath = _file = templatePath;
+            if (templatePath != null && !templatePath.Contains("://"))
+            {
+                string file = templatePath.Split(new[] { " /" }, 2, StringSplitOptions.None)[0];
+                _file = Path.GetFullPath(file);
+                TemplatePath = "C:" + _file.Replace('/', '\\') + templatePath.Substring(file.Length);
+            }
             _parent = parent;
             if (parent != null)
                 parent._children.Add(this);
@@ -65,15 +78,18 @@ namespace EvmeDex.Host
 
         /// <summary>
         /// A folder on disk becomes a library folder titled by its name; a file becomes a
-        /// template entry titled by its name without extension.
+        /// template entry titled by its name without extension. A component file beside a
+        /// template of the same name is part of that template, not an entry.
         /// </summary>
         public static ManagedLibraryEntity FromPath(string path, ManagedLibraryEntity parent = null)
         {
             if (!Directory.Exists(path))
-                return new ManagedLibraryEntity(Path.GetFileNameWithoutExtension(path), path, parent);
+                return new ManagedLibraryEntity(Path.GetFileNameWithoutExtension(path.Split(new[] { " /" }, 2, StringSplitOptions.None)[0]), path, parent);
 
             var folder = new ManagedLibraryEntity(new DirectoryInfo(path).Name, null, parent);
-            foreach (var child in Directory.GetDirectories(path).OrderBy(p => p).Concat(Directory.GetFiles(path).OrderBy(p => p)))
+            var files = Directory.GetFiles(path).OrderBy(p => p).Where(p => Path.GetExtension(p).ToLowerInvariant() != ".cmp" ||
+                !new[] { ".docx", ".dotx", ".rtf" }.Any(e => File.Exists(Path.ChangeExtension(p, e))));
+            foreach (var child in Directory.GetDirectories(path).OrderBy(p => p).Concat(files))
                 FromPath(child, folder);
             return folder;
         }
@@ -85,16 +101,10 @@ namespace EvmeDex.Host
         public string TemplatePath { get; set; }
         public LibraryEntity Parent { get { return _parent; } }
 
-        /// <summary>The template path without any command-line switches that follow it.</summary>
+        /// <summary>The file itself, without any command-line switches, or the URL.</summary>
         public string TemplateFullPath
         {
-            get
-            {
-                if (TemplatePath == null)
-                    return null;
-                int switches = TemplatePath.IndexOf(" /");
-                return Path.GetFullPath(switches == -1 ? TemplatePath : TemplatePath.Substring(0, switches));
-            }
+            get { return _file; }
         }
 
         public LibraryEntity Item(int index)

@@ -31,6 +31,12 @@ namespace EvmeDex.UploadPlugin.Tests
             return item;
         }
 
+        public override void Dispose()
+        {
+            _collection.ILibraryItemCollection_Dispose();
+            base.Dispose();
+        }
+
         [Fact]
         public void TemplatesArePackagedWithManifestsAndProblemsAreReported()
         {
@@ -42,12 +48,13 @@ namespace EvmeDex.UploadPlugin.Tests
             var notes = Add(UploadItemType.File, WriteFile("notes.txt"), "Notes");
             var copy = Add(UploadItemType.hdpkg, WriteFile("copy/Letter.docx"), "Letter copy");
             WriteFile("copy/Letter.cmp", "ServerEnabled=true\nTemplateId=T1");
+            var interview = Add(UploadItemType.hdpkg, WriteFile("Interview.cmp", "ServerEnabled=true\nTemplateId=T3"), "Interview");
             var progress = new Progress();
 
             bool success = _collection.PrepareUpload(progress, 0, 1);
 
             Assert.False(success);
-            Assert.Equal(new[] { "item 0", "progress 0.25", "item 1", "progress 0.5", "item 2", "progress 0.75", "item 3", "progress 1", "finish" }, progress.Calls);
+            Assert.Equal(new[] { "item 0", "progress 0.2", "item 1", "progress 0.4", "item 2", "progress 0.6", "item 3", "progress 0.8", "item 4", "progress 1", "finish" }, progress.Calls);
 
             Assert.True(letter.ServerIsEnabled && letter.UseInterviewComputation && letter.Error == "");
             using (var package = ZipFile.OpenRead(letter.PackageFileName))
@@ -63,6 +70,8 @@ namespace EvmeDex.UploadPlugin.Tests
             Assert.Empty(memo.RequiredFiles);
             Assert.False(File.Exists(memo.PackageFileName));
             Assert.Equal(new[] { notes.FileName }, notes.RequiredFiles);
+            // An interview without the custom interview preference: no package, so the window shows its error.
+            Assert.True(interview.RequiredFiles.Count == 0 && !File.Exists(interview.PackageFileName));
 
             // The two templates with Template ID T1 know each other, and each keeps its package.
             Assert.Same(copy, letter.OtherItemsWithSameTemplateId.Single());

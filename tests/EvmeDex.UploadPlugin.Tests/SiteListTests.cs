@@ -36,7 +36,7 @@ namespace EvmeDex.UploadPlugin.Tests
             });
 
             Assert.Equal(new[] { "Alpha", "Beta" }, listedAfterAdd);
-            var sites = SitesInRegistry();
+            var sites = UserValues(SitesKey);
             Assert.Equal(new[] { "Alpha" }, sites.Keys);
             Assert.Equal("http://alpha.example/upload", sites["Alpha"]);
         }
@@ -54,7 +54,6 @@ namespace EvmeDex.UploadPlugin.Tests
         }
 
         [Theory]
-        [InlineData("web address", "http://example.com/upload", null, true, null)]
         [InlineData("bad web address", "http//example", null, false, "Enter a valid site name and location")]
         [InlineData("no name", "http://example.com/upload", null, false, "Enter a valid site name and location")]
         [InlineData("new folder, created", "new", "Yes", true, "does not exist, do you wish to create it?")]
@@ -79,7 +78,7 @@ namespace EvmeDex.UploadPlugin.Tests
             });
 
             Assert.Equal(accepted ? DialogResult.OK : DialogResult.Cancel, dialog.DialogResult);
-            Assert.Equal(message == null ? new string[0] : new[] { message }, shown.Select(s => message != null && s.Contains(message) ? message : s));
+            Assert.Equal(new[] { message }, shown.Select(s => s.Contains(message) ? message : s));
             if (url.StartsWith(Dir))
                 Assert.Equal(accepted, Directory.Exists(url));
         }

@@ -14,21 +14,39 @@ using Xunit;
 namespace EvmeDex.UploadPlugin.Tests
 {
     /// <summary>
-    /// Each test gets its own folder, no saved sites or sizes, and the Silverlight 5 SDK key as
-    /// its installer writes it. Mono keeps HKLM under MONO_REGISTRY_PATH (a folder of this run)
-    /// and HKCU under ~/.mono/registry, where only the plug-in's own keys are cleared.
+    /// Mono keeps HKLM under MONO_REGISTRY_PATH: a folder of this run, removed when the tests end.
     /// </summary>
+    [CollectionDefinition("Plugin")]
+    public sealed class MachineRegistry : ICollectionFixture<MachineRegistry>, IDisposable
+    {
+        private readonly string _path = Path.Combine(Path.GetTempPath(), "EvmeDexUploadTests-" + Guid.NewGuid().ToString("N"));
+
+        public MachineRegistry()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", _path);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_path, true);
+        }
+    }
+
+    /// <summary>
+    /// Each test gets its own folder, no saved sites or sizes, and the Silverlight 5 SDK key as
+    /// its installer writes it. Mono keeps HKCU under ~/.mono/registry, where the plug-in's own
+    /// keys are cleared and the user's values put back after each test.
+    /// </summary>
+    [Collection("Plugin")]
     public abstract class PluginTest : IDisposable
     {
         internal const string SitesKey = @"Software\EvmeDex\EvmeDex\UploadLocations";
         internal const string SdkKey = @"SOFTWARE\Microsoft\Microsoft SDKs\Silverlight\v5.0";
-
-        static PluginTest()
-        {
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "EvmeDexUploadTests-" + Guid.NewGuid().ToString("N")));
-        }
+        private static readonly string[] UserKeys = { SitesKey, @"Software\EvmeDex\EvmeDex\UploadPlugin" };
 
         protected readonly string Dir = Path.Combine(Path.GetTempPath(), "EvmeDexUploadTest-" + Guid.NewGuid().ToString("N"));
+        private readonly Dictionary<string, object>[] _userValues = UserKeys.Select(UserValues).ToArray();
+        private readonly bool _userHadEvmeDexKey = Registry.CurrentUser.OpenSubKey(@"Software\EvmeDex") != null;
 
         protected PluginTest()
         {
@@ -37,16 +55,23 @@ namespace EvmeDex.UploadPlugin.Tests
             Registry.LocalMachine.CreateSubKey(SdkKey).Close();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             ClearUserKeys();
+            for (int i = 0; i < UserKeys.Length; i++)
+                if (_userValues[i] != null)
+                    using (var key = Registry.CurrentUser.CreateSubKey(UserKeys[i]))
+                        foreach (var value in _userValues[i])
+                            key.SetValue(value.Key, value.Value);
+            if (!_userHadEvmeDexKey)
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\EvmeDex", false);
             Directory.Delete(Dir, true);
         }
 
         private static void ClearUserKeys()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(SitesKey, false);
-            Registry.CurrentUser.DeleteSubKeyTree(@"Software\EvmeDex\EvmeDex\UploadPlugin", false);
+            foreach (string key in UserKeys)
+                Registry.CurrentUser.DeleteSubKeyTree(key, false);
         }
 
         protected string WriteFile(string relativePath, string content = "x")
@@ -64,10 +89,11 @@ namespace EvmeDex.UploadPlugin.Tests
                     key.SetValue(nameThenUrl[i], nameThenUrl[i + 1]);
         }
 
-        protected static Dictionary<string, object> SitesInRegistry()
+        /// <summary>The values of an HKCU key, or null when there is no such key.</summary>
+        protected static Dictionary<string, object> UserValues(string name)
         {
-            using (var key = Registry.CurrentUser.OpenSubKey(SitesKey))
-                return key.GetValueNames().ToDictionary(n => n, n => key.GetValue(n));
+            using (var key = Registry.CurrentUser.OpenSubKey(name))
+                return key?.GetValueNames().ToDictionary(n => n, n => key.GetValue(n));
         }
 
         internal static T Field<T>(object target, string name)

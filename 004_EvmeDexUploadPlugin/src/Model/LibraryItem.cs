@@ -133,7 +133,9 @@ namespace EvmeDex.UploadPlugin.Model
                 {
                     AddErrorString(string.Format("Error: the required file \"{0}\" cannot be found.", file));
                 }
-                if (_errors.Count > 0)
+                // An interview (a component file alone) without the custom interview preference is
+                // not packaged; the upload window names that preference.
+                if (_errors.Count > 0 || (string.Equals(componentFile, FileName, StringComparison.OrdinalIgnoreCase) && !UseInterviewComputation))
                     return false;
 
                 // Two selected templates of the same name each get their own package.
