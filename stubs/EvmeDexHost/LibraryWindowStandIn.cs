@@ -58,11 +58,10 @@ namespace EvmeDex.Host
         /// <summary>
         /// templatePath is a file, which switches may follow (" /x"), a URL, or null for a folder.
         /// The window gives a file in its Windows form, where '/' only starts a switch, and a URL
-        /// as it is.
+        /// as it is. With no title, the entry is titled by its file name without extension.
         /// </summary>
         public ManagedLibraryEntity(string title, string templatePath, ManagedLibraryEntity parent)
         {
-            Title = title;
             Description = string.Empty;
             TemplatePath = _file = templatePath;
             if (templatePath != null && !templatePath.Contains("://"))
@@ -71,6 +70,7 @@ namespace EvmeDex.Host
                 _file = Path.GetFullPath(file);
                 TemplatePath = "C:" + _file.Replace('/', '\\') + templatePath.Substring(file.Length);
             }
+            Title = title ?? Path.GetFileNameWithoutExtension(_file);
             _parent = parent;
             if (parent != null)
                 parent._children.Add(this);
@@ -84,7 +84,7 @@ namespace EvmeDex.Host
         public static ManagedLibraryEntity FromPath(string path, ManagedLibraryEntity parent = null)
         {
             if (!Directory.Exists(path))
-                return new ManagedLibraryEntity(Path.GetFileNameWithoutExtension(path.Split(new[] { " /" }, 2, StringSplitOptions.None)[0]), path, parent);
+                return new ManagedLibraryEntity(null, path, parent);
 
             var folder = new ManagedLibraryEntity(new DirectoryInfo(path).Name, null, parent);
             var files = Directory.GetFiles(path).OrderBy(p => p).Where(p => Path.GetExtension(p).ToLowerInvariant() != ".cmp" ||
