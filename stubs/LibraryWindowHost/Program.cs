@@ -1,9 +1,10 @@
 // Stand-in for the EvmeDex library window (the host program is not rebuilt here). It does the
 // window's part of the context-menu protocol and no more: it creates the plug-in, hands it the
-// host application object with a selection made from the files and folders on the command line,
-// builds the "Upload" submenu, prints it, and runs the entry named on the command line.
+// host application object with a selection made from the files, folders and URLs on the command line,
+// builds the "Upload" submenu, prints it, and runs the entry named on the command line. A file may be
+// followed by its switches, as "Letter.docx /x"; a URL is handed on as it is.
 //
-//   LibraryWindowHost.exe "<menu entry>" [file or folder ...]
+//   LibraryWindowHost.exe "<menu entry>" [file, folder or URL ...]
 using System;
 using System.Linq;
 using System.Reflection;
@@ -19,7 +20,7 @@ namespace LibraryWindowHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: LibraryWindowHost.exe \"<menu entry>\" [file or folder ...]");
+                Console.Error.WriteLine("usage: LibraryWindowHost.exe \"<menu entry>\" [file, folder or URL ...]");
                 return 2;
             }
 
