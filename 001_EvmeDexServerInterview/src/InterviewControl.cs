@@ -516,7 +516,7 @@ namespace EvmeDex.Server.Interview
 
             Border border = new Border() { Tag = tbb, Style = Application.Current.Resources["ToolbarButtonBorderStyle"] as Style };
 
-            Image image = new Image();
+            Image image = new Image() { Tag = tbb };
             image.Stretch = Stretch.None;
             image.ImageFailed += Toolbar_ImageFailed;
 

@@ -238,10 +238,10 @@ namespace EvmeDex.Server.Interview
 					}
 				}
 			}
-			// When no children are visible and one node remains, a blank node is added before the
-			// trailing cleanup loop.
+			// When no children are visible and one node remains, a blank node is put first and
+			// kept, so the cleanup loop removes only the stale node after it.
 			if (i == 0 && nodes.Count == 1)
-				nodes.Add(new Node());
+				nodes.Insert(i++, new Node());
 			// Whatever follows the last matched node has no matching interview node and is
 			// removed.
 			while (i < nodes.Count)

@@ -77,8 +77,8 @@ namespace EvmeDex.Server.Interview {
 
 			StreamResourceInfo info = Application.GetResourceStream(new Uri("hdsuser.xaml", UriKind.Relative));
 			if (info != null) {
-				System.IO.StreamReader sr = new System.IO.StreamReader(info.Stream);
-				this.InitializeStyles(sr.ReadToEnd());
+				using (System.IO.StreamReader sr = new System.IO.StreamReader(info.Stream))
+					this.InitializeStyles(sr.ReadToEnd());
 			}
 			else {
 				//No embedded style sheet, so download the user style sheet or fall back to the master stylesheet.
@@ -309,7 +309,7 @@ namespace EvmeDex.Server.Interview {
 		public bool ProgressBarEnabled {
 			get { return this._engine.ProgressBarEnabled; }
 			set {
-				InterviewStack.CurrentInterview.DialogControl.ProgressBarEnabled = value;
+				if (InterviewStack.Depth > 0) InterviewStack.CurrentInterview.DialogControl.ProgressBarEnabled = value;
 				this._engine.ProgressBarEnabled = value;
 			}
 		}
@@ -536,7 +536,7 @@ namespace EvmeDex.Server.Interview {
 					this._engine.SetValueType(varName, ValueType.Text, marked);
 					if (value != null) {
 						var v = HttpUtility.HtmlDecode((string)value);
-						v = Regex.Replace(v, "<br *\\\\*>", "\r\n", RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.CultureInvariant);
+						v = Regex.Replace(v, "<br */*>", "\r\n", RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.CultureInvariant);
 						this._engine.LoadAnswerValue(varName, new TextValue(v), true, userExtendible, userModifiable, indAry);
 					} else {
 						if (!userExtendible || !userModifiable) {
@@ -590,7 +590,7 @@ namespace EvmeDex.Server.Interview {
 							int month;
 							int year;
 							if (parts.Length == 3 && int.TryParse(parts[0], out day) && int.TryParse(parts[1], out month) && int.TryParse(parts[2], out year)) {
-								d = new DateTime(year, month, day);
+								try { d = new DateTime(year, month, day); } catch (ArgumentOutOfRangeException) { }
 							}
 						}
 						if (d != DateTime.MinValue) {
