@@ -291,7 +291,7 @@ namespace SolnoNex
                                         result = RecursiveFindFields(newNode, range, newNode.ChildNodes, variableNames, out fieldRange);
                                     } while (result && Util.GetOutlineNodeType(fieldRange.Text) == OutlineNodeType.Else);
 
-                                    if (fieldRange != null && Util.GetOutlineNodeType(fieldRange.Text) == OutlineNodeType.End)
+                                    if (result && fieldRange != null && Util.GetOutlineNodeType(fieldRange.Text) == OutlineNodeType.End)
                                     {
                                         string bookmarkName = CreateBookmark(fieldRange);
                                         for (int i = first; i < outlineNodes.Count; i++)
@@ -352,7 +352,9 @@ namespace SolnoNex
 
         private void ClearBookmarks()
         {
-            foreach (Word.Bookmark bookmark in _doc.Bookmarks)
+            // The live collection is copied first, since deleting from it while walking it would
+            // pass over the bookmark that follows each deleted one.
+            foreach (Word.Bookmark bookmark in _doc.Bookmarks.Cast<Word.Bookmark>().ToList())
             {
                 if (bookmark.Name.StartsWith("HD_"))
                 {

@@ -279,9 +279,12 @@ namespace SolnoNex
         {
           _selectedVariableName = value;
 
-          // This runs even when LimitToFilter is off, so picking a name with the filter unchecked
-          // hides nodes as well. Check the filter state here if that is not wanted.
-          SetLimitToFilter();
+          // The name filters the nodes only while LimitToFilter is on; switching it on applies the
+          // name chosen meanwhile.
+          if (LimitToFilter)
+          {
+            SetLimitToFilter();
+          }
 
           if (SyncOutline)
           {

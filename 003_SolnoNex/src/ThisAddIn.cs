@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Office = Microsoft.Office.Core;
 using Word = Microsoft.Office.Interop.Word;
@@ -308,6 +309,13 @@ namespace SolnoNex
             // are not touched afterwards.
             RemoveOrphanedTaskPanes();
 
+            // The views of documents that have been closed are dropped, so they and their documents
+            // are not held for the rest of the session.
+            foreach (Word.Document closedDoc in _outlineViews.Keys.Except(Application.Documents.Cast<Word.Document>()).ToList())
+            {
+                _outlineViews.Remove(closedDoc);
+            }
+
             if (!AssertWindowLayoutUnchanged())
             {
                 return;
@@ -349,6 +357,17 @@ namespace SolnoNex
                     if (taskPane.Window == null)
                     {
                         this.CustomTaskPanes.Remove(taskPane);
+                        // The disposed pane is dropped from the dictionary and the shared-pane field
+                        // too, so later show, hide or save calls no longer reach it.
+                        foreach (Word.Document doc in _taskPanes.Where(entry => entry.Value == taskPane).Select(entry => entry.Key).ToList())
+                        {
+                            _taskPanes.Remove(doc);
+                        }
+                        if (taskPane == _sharedTaskPane)
+                        {
+                            _sharedTaskPane = null;
+                            _sharedTaskPaneState = SharedTaskPaneState.Undefined;
+                        }
                     }
                 }
                 catch { }

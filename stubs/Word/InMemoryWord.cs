@@ -240,11 +240,15 @@ namespace WordStandIn
         }
 
         /// <summary>
-        /// Enumerates a copy, so a bookmark may be deleted while the caller walks the collection.
+        /// Walks the live collection by index, as Word does: a bookmark deleted during the walk moves the
+        /// next one into its place, and that one is passed over.
         /// </summary>
         public IEnumerator GetEnumerator()
         {
-            return _bookmarks.ToArray().GetEnumerator();
+            for (int i = 0; i < _bookmarks.Count; i++)
+            {
+                yield return _bookmarks[i];
+            }
         }
 
         public Word.Bookmark this[object Index]

@@ -102,6 +102,18 @@ namespace SolnoNex.Tests
         }
 
         [Fact]
+        public void RefreshAndBeforeSave_ClearEveryOneOfSeveralConsecutiveBookmarks()
+        {
+            var doc = _word.Add("«A»«B»«C»«D»");
+            OutlineModel model = Open(doc);
+
+            model.RefreshOutline();
+            Assert.Equal(4, HdBookmarks(doc).Length);
+            model.BeforeSave();
+            Assert.Empty(HdBookmarks(doc));
+        }
+
+        [Fact]
         public void BeforeSave_StripsTheBookmarksOfADirtyDocument_AndRebuildsThemOnceSaved()
         {
             var doc = _word.Add("«IF A»«B»«END IF»");
