@@ -166,6 +166,7 @@ namespace EvmeDex.UploadPlugin
                 if (cme.HasUrl)
                     regSubKey.SetValue(cme.SiteName, cme.Url, RegistryValueKind.String);
             }
+            regSubKey.Close();
         }
 
         /// <summary>

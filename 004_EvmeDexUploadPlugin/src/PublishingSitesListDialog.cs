@@ -391,9 +391,9 @@ namespace EvmeDex.UploadPlugin
          if (pt.Y >= 0 && pt.Y <= SitesListBox.Height &&
              pt.X >= 0 && pt.X <= SitesListBox.Width)
          {
-            // Row index is the client Y divided by the item height, e.g. Y 40 with ItemHeight 13
-            // gives row 3.
-            int IndexForLine = pt.Y / SitesListBox.ItemHeight;
+            // Row index is the first visible row plus the client Y divided by the item height,
+            // e.g. Y 40 with ItemHeight 13 and the list scrolled down 2 rows gives row 5.
+            int IndexForLine = SitesListBox.TopIndex + pt.Y / SitesListBox.ItemHeight;
             if (IndexForLine < SitesListBox.Items.Count)
                entry = _contextMenuEntries[IndexForLine];
          }

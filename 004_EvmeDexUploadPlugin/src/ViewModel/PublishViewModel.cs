@@ -340,8 +340,8 @@ namespace EvmeDex.UploadPlugin.ViewModel
 					output_path = dinfo.FullName;
 				}
 
-				// A failing item only clears the success flag; later items are still copied and no
-				// message is shown at the end.
+				// A failing item clears the success flag and is reported in one message at the end;
+				// later items are still copied.
 				try
 				{
 					ILibraryItem library_item = LibraryItemCollection.Items[i];
@@ -391,6 +391,10 @@ namespace EvmeDex.UploadPlugin.ViewModel
 				{
 					System.Windows.MessageBox.Show("The files for the selected library items have been copied to \"" + dinfo.ToString() + "\"");
 				}
+			}
+			else
+			{
+				System.Windows.MessageBox.Show("Error: the files for some of the selected library items could not be copied.");
 			}
 		}
 
@@ -913,12 +917,14 @@ namespace EvmeDex.UploadPlugin.ViewModel
 			// Resource names must match the embedded XAML file paths in the assembly.
 			Stream stream = assembly.GetManifestResourceStream("EvmeDex.UploadPlugin.View.ItemExpanderValid.xaml");
 			byte[] blob = stream.ReadAllBytes();
+			stream.Dispose();
 			_ExpanderValidXamlCache = new MemoryStream();
 			_ExpanderValidXamlCache.Write(blob, 0, blob.Length);
 			_ExpanderValidXamlCache.Seek(0, SeekOrigin.Begin);
 
 			stream = assembly.GetManifestResourceStream("EvmeDex.UploadPlugin.View.ItemExpanderError.xaml");
 			blob = stream.ReadAllBytes();
+			stream.Dispose();
 			_ExpanderErrorXamlCache = new MemoryStream();
 			_ExpanderErrorXamlCache.Write(blob, 0, blob.Length);
 			_ExpanderErrorXamlCache.Seek(0, SeekOrigin.Begin);

@@ -23,7 +23,7 @@ namespace EvmeDex.UploadPlugin.View.SupportClasses
             }
         }
 
-        public static void SetWebBrowserSource(WebBrowser target, bool? value)
+        public static void SetWebBrowserSource(WebBrowser target, string value)
         {
             target.SetValue(WebBrowserSourceProperty, value);
         }
