@@ -1,4 +1,4 @@
-// Stand-in for Silverlight's Application.UnhandledException: the App part that app.cs subscribes to, fed
+// Stand-in for Silverlight's Application.UnhandledException: the App part that App.xaml.cs subscribes to, fed
 // by WPF's DispatcherUnhandledException. As in the plug-in, relative resource URIs (hdsuser.xaml) resolve
 // against the application's own assembly.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Silverlight-only members of Application, StartupEventArgs and XamlReader that app.cs and
+// Stand-in for the Silverlight-only members of Application, StartupEventArgs and XamlReader that App.xaml.cs and
 // InterviewControl.cs use, as C# 14 extension members over WPF's types. The plug-in's area in the page is a
 // WPF window here: RootVisual is its content, Host.Content its client area. InitParams are the start arguments
 // given as name=value.
