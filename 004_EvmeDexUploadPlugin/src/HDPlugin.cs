@@ -233,11 +233,11 @@ namespace EvmeDex.UploadPlugin
                     Evidence evidence = this.GetType().Assembly.Evidence;
                     // Each command gets a new domain with a unique GUID name and this assembly's
                     // evidence. The host's configuration file is carried over through setup.
-                    AppDomain domain2 = AppDomain.CreateDomain(Guid.NewGuid().ToString(), evidence, setup);
+                    AppDomain uploadDomain = AppDomain.CreateDomain(Guid.NewGuid().ToString(), evidence, setup);
                     // The callback reads these back by the same keys with AppDomain.GetData.
-                    domain2.SetData("LibraryItemCollection", _libraryItemCollection);
-                    domain2.SetData("PleaseWaitHandle", _pleaseWait.Handle);
-                    domain2.SetData("HDPlugin", this);
+                    uploadDomain.SetData("LibraryItemCollection", _libraryItemCollection);
+                    uploadDomain.SetData("PleaseWaitHandle", _pleaseWait.Handle);
+                    uploadDomain.SetData("HDPlugin", this);
 
                     CrossAppDomainDelegate call = delegate()
                     {
@@ -270,24 +270,24 @@ namespace EvmeDex.UploadPlugin
                         thread.Start();    
                      };
 
-                    // The invisible 740x480 form exists only so f_Load can record where a window
-                    // of that size would sit when centred on the parent.
-                    var f = new System.Windows.Forms.Form()
+                    // The invisible 740x480 form exists only so PositionForm_Load can record where a
+                    // window of that size would sit when centred on the parent.
+                    var positionForm = new System.Windows.Forms.Form()
                     {
                         Width = 740,
                         Height = 480,
                         Opacity = 0
                     };
 
-                    f.Load += f_Load;
-                    f.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-                    f.ShowDialog();
-                    // Set after ShowDialog returns, so the position recorded in f_Load is already
-                    // filled in.
-                    domain2.SetData("startupPosition", _windowStartupPosition);
+                    positionForm.Load += PositionForm_Load;
+                    positionForm.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+                    positionForm.ShowDialog();
+                    // Set after ShowDialog returns, so the position recorded in PositionForm_Load is
+                    // already filled in.
+                    uploadDomain.SetData("startupPosition", _windowStartupPosition);
 
-                    _pluginApplication = domain2;
-                    domain2.DoCallBack(call);
+                    _pluginApplication = uploadDomain;
+                    uploadDomain.DoCallBack(call);
                 }
             }
             finally
@@ -298,7 +298,7 @@ namespace EvmeDex.UploadPlugin
             }
 		}
 
-	    void f_Load(object sender, EventArgs e)
+	    void PositionForm_Load(object sender, EventArgs e)
 	    {
 	        var window = sender as System.Windows.Forms.Form;
             _windowStartupPosition.X = window.Left;
@@ -355,20 +355,19 @@ namespace EvmeDex.UploadPlugin
                 _evmeDexApplication = (Application)Activator.CreateInstance(interopAppType);				
 			}
 
-            object retval = null;
+            object selectedItems = null;
             // The selection is rebuilt every time the menu opens.
             _selectedLibraryEntries.Clear();
 
 	        try
 	        {
-                ((Application)_evmeDexApplication)._GetSelectedLibraryItems(ref retval);
+                ((Application)_evmeDexApplication)._GetSelectedLibraryItems(ref selectedItems);
 	            // A null selection returns before the title is set; the finally block still
 	            // releases caretEntry.
-	            if (retval == null)
+	            if (selectedItems == null)
 	                return;
 
-	            var retvalArray = retval as object[];
-	            AddSelectedLibraryEntries(retvalArray);
+	            AddSelectedLibraryEntries(selectedItems as object[]);
 	        }
 	        finally
             {//clean up any references
@@ -387,24 +386,23 @@ namespace EvmeDex.UploadPlugin
 	    /// path, that path is appended to the first entry's HDLibraryPath. allpaths keeps the same
 	    /// path and title from being appended twice.
 	    /// </summary>
-	    private void AddSelectedLibraryEntries(object[] retvalArray)
+	    private void AddSelectedLibraryEntries(object[] selectedItems)
 	    {
-	        LibraryEntry libraryEntryParent = null;
+	        LibraryEntry existingEntry = null;
 	        var allpaths = new List<string>();
 
-	        foreach (_LibraryEntity2 le in retvalArray)
+	        foreach (_LibraryEntity2 le in selectedItems)
 	        {
 	            if (le.isFolder)
 	            {
-	                var folder = le;
 	                var queue = new Queue<_LibraryEntity2>();
-	                queue.Enqueue(folder);
+	                queue.Enqueue(le);
 	                while (queue.Count != 0)
 	                {
 	                    var current = queue.Dequeue();
 	                    if (!current.isFolder)
 	                    {
-	                        var libraryEntryChild = new LibraryEntry(
+	                        var newEntry = new LibraryEntry(
                                 current.TemplateFullPath,
                                 current.Title,
                                 current.Description,
@@ -413,11 +411,11 @@ namespace EvmeDex.UploadPlugin
 
 	                        // For example, library path "Forms\Letters" and title "Invoice" give
 	                        // "Forms\Letters\Invoice".
-	                        var path = libraryEntryChild.HDLibraryPath + "\\" + libraryEntryChild.Title;
-	                        if (!_selectedLibraryEntries.Contains(libraryEntryChild))
+	                        var path = newEntry.HDLibraryPath + "\\" + newEntry.Title;
+	                        if (!_selectedLibraryEntries.Contains(newEntry))
 	                        {
 	                            allpaths.Add(path);
-	                            _selectedLibraryEntries.Add(libraryEntryChild);
+	                            _selectedLibraryEntries.Add(newEntry);
 	                        }
 	                        else
 	                        {
@@ -425,8 +423,8 @@ namespace EvmeDex.UploadPlugin
 	                            {
 	                                allpaths.Add(path);
 	                                // File paths are compared case-insensitively.
-	                                libraryEntryParent = _selectedLibraryEntries.Where(le2 => le2.FilePath.ToLower() == libraryEntryChild.FilePath.ToLower()).FirstOrDefault();
-	                                libraryEntryParent.HDLibraryPath = libraryEntryParent.HDLibraryPath + "|" + libraryEntryChild.HDLibraryPath;
+	                                existingEntry = _selectedLibraryEntries.Where(le2 => le2.FilePath.ToLower() == newEntry.FilePath.ToLower()).FirstOrDefault();
+	                                existingEntry.HDLibraryPath = existingEntry.HDLibraryPath + "|" + newEntry.HDLibraryPath;
 	                            }
 	                        }
 	                    }
@@ -440,20 +438,20 @@ namespace EvmeDex.UploadPlugin
 	            }
 	            else
 	            {
-	                var libraryEntryChild = new LibraryEntry(le.TemplateFullPath, le.Title, le.Description, ExtractHDLibraryPath(le), ExtractCommandLineSwitches(le));
-	                var path = libraryEntryChild.HDLibraryPath + "\\" + libraryEntryChild.Title;
-	                if (!_selectedLibraryEntries.Contains(libraryEntryChild))
+	                var newEntry = new LibraryEntry(le.TemplateFullPath, le.Title, le.Description, ExtractHDLibraryPath(le), ExtractCommandLineSwitches(le));
+	                var path = newEntry.HDLibraryPath + "\\" + newEntry.Title;
+	                if (!_selectedLibraryEntries.Contains(newEntry))
 	                {
 	                    allpaths.Add(path);
-	                    _selectedLibraryEntries.Add(libraryEntryChild);
+	                    _selectedLibraryEntries.Add(newEntry);
 	                }
 	                else
 	                {
 	                    if (!allpaths.Contains(path))
 	                    {
 	                        allpaths.Add(path);
-	                        libraryEntryParent = _selectedLibraryEntries.Where(le2 => le2.FilePath.ToLower() == libraryEntryChild.FilePath.ToLower()).FirstOrDefault();
-	                        libraryEntryParent.HDLibraryPath = libraryEntryParent.HDLibraryPath + "|" + libraryEntryChild.HDLibraryPath;
+	                        existingEntry = _selectedLibraryEntries.Where(le2 => le2.FilePath.ToLower() == newEntry.FilePath.ToLower()).FirstOrDefault();
+	                        existingEntry.HDLibraryPath = existingEntry.HDLibraryPath + "|" + newEntry.HDLibraryPath;
 	                    }
 	                }
 	            }
