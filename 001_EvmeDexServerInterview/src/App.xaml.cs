@@ -50,17 +50,17 @@ namespace EvmeDex.Server.Interview {
 		}
 
 		private void Application_Startup(object sender, StartupEventArgs e) {
-			StringBuilder culture = new StringBuilder();
+			StringBuilder assemblyName = new StringBuilder();
 			if (e.InitParams.ContainsKey("AssemblyName")) {
-				culture.Append(e.InitParams["AssemblyName"]);
-				if (e.InitParams.ContainsKey("Culture")) culture.AppendFormat(", Culture={0}", e.InitParams["Culture"]);
-				if (e.InitParams.ContainsKey("Version")) culture.AppendFormat(", Version={0}", e.InitParams["Version"]);
-				if (e.InitParams.ContainsKey("StrongName")) culture.AppendFormat(", StrongName={0}", e.InitParams["StrongName"]);
-				if (e.InitParams.ContainsKey("PublicKeyToken")) culture.AppendFormat(", PublicKeyToken={0}", e.InitParams["PublicKeyToken"]);
+				assemblyName.Append(e.InitParams["AssemblyName"]);
+				if (e.InitParams.ContainsKey("Culture")) assemblyName.AppendFormat(", Culture={0}", e.InitParams["Culture"]);
+				if (e.InitParams.ContainsKey("Version")) assemblyName.AppendFormat(", Version={0}", e.InitParams["Version"]);
+				if (e.InitParams.ContainsKey("StrongName")) assemblyName.AppendFormat(", StrongName={0}", e.InitParams["StrongName"]);
+				if (e.InitParams.ContainsKey("PublicKeyToken")) assemblyName.AppendFormat(", PublicKeyToken={0}", e.InitParams["PublicKeyToken"]);
 			}
 			this._uiNeedsEnabling = false;
 			this._engine = new Engine.Engine(HttpUtility.UrlDecode(e.InitParams["TemplatePath"]), 
-				HttpUtility.UrlDecode(e.InitParams["Template"]), culture.ToString());
+				HttpUtility.UrlDecode(e.InitParams["Template"]), assemblyName.ToString());
 			this._engine.Templates.TemplateDownloadProgressChanged += TemplateDownloadProgressChanged;
 			this._engine.ChangeUIState += Engine_ChangeUIState;
 			this._engine.NavigatedJSAPI += Engine_NavigatedJS;
@@ -624,39 +624,39 @@ namespace EvmeDex.Server.Interview {
 
 		// Returns a specific answer value, or null if it is unanswered.
 		[ScriptableMember]
-		public object GetValue(string varName, string T, object indices) {
+		public object GetValue(string varName, string valType, object indices) {
 			int[] indAry = null;
 			if (indices != null) {
 				indAry = (indices as ScriptObject).ConvertTo<int[]>();
 			}
-			ValueType val;
-			if (string.IsNullOrEmpty(T)) {
-				val = this._engine.GetValueType(varName);
+			ValueType vt;
+			if (string.IsNullOrEmpty(valType)) {
+				vt = this._engine.GetValueType(varName);
 			}
 			else {
-				switch (T) {
+				switch (valType) {
 					case "TX":
-						val = ValueType.Text;
+						vt = ValueType.Text;
 						break;
 					case "NU":
-						val = ValueType.Number;
+						vt = ValueType.Number;
 						break;
 					case "TF":
-						val = ValueType.TrueFalse;
+						vt = ValueType.TrueFalse;
 						break;
 					case "DA":
-						val = ValueType.Date;
+						vt = ValueType.Date;
 						break;
 					case "MC":
-						val = ValueType.MultipleChoice;
+						vt = ValueType.MultipleChoice;
 						break;
 					default:
-						val = ValueType.Unknown;
+						vt = ValueType.Unknown;
 						break;
 				}
 			}
 
-			switch (val) {
+			switch (vt) {
 				case ValueType.Text:
 					TextValue tv = this._engine.GetAnswerValue<TextValue>(varName, ValueType.Text, indAry);
 					if (!tv.IsAnswered) return null;
@@ -907,11 +907,11 @@ namespace EvmeDex.Server.Interview {
 		}
 
 		private string CheckForDotCodes(string input) {
-			StringBuilder tmp = new StringBuilder();
+			StringBuilder html = new StringBuilder();
 			this._engine.DotCodeParser.Parse(new StringParserSource(input),
-				new HtmlFormatter(tmp), true);
+				new HtmlFormatter(html), true);
 
-			return tmp.ToString();
+			return html.ToString();
 		}
 
 		// used by GetAnswerSummary()
@@ -1100,10 +1100,10 @@ namespace EvmeDex.Server.Interview {
 								string mcResolvedValue = string.Empty;
 								var options = pVar.GetOptions();
 								if (options.Contains(mcVal.Choices[0])
-									&& (options[mcVal.Choices[0]] as Option).Name == mcVal.Choices[0]) {
+									&& options[mcVal.Choices[0]].Name == mcVal.Choices[0]) {
 									// In order to match up with the client code, we are resolving the prompt from its actual option value, but
 									// passing in the answer value, rather than the node [label] id, as the client code does.
-									mcResolvedValue = (options[mcVal.Choices[0]] as Option).Prompt;
+									mcResolvedValue = options[mcVal.Choices[0]].Prompt;
 								} else {
 									mcResolvedValue = HttpUtility.HtmlEncode(mcVal.Choices[0]);
 								}

@@ -203,7 +203,7 @@ namespace EvmeDex.Server.Engine
         private int _bulkChanges;
         private bool _changedInBulk;
 
-        public Engine(string templatePath, string template, string culture)
+        public Engine(string templatePath, string template, string assemblyName)
         {
             Templates = new Templates();
             DotCodeParser = new DotCodeParser(this);
