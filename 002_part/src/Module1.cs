@@ -64,199 +64,199 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?isTagQuote@RWWString@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe char* ajp(RWWString* p0);
+	internal static extern unsafe char* RWWString_isTagQuote_const(RWWString* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?isTagQuote@RWWString@@QAE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe char* ajq(RWWString* p0);
+	internal static extern unsafe char* RWWString_isTagQuote(RWWString* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?length@RWWString@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ajr(RWWString* p0);
+	internal static extern unsafe int RWWString_length(RWWString* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?length@HDFileName@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ajs(HDFileName* p0);
+	internal static extern unsafe int HDFileName_length(HDFileName* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getFileType@ComponentLibrary@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ajt(ComponentLibrary* p0);
+	internal static extern unsafe int ComponentLibrary_getFileType(ComponentLibrary* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getLastFileVersion@ComponentLibrary@@QBE?AW4SaveAsVersion@1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ComponentLibrary.SaveAsVersion aju(ComponentLibrary* p0);
+	internal static extern unsafe ComponentLibrary.SaveAsVersion ComponentLibrary_getLastFileVersion(ComponentLibrary* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getLibraryFileName@CCompLibAccessor@@UAE?AVHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDFileName* ajv(CCompLibAccessor* p0);
+	internal static extern unsafe HDFileName* CCompLibAccessor_getLibraryFileName(CCompLibAccessor* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?operator=@HDFileName@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDFileName* ajw(CCompLibAccessor* p0, HDFileName* p1);
+	internal static extern unsafe HDFileName* HDFileName_assign(CCompLibAccessor* p0, HDFileName* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?operator=@CCompLibAccessor@@QAEAAV1@ABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDFileName* ajx(CCompLibAccessor* p0, HDFileName* p1);
+	internal static extern unsafe HDFileName* CCompLibAccessor_assign(CCompLibAccessor* p0, HDFileName* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?subscribeToDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ajy(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
+	internal static extern unsafe void CDesktopCompLibCache_subscribeToDesktopChanges(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?unsubscribeFromDesktopChanges@CDesktopCompLibCache@@QAEXPAVICompLibChangeSubscriber@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ajz(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
+	internal static extern unsafe void CDesktopCompLibCache_unsubscribeFromDesktopChanges(CDesktopCompLibCache* p0, ICompLibChangeSubscriber* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getDesktopCompLibCache@CDesktopCompLibAccessor@@IAEPAVCDesktopCompLibCache@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CDesktopCompLibCache* aka(CDesktopCompLibAccessor* p0);
+	internal static extern unsafe CDesktopCompLibCache* CDesktopCompLibAccessor_getDesktopCompLibCache(CDesktopCompLibAccessor* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "??_7CDesktopReadWriteCompLibAccessor@@6B@", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ComponentLibrary* akb(CDesktopReadWriteCompLibAccessor* p0);
+	internal static extern unsafe ComponentLibrary* CDesktopReadWriteCompLibAccessor_vftable(CDesktopReadWriteCompLibAccessor* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAEPAVComponentLibrary@@ABVHDFileName@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ComponentLibrary* akc(CDesktopReadWriteCompLibAccessor* p0);
+	internal static extern unsafe ComponentLibrary* CDesktopReadWriteCompLibAccessor_loadLibrary_fromFileName(CDesktopReadWriteCompLibAccessor* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?loadLibrary@CDesktopReadWriteCompLibAccessor@@MAE?AW4HDError@@W4HDSharingMode@@PAPAVComponentLibrary@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ComponentLibrary* akd(CDesktopReadWriteCompLibAccessor* p0);
+	internal static extern unsafe ComponentLibrary* CDesktopReadWriteCompLibAccessor_loadLibrary_withSharingMode(CDesktopReadWriteCompLibAccessor* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getComponent@CDesktopReadWriteCompLibAccessor@@MAEPAVComponent@@PB_WW4CompType@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe Component* ake(CDesktopReadWriteCompLibAccessor* p0, char* p1, CompType p2);
+	internal static extern unsafe Component* CDesktopReadWriteCompLibAccessor_getComponent(CDesktopReadWriteCompLibAccessor* p0, char* p1, CompType p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?onInitDialog@CCmpFileWarningDlg@@MAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void akf(CCmpFileWarningDlg* p0);
+	internal static extern unsafe void CCmpFileWarningDlg_onInitDialog(CCmpFileWarningDlg* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetData@?$CSimpleStringT@_W$0A@@ATL@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe char* akg(ATL.av* p0);
+	internal static extern unsafe char* CSimpleStringT_GetData(ATL.av* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetAt@?$CSimpleStringT@_W$0A@@ATL@@QBE_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U2)]
-	internal static extern unsafe char akh(ATL.av* p0, int p1);
+	internal static extern unsafe char CSimpleStringT_GetAt(ATL.av* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetLength@?$CSimpleStringT@_W$0A@@ATL@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int aki(ATL.av* p0);
+	internal static extern unsafe int CSimpleStringT_GetLength(ATL.av* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?IsEmpty@?$CSimpleStringT@_W$0A@@ATL@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static extern unsafe bool akj(ATL.av* p0);
+	internal static extern unsafe bool CSimpleStringT_IsEmpty(ATL.av* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Come@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akk(ATL.ah* p0);
+	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, ATL.ah* p1);
+	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0, ATL.ah* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, char* p1);
+	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Check@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void akl(ATL.ah* p0);
+	internal static extern unsafe void CStringT_Check(ATL.ah* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, ATL.ah* p1);
+	internal static extern unsafe ATL.ah* String_Concat(ATL.ah* p0, ATL.ah* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@PB_W0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, char* p1);
+	internal static extern unsafe ATL.ah* String_Concat(ATL.ah* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Mid@?$CSimpleStringT@_W$0A@@ATL@@QBE?AV12@HH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akn(ATL.ah* p0, ATL.av* p1);
+	internal static extern unsafe ATL.ah* CSimpleStringT_Mid(ATL.ah* p0, ATL.av* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Delete@String@@QBE?AVRWTValue@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akn(ATL.ah* p0, char* p1);
+	internal static extern unsafe ATL.ah* CSimpleStringT_Mid(ATL.ah* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ako(ATL.ah* p0, char* p1);
+	internal static extern unsafe int CStringT_Find(ATL.ah* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int akp(ATL.ah* p0, char* p1, int p2);
+	internal static extern unsafe int CStringT_Find(ATL.ah* p0, char* p1, int p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Tail@String@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akq(ATL.ah* p0);
+	internal static extern unsafe ATL.ah* String_Tail(ATL.ah* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akr(ATL.ah* p0, ATL.ah* p1, int p2);
+	internal static extern unsafe ATL.ah* String_Tokenize(ATL.ah* p0, ATL.ah* p1, int p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@II@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akr(ATL.ah* p0, ATL.ah* p1, int p2, int p3);
+	internal static extern unsafe ATL.ah* String_Tokenize(ATL.ah* p0, ATL.ah* p1, int p2, int p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_RWC_NSTR_GROW_BY@@3IA", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int aks(char* p0);
+	internal static extern unsafe int _RWC_NSTR_GROW_BY(char* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetString@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void akt(ATL.av* p0, char* p1, int p2, char* p3, int p4);
+	internal static extern unsafe void CStringT_SetString(ATL.av* p0, char* p1, int p2, char* p3, int p4);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0PBVRWSubstring@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akk(ATL.ah* p0, ATL.IAtlStringMgr* p1);
+	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetManager@?$CSimpleStringT@_W$0A@@ATL@@QBEPAVIAtlStringMgr@2@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.IAtlStringMgr* aku(ATL.ah* p0);
+	internal static extern unsafe ATL.IAtlStringMgr* CSimpleStringT_GetManager(ATL.ah* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int akv(ATL.ah* p0, char* p1);
+	internal static extern unsafe int CStringT_Find_duplicate(ATL.ah* p0, char* p1);
 
 	[DllImport("KERNEL32.dll", EntryPoint = "LocalFree", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -276,76 +276,76 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetSafeOwner@CWnd@@QBEPAV1@PAV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CWnd* akx(CWnd* p0);
+	internal static extern unsafe CWnd* CWnd_GetSafeOwner(CWnd* p0);
 
 	[DllImport("USER32.dll", EntryPoint = "GetParent", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CWnd* aky(HWND__* p0);
+	internal static extern unsafe CWnd* GetParentAsCWnd(HWND__* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetDlgItem@CWnd@@QBEPAV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CWnd* akz(CWnd* p0, int p1);
+	internal static extern unsafe CWnd* CWnd_GetDlgItem(CWnd* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetWindowText@CWnd@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ala(CWnd* p0, char* p1);
+	internal static extern unsafe void CWnd_SetWindowText(CWnd* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetWindowText@CWnd@@QAEXPAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void alb(CWnd* p0, ATL.ah* p1);
+	internal static extern unsafe void CWnd_SetWindowText(CWnd* p0, ATL.ah* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?MoveWindow@CWnd@@QAEXHHHHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void alc(CWnd* p0, int p1, int p2, int p3, int p4, int p5);
+	internal static extern unsafe void CWnd_MoveWindow(CWnd* p0, int p1, int p2, int p3, int p4, int p5);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?MoveWindow@CWnd@@QAEXABVCRect@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ald(CWnd* p0, tagRECT* p1);
+	internal static extern unsafe void CWnd_MoveWindow(CWnd* p0, tagRECT* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?ShowWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ale(CWnd* p0, int p1);
+	internal static extern unsafe int CWnd_ShowWindow(CWnd* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?EnableWindow@CWnd@@QAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int alf(CWnd* p0, int p1);
+	internal static extern unsafe int CWnd_EnableWindow(CWnd* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetParent@CWnd@@QBEPAV1@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CWnd* alg(CWnd* p0);
+	internal static extern unsafe CWnd* CWnd_GetParent(CWnd* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?PostMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int alh(CWnd* p0, char* p1, char* p2, uint p3);
+	internal static extern unsafe int CWnd_PostMessage(CWnd* p0, char* p1, char* p2, uint p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SendMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ali(CWnd* p0, int p1);
+	internal static extern unsafe int CWnd_SendMessage(CWnd* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?UpdateData@CWnd@@UAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void alj(CWnd* p0);
+	internal static extern unsafe void CWnd_UpdateData(CWnd* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetFocus@CWnd@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void alk(CWnd* p0);
+	internal static extern unsafe void CWnd_SetFocus(CWnd* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void all(CWnd* p0, int p1);
+	internal static extern unsafe void ShowHelp(CWnd* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetWindowRect@@YAHPAUHWND__@@PAUtagRECT@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -389,32 +389,32 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetModified@CPropertyPage@@IAEXI@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CPropertyPage* aln(CPropertyPage* p0, uint p1, uint p2, uint p3);
+	internal static extern unsafe CPropertyPage* CPropertyPage_SetModified(CPropertyPage* p0, uint p1, uint p2, uint p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPSP@CPropertyPage@@IBEPAU_PROPSHEETPAGEW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe _PROPSHEETPAGEW* alo(CPropertyPage* p0);
+	internal static extern unsafe _PROPSHEETPAGEW* CPropertyPage_GetPSP(CPropertyPage* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnCancel@CPropertyPage@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int alp(CPropertyPage* p0);
+	internal static extern unsafe int CPropertyPage_OnCancel(CPropertyPage* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnSetActive@CPropertyPage@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int alq(CPropertyPage* p0);
+	internal static extern unsafe int CPropertyPage_OnSetActive(CPropertyPage* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetModified@CPropertyPage@@IAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void alr(CPropertyPage* p0);
+	internal static extern unsafe void CPropertyPage_SetModified(CPropertyPage* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?PreTranslateMessage@CPropertyPage@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int als(CPropertyPage* p0, tagMSG* p1);
+	internal static extern unsafe int CPropertyPage_PreTranslateMessage(CPropertyPage* p0, tagMSG* p1);
 
 	[DllImport("RPCRT4.dll", EntryPoint = "UuidToStringW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -429,7 +429,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Detach@CGdiObject@@QAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int alt(CGdiObject* p0);
+	internal static extern unsafe int CGdiObject_Detach(CGdiObject* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_CBIndex@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -458,7 +458,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@0PBD@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* alv(RWWString* p0, RWWString* p1, char* p2);
+	internal static extern unsafe RWWString* searchForString(RWWString* p0, RWWString* p1, char* p2);
 
 	[DllImport("KERNEL32.dll", EntryPoint = "FindClose", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -467,7 +467,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CProfessionalFileDlg* alw(CProfessionalFileDlg* p0, int p1, char* p2, char* p3, uint p4, char* p5, CWnd* p6);
+	internal static extern unsafe CProfessionalFileDlg* CProfessionalFileDlg_ctor(CProfessionalFileDlg* p0, int p1, char* p2, char* p3, uint p4, char* p5, CWnd* p6);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -484,7 +484,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aly(BXFileDialog* p0);
+	internal static extern unsafe void BXFileDialog_dtor(BXFileDialog* p0);
 
 	[DllImport("OLE32.dll", EntryPoint = "CoCreateGuid", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -509,74 +509,74 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "??0CDialog@@QAE@INPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CDialog* alz(CDialog* p0, uint p1, CWnd* p2);
+	internal static extern unsafe CDialog* CDialog_ctor(CDialog* p0, uint p1, CWnd* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ama(CDialog* p0, char* p1, CWnd* p2);
+	internal static extern unsafe int CDialog_DoModal(CDialog* p0, char* p1, CWnd* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DoModal@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int amb(CDialog* p0);
+	internal static extern unsafe int CDialog_DoModal(CDialog* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnInitDialog@CDialog@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int amc(CDialog* p0);
+	internal static extern unsafe int CDialog_OnInitDialog(CDialog* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnOK@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amd(CDialog* p0);
+	internal static extern unsafe void CDialog_OnOK(CDialog* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnCancel@CDialog@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ame(CDialog* p0);
+	internal static extern unsafe void CDialog_OnCancel(CDialog* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getFile@ComponentLibrary@@QBEPAVHDFileName@@ABV2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDFileName* amf(ComponentLibrary* p0, HDFileName* p1);
+	internal static extern unsafe HDFileName* ComponentLibrary_getFile(ComponentLibrary* p0, HDFileName* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?componentLibraryManagementDescription@ComponentLibrary@@QBE?AVRWWString@@W4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* amg(ComponentLibrary* p0, RWWString* p1, char* p2, char* p3);
+	internal static extern unsafe RWWString* ComponentLibrary_componentLibraryManagementDescription(ComponentLibrary* p0, RWWString* p1, char* p2, char* p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?isLibraryModified@ComponentLibrary@@QBE_NPB_W_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static extern unsafe bool amh(ComponentLibrary* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+	internal static extern unsafe bool ComponentLibrary_isLibraryModified(ComponentLibrary* p0, char* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getListCount@ComponentLibrary@@QBEHHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ami(ComponentLibrary* p0, char* p1, int p2);
+	internal static extern unsafe int ComponentLibrary_getListCount(ComponentLibrary* p0, char* p1, int p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?equalCase@RWWString@@QBE_NABV1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static extern unsafe bool amj(ComponentLibrary* p0, char* p1, char* p2);
+	internal static extern unsafe bool RWWString_equalCase(ComponentLibrary* p0, char* p1, char* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?setLibraryFileName@ComponentLibrary@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amk(ComponentLibrary* p0, char* p1);
+	internal static extern unsafe void ComponentLibrary_setLibraryFileName(ComponentLibrary* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?save@ComponentLibrary@@QAEXW4SaveAsVersion@1@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aml(ComponentLibrary* p0, ComponentLibrary.SaveAsVersion p1);
+	internal static extern unsafe void ComponentLibrary_save(ComponentLibrary* p0, ComponentLibrary.SaveAsVersion p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?saveComponents@ComponentLibrary@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amm(ComponentLibrary* p0);
+	internal static extern unsafe void ComponentLibrary_saveComponents(ComponentLibrary* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -596,57 +596,57 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amn(void* p0);
+	internal static extern unsafe void __CxxRegisterExceptionObject(void* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?InitTableEntry@CRuntimeClass@@SCPAU1@PBDQAU1@PAUCArchiveObjectTableEntry@@H@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CRuntimeClass* amo();
+	internal static extern unsafe CRuntimeClass* CRuntimeClass_InitTableEntry();
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "??0CPropertySheet@@QAE@PB_WPAVCWnd@@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CPropertySheet* amp(CPropertySheet* p0, char* p1, CWnd* p2, uint p3);
+	internal static extern unsafe CPropertySheet* CPropertySheet_ctor(CPropertySheet* p0, char* p1, CWnd* p2, uint p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetActivePage@CPropertySheet@@QBEPAVCPropertyPage@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CPropertyPage* amq(CPropertySheet* p0);
+	internal static extern unsafe CPropertyPage* CPropertySheet_GetActivePage(CPropertySheet* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPageIndex@CPropertySheet@@QBEHPAVCPropertyPage@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int amr(CPropertySheet* p0, CPropertyPage* p1);
+	internal static extern unsafe int CPropertySheet_GetPageIndex(CPropertySheet* p0, CPropertyPage* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnCancel@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ams(CPropertySheet* p0, CPropertyPage* p1);
+	internal static extern unsafe void CPropertySheet_AddPage(CPropertySheet* p0, CPropertyPage* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnInitDialog@CPropertySheet@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amt(CPropertySheet* p0, int p1);
+	internal static extern unsafe void CPropertySheet_OnInitDialog(CPropertySheet* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnOK@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amu(CPropertySheet* p0);
+	internal static extern unsafe void CPropertySheet_OnOK(CPropertySheet* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?PreTranslateMessage@CPropertySheet@@UAEHPAUtagMSG@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int amv(CPropertySheet* p0, tagMSG* p1);
+	internal static extern unsafe int CPropertySheet_PreTranslateMessage(CPropertySheet* p0, tagMSG* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?QueryDragIcon@CPropertySheet@@UAEPAXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int amw(CPropertySheet* p0, uint p1, int p2);
+	internal static extern unsafe int CPropertySheet_QueryDragIcon(CPropertySheet* p0, uint p1, int p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnSysCommand@CPropertySheet@@MAEXIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amx(CPropertySheet* p0, uint p1, int p2);
+	internal static extern unsafe void CPropertySheet_OnSysCommand(CPropertySheet* p0, uint p1, int p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -656,71 +656,71 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@ABU2@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDFileName* amy(HDFileName* p0, char* p1);
+	internal static extern unsafe HDFileName* HDFileName_clear(HDFileName* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@HDFileName@@QAEAATHDFileName@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDFileName* amy(HDFileName* p0);
+	internal static extern unsafe HDFileName* HDFileName_clear(HDFileName* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@HDFileName@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void amz(HDFileName* p0);
+	internal static extern unsafe void HDFileName_clear_void(HDFileName* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?fileName@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* ana(HDFileName* p0, RWWString* p1);
+	internal static extern unsafe RWWString* HDFileName_fileName(HDFileName* p0, RWWString* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?isPaletteFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* anb(HDFileName* p0, RWWString* p1);
+	internal static extern unsafe RWWString* HDFileName_isPaletteFile(HDFileName* p0, RWWString* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?isPrevLibFile@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* anc(HDFileName* p0, RWWString* p1);
+	internal static extern unsafe RWWString* HDFileName_isPrevLibFile(HDFileName* p0, RWWString* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?parent@HDFileName@@QBE?AVRWWString@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* ane(HDFileName* p0, RWWString* p1);
+	internal static extern unsafe RWWString* HDFileName_parent(HDFileName* p0, RWWString* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?removePaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void anf(HDFileName* p0, char* p1);
+	internal static extern unsafe void HDFileName_removePaletteFile(HDFileName* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?setFileName@HDFileName@@QAEXPDH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ang(HDFileName* p0, char* p1);
+	internal static extern unsafe void HDFileName_setFileName(HDFileName* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?setPaletteFile@HDFileName@@QAEXPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void anh(HDFileName* p0, char* p1);
+	internal static extern unsafe void HDFileName_setPaletteFile(HDFileName* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?size@HDFileName@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ani(HDFileName* p0);
+	internal static extern unsafe int HDFileName_size(HDFileName* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?AddString@CComboBox@@QAEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void anj(CComboBox* p0, int p1, ATL.ah* p2);
+	internal static extern unsafe void CComboBox_AddString(CComboBox* p0, int p1, ATL.ah* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?ResetContent@CComboBox@@QAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ank(CComboBox* p0);
+	internal static extern unsafe void CComboBox_ResetContent(CComboBox* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CHDBitmapButton* anl(CHDBitmapButton* p0);
+	internal static extern unsafe CHDBitmapButton* CHDBitmapButton_ctor(CHDBitmapButton* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -753,7 +753,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?searchForString@@YA?AVRWWString@@ABV1@D@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int ano(RWWString* p0, char* p1);
+	internal static extern unsafe int searchForString(RWWString* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetFileExt@@YAPADW4FileType@@@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -778,7 +778,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnPaint@CButton@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void anp(CButton* p0);
+	internal static extern unsafe void CButton_OnPaint(CButton* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?ResourceMessageBox@@YAHPAVCWnd@@PB_WI@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -804,21 +804,21 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "??0CCmpFileWarningDlg@@QAE@PB_WPAVCWnd@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CCmpFileWarningDlg* anq(CCmpFileWarningDlg* p0, char* p1, CWnd* p2);
+	internal static extern unsafe CCmpFileWarningDlg* CCmpFileWarningDlg_ctor(CCmpFileWarningDlg* p0, char* p1, CWnd* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetOFNW@CFileDialog@@QBEPAUtagOFNW@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe tagOFNW* anr(CFileDialog* p0);
+	internal static extern unsafe tagOFNW* CFileDialog_GetOFNW(CFileDialog* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPathName@CFileDialog@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* ans(CFileDialog* p0, ATL.ah* p1);
+	internal static extern unsafe ATL.ah* CFileDialog_GetPathName(CFileDialog* p0, ATL.ah* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CDontWarnAgainMsgBox* ant(CDontWarnAgainMsgBox* p0, CWnd* p1, uint p2);
+	internal static extern unsafe CDontWarnAgainMsgBox* CDontWarnAgainMsgBox_ctor(CDontWarnAgainMsgBox* p0, CWnd* p1, uint p2);
 
 	[DllImport("KERNEL32.dll", EntryPoint = "FindFirstFileW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -828,12 +828,12 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "??4exception@std@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.exception* anu(std.exception* p0, std.exception* p1);
+	internal static extern unsafe std.exception* exception_assign(std.exception* p0, std.exception* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "??1exception@std@@UAE@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void anv(std.exception* p0);
+	internal static extern unsafe void exception_dtor(std.exception* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Check@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -842,41 +842,41 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void anw(CComboBoxCS* p0);
+	internal static extern unsafe void CComboBoxCS_dtor(CComboBoxCS* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?chop@RWWString@@QAE?AV1@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* anx(RWWString* p0, char* p1);
+	internal static extern unsafe RWWString* RWWString_chop(RWWString* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@RWWString@@QAEAATRWWString@@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* anx(RWWString* p0);
+	internal static extern unsafe RWWString* RWWString_chop(RWWString* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?clear@RWWString@@QAEXW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void any(RWWString* p0);
+	internal static extern unsafe void RWWString_clear(RWWString* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?data@RWWString@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* anz(RWWString* p0, char* p1);
+	internal static extern unsafe RWWString* RWWString_data(RWWString* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?compareTo@RWWString@@QBEHABV1@W4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int aoa(RWWString* p0, RWWString* p1, RWWString.caseCompare p2);
+	internal static extern unsafe int RWWString_compareTo(RWWString* p0, RWWString* p1, RWWString.caseCompare p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?compareTo@RWWString@@QBEHPB_WW4caseCompare@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int aoa(RWWString* p0, char* p1, RWWString.caseCompare p2);
+	internal static extern unsafe int RWWString_compareTo(RWWString* p0, char* p1, RWWString.caseCompare p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CCmpComboBox* aob(CCmpComboBox* p0);
+	internal static extern unsafe CCmpComboBox* CCmpComboBox_ctor(CCmpComboBox* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -885,36 +885,36 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getHDStringTable@CCEPrefsShared@@SAPAUHDStringTable@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe HDStringTable* aod(HDStringTable* p0);
+	internal static extern unsafe HDStringTable* CCEPrefsShared_getHDStringTable(HDStringTable* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?size@HDStringTable@@QBEIXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe uint aoe(HDStringTable* p0);
+	internal static extern unsafe uint HDStringTable_size(HDStringTable* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Preallocate@?$CSimpleStringT@_W$0A@@ATL@@QAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aof(ATL.av* p0);
+	internal static extern unsafe void CSimpleStringT_Preallocate(ATL.av* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetBuffer@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEPA_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* akm(ATL.ah* p0, sbyte* p1);
+	internal static extern unsafe ATL.ah* String_Concat(ATL.ah* p0, sbyte* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DDV_MaxChars@@YGXPAVCDataExchange@@AAVRWTValue@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int aog(CWnd* p0, int p1, ATL.ah* p2);
+	internal static extern unsafe int DDV_MaxChars(CWnd* p0, int p1, ATL.ah* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetDlgItemText@CWnd@@QAEXHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aoh(CWnd* p0, int p1, char* p2);
+	internal static extern unsafe void CWnd_SetDlgItemText(CWnd* p0, int p1, char* p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CCEPrefsVerifyDlg* aoi(CCEPrefsVerifyDlg* p0, CStringList* p1, CWnd* p2);
+	internal static extern unsafe CCEPrefsVerifyDlg* CCEPrefsVerifyDlg_ctor(CCEPrefsVerifyDlg* p0, CStringList* p1, CWnd* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "_itow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -933,16 +933,16 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?free@HDStringTable@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aok(HDStringTable* p0);
+	internal static extern unsafe void HDStringTable_free(HDStringTable* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?operator[]@HDStringTable@@QAEAAV?$StrAsEI@VRWTValue@@@@I_N@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe RWWString* aol(HDStringTable* p0, RWWString* p1, int p2);
+	internal static extern unsafe RWWString* HDStringTable_At(HDStringTable* p0, RWWString* p1, int p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe CCEPrefsShared* aom(CCEPrefsShared* p0, CStringList* p1);
+	internal static extern unsafe CCEPrefsShared* CCEPrefsShared_ctor(CCEPrefsShared* p0, CStringList* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -1000,12 +1000,12 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnFinalRelease@CCmdTarget@@UAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aoy(CCmdTarget* p0);
+	internal static extern unsafe void CCmdTarget_OnFinalRelease(CCmdTarget* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?PreSubclassWindow@CHSCheckListBox@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aoz(CCmdTarget* p0);
+	internal static extern unsafe void CHSCheckListBox_PreSubclassWindow(CCmdTarget* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -1055,12 +1055,12 @@ internal partial class Module1
 
 	internal static unsafe void abx(CCmpComboBox* comboBox)
 	{
-		anw((CComboBoxCS*)comboBox);
+		CComboBoxCS_dtor((CComboBoxCS*)comboBox);
 	}
 
 	internal static unsafe CRuntimeClass* abz()
 	{
-		CRuntimeClass* result = amo();
+		CRuntimeClass* result = CRuntimeClass_InitTableEntry();
 		return result;
 	}
 
@@ -1070,33 +1070,33 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void acg(CComponentFileProperties* sheet)
 	{
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 868));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 868));
 		*(int*)((nint)sheet + 868 + 1964) = (int)sheet;
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2836));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2836));
 		*(int*)((nint)sheet + 2836 + 1964) = (int)sheet;
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 4804));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 4804));
 		*(int*)((nint)sheet + 4804 + 1964) = (int)sheet;
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 6772));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 6772));
 		*(int*)((nint)sheet + 6772 + 1964) = (int)sheet;
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 8740));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 8740));
 		*(int*)((nint)sheet + 8740 + 1964) = (int)sheet;
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 10708));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 10708));
 		*(int*)((nint)sheet + 10708 + 1964) = (int)sheet;
 		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) | 128;
 		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) & -513;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 868)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 2836)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 4804)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 6772)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 8740)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 10708)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 868)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 2836)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 4804)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 6772)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 8740)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 10708)) + 4) &= -33;
 		// ack runs before aci, which refreshes every page.
 		ack(sheet);
 		aci(sheet);
 	}
 
 	/// <summary>
-	/// Refreshes each page through adi, then calls ali with 0 only when the page window handle at
+	/// Refreshes each page through adi, then calls CWnd_SendMessage with 0 only when the page window handle at
 	/// +32 exists. Pages that are not yet created get only the adi step.
 	/// </summary>
 	internal static unsafe void aci(CComponentFileProperties* sheet)
@@ -1104,32 +1104,32 @@ internal partial class Module1
 		adi((CComponentFilePropertiesPage*)((nint)sheet + 868));
 		if (*(int*)((nint)sheet + 868 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 868), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 868), 0);
 		}
 		adi((CComponentFilePropertiesPage*)((nint)sheet + 2836));
 		if (*(int*)((nint)sheet + 2836 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 2836), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 2836), 0);
 		}
 		adi((CComponentFilePropertiesPage*)((nint)sheet + 4804));
 		if (*(int*)((nint)sheet + 4804 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 4804), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 4804), 0);
 		}
 		adi((CComponentFilePropertiesPage*)((nint)sheet + 6772));
 		if (*(int*)((nint)sheet + 6772 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 6772), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 6772), 0);
 		}
 		adi((CComponentFilePropertiesPage*)((nint)sheet + 8740));
 		if (*(int*)((nint)sheet + 8740 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 8740), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 8740), 0);
 		}
 		adi((CComponentFilePropertiesPage*)((nint)sheet + 10708));
 		if (*(int*)((nint)sheet + 10708 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 10708), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 10708), 0);
 		}
 	}
 
@@ -1142,14 +1142,14 @@ internal partial class Module1
 		if (*(int*)((nint)sheet + 12688 + 32) != 0)
 		{
 			int nCmdShow = (bShow ? 5 : 0);
-			ale((CWnd*)((nint)sheet + 12688), nCmdShow);
-			alf((CWnd*)((nint)sheet + 12688), bShow ? 1 : 0);
+			CWnd_ShowWindow((CWnd*)((nint)sheet + 12688), nCmdShow);
+			CWnd_EnableWindow((CWnd*)((nint)sheet + 12688), bShow ? 1 : 0);
 		}
 		if (*(int*)((nint)sheet + 12804 + 32) != 0)
 		{
 			int nCmdShow2 = (bShow ? 5 : 0);
-			ale((CWnd*)((nint)sheet + 12804), nCmdShow2);
-			alf((CWnd*)((nint)sheet + 12804), bShow ? 1 : 0);
+			CWnd_ShowWindow((CWnd*)((nint)sheet + 12804), nCmdShow2);
+			CWnd_EnableWindow((CWnd*)((nint)sheet + 12804), bShow ? 1 : 0);
 		}
 	}
 
@@ -1173,8 +1173,8 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void aco(CComponentFileProperties* sheet, int nRet)
 	{
-		alf((CWnd*)(*(int*)((nint)sheet + 192)), 1);
-		amt((CPropertySheet*)sheet, nRet);
+		CWnd_EnableWindow((CWnd*)(*(int*)((nint)sheet + 192)), 1);
+		CPropertySheet_OnInitDialog((CPropertySheet*)sheet, nRet);
 	}
 
 	/// <summary>
@@ -1191,7 +1191,7 @@ internal partial class Module1
 		}
 		else
 		{
-			result = amv((CPropertySheet*)sheet, pMsg);
+			result = CPropertySheet_PreTranslateMessage((CPropertySheet*)sheet, pMsg);
 		}
 		return result;
 	}
@@ -1214,7 +1214,7 @@ internal partial class Module1
 		}
 		else
 		{
-			amx((CPropertySheet*)sheet, nID, lParam);
+			CPropertySheet_OnSysCommand((CPropertySheet*)sheet, nID, lParam);
 		}
 	}
 
@@ -1225,7 +1225,7 @@ internal partial class Module1
 
 	internal static unsafe int acv(CComponentFileProperties* sheet, uint wParam, int lParam)
 	{
-		int result = amw((CPropertySheet*)sheet, wParam, lParam);
+		int result = CPropertySheet_QueryDragIcon((CPropertySheet*)sheet, wParam, lParam);
 		return result;
 	}
 
@@ -1245,8 +1245,8 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ade(CComponentFileProperties* sheet)
 	{
-		int helpId = adf(sheet, amq((CPropertySheet*)sheet));
-		all((CWnd*)sheet, helpId);
+		int helpId = adf(sheet, CPropertySheet_GetActivePage((CPropertySheet*)sheet));
+		ShowHelp((CWnd*)sheet, helpId);
 	}
 
 	/// <summary>
@@ -1296,7 +1296,7 @@ internal partial class Module1
 		}
 		else
 		{
-			result = als((CPropertyPage*)page, pMsg);
+			result = CPropertyPage_PreTranslateMessage((CPropertyPage*)page, pMsg);
 		}
 		return result;
 	}
@@ -1336,7 +1336,7 @@ internal partial class Module1
 		}
 		if (num != -1)
 		{
-			all((CWnd*)page, num);
+			ShowHelp((CWnd*)page, num);
 		}
 	}
 
@@ -1458,8 +1458,8 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe int adt(CComponentFilePropertiesPage* page)
 	{
-		alp((CPropertyPage*)page);
-		ali((CWnd*)page, 0);
+		CPropertyPage_OnCancel((CPropertyPage*)page);
+		CWnd_SendMessage((CWnd*)page, 0);
 		aeb(page);
 		if (*(int*)((nint)page + 1944) == 10967)
 		{
@@ -1468,7 +1468,7 @@ internal partial class Module1
 		byte nShowFlagsIn = ((*(int*)((nint)page + 1944) == 10968) ? ((byte)1) : ((byte)0));
 		// The parent sheet is reached through the native parent of this page's window. The page
 		// window handle at +32 must be valid here.
-		CComponentFileProperties* wnd = (CComponentFileProperties*)aky(GetParent((HWND__*)(*(int*)((nint)page + 32))));
+		CComponentFileProperties* wnd = (CComponentFileProperties*)GetParentAsCWnd(GetParent((HWND__*)(*(int*)((nint)page + 32))));
 		acj(wnd, nShowFlagsIn != 0);
 		int result = 1;
 		return result;
@@ -1477,13 +1477,13 @@ internal partial class Module1
 	internal static unsafe void adx(CComponentFilePropertiesPage* page)
 	{
 		adi(page);
-		ali((CWnd*)page, 0);
+		CWnd_SendMessage((CWnd*)page, 0);
 	}
 
 	internal static unsafe int ady(CComponentFilePropertiesPage* page)
 	{
-		alq((CPropertyPage*)page);
-		ali((CWnd*)page, 1);
+		CPropertyPage_OnSetActive((CPropertyPage*)page);
+		CWnd_SendMessage((CWnd*)page, 1);
 		int result = 1;
 		return result;
 	}
@@ -1494,7 +1494,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void aec(CComponentFilePropertiesPage* page)
 	{
-		ali((CWnd*)page, 1);
+		CWnd_SendMessage((CWnd*)page, 1);
 		adx(page);
 		aeb(page);
 		if (*(int*)((nint)page + 1944) == 10967 && *(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
@@ -1505,7 +1505,7 @@ internal partial class Module1
 
 	internal static unsafe void aed(CComponentFilePropertiesPage* page)
 	{
-		ali((CWnd*)page, 1);
+		CWnd_SendMessage((CWnd*)page, 1);
 		adk(page);
 	}
 
@@ -1542,11 +1542,11 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)page + 1944) == 10967)
 		{
-			ali((CWnd*)page, 1);
-			akm((ATL.ah*)(*(int*)((nint)page + 1940) + 280), varName);
+			CWnd_SendMessage((CWnd*)page, 1);
+			String_Concat((ATL.ah*)(*(int*)((nint)page + 1940) + 280), varName);
 			if (*(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0 && IsWindowEnabled((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
 			{
-				ali((CWnd*)page, 0);
+				CWnd_SendMessage((CWnd*)page, 0);
 				aeo(page);
 			}
 		}
@@ -1554,7 +1554,7 @@ internal partial class Module1
 
 	internal static unsafe void aey(CProfessionalFileDlg* dialog)
 	{
-		aly((BXFileDialog*)dialog);
+		BXFileDialog_dtor((BXFileDialog*)dialog);
 	}
 
 	internal static unsafe void aff(CCompManFolioPropDlg* dialog, CDataExchange* pDX)
@@ -1581,7 +1581,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* afk()
 	{
-		CRuntimeClass* result = amo();
+		CRuntimeClass* result = CRuntimeClass_InitTableEntry();
 		return result;
 	}
 
@@ -1590,20 +1590,20 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void afq(CComponentFilePropsMult* sheet)
 	{
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 668));
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2840));
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 5012));
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 7184));
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 9356));
-		ams((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 11528));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 668));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2840));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 5012));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 7184));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 9356));
+		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 11528));
 		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) | 128;
 		*(int*)((nint)sheet + 120) = *(int*)((nint)sheet + 120) & -513;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 668)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 2840)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 5012)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 7184)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 9356)) + 4) &= -33;
-		*(int*)((nint)alo((CPropertyPage*)((nint)sheet + 11528)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 668)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 2840)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 5012)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 7184)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 9356)) + 4) &= -33;
+		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 11528)) + 4) &= -33;
 		afs(sheet);
 	}
 
@@ -1611,34 +1611,34 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)sheet + 668 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 668), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 668), 0);
 		}
 		if (*(int*)((nint)sheet + 2840 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 2840), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 2840), 0);
 		}
 		if (*(int*)((nint)sheet + 5012 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 5012), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 5012), 0);
 		}
 		if (*(int*)((nint)sheet + 7184 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 7184), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 7184), 0);
 		}
 		if (*(int*)((nint)sheet + 9356 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 9356), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 9356), 0);
 		}
 		if (*(int*)((nint)sheet + 11528 + 32) != 0)
 		{
-			ali((CWnd*)((nint)sheet + 11528), 0);
+			CWnd_SendMessage((CWnd*)((nint)sheet + 11528), 0);
 		}
 	}
 
 	internal static unsafe void afu(CComponentFilePropsMult* sheet, int nRet)
 	{
-		alf((CWnd*)(*(int*)((nint)sheet + 192)), 1);
-		amt((CPropertySheet*)sheet, nRet);
+		CWnd_EnableWindow((CWnd*)(*(int*)((nint)sheet + 192)), 1);
+		CPropertySheet_OnInitDialog((CPropertySheet*)sheet, nRet);
 	}
 
 	internal static unsafe int afv(CComponentFilePropsMult* sheet, tagMSG* pMsg)
@@ -1651,7 +1651,7 @@ internal partial class Module1
 		}
 		else
 		{
-			result = amv((CPropertySheet*)sheet, pMsg);
+			result = CPropertySheet_PreTranslateMessage((CPropertySheet*)sheet, pMsg);
 		}
 		return result;
 	}
@@ -1670,14 +1670,14 @@ internal partial class Module1
 		}
 		else
 		{
-			amx((CPropertySheet*)sheet, nID, lParam);
+			CPropertySheet_OnSysCommand((CPropertySheet*)sheet, nID, lParam);
 		}
 	}
 
 	internal static unsafe void afz(CComponentFilePropsMult* sheet)
 	{
-		int helpId = aga(sheet, amq((CPropertySheet*)sheet));
-		all((CWnd*)sheet, helpId);
+		int helpId = aga(sheet, CPropertySheet_GetActivePage((CPropertySheet*)sheet));
+		ShowHelp((CWnd*)sheet, helpId);
 	}
 
 	internal static unsafe int aga(CComponentFilePropsMult* sheet, CPropertyPage* activePage)
@@ -1737,7 +1737,7 @@ internal partial class Module1
 		}
 		else
 		{
-			result = als((CPropertyPage*)page, pMsg);
+			result = CPropertyPage_PreTranslateMessage((CPropertyPage*)page, pMsg);
 		}
 		return result;
 	}
@@ -1773,7 +1773,7 @@ internal partial class Module1
 		}
 		if (num != -1)
 		{
-			all((CWnd*)page, num);
+			ShowHelp((CWnd*)page, num);
 		}
 	}
 
@@ -1895,10 +1895,10 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)page + 156) != 0)
 		{
-			ali((CWnd*)page, 0);
+			CWnd_SendMessage((CWnd*)page, 0);
 			*(sbyte*)((nint)page + 2169) = 1;
 		}
-		alp((CPropertyPage*)page);
+		CPropertyPage_OnCancel((CPropertyPage*)page);
 		ahb(page);
 		if (*(int*)((nint)page + 2152) == 10967)
 		{
@@ -1948,7 +1948,7 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)page + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 32))) != 0)
 		{
-			amd((CDialog*)page);
+			CDialog_OnOK((CDialog*)page);
 		}
 	}
 
