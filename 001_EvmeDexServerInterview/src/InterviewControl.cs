@@ -1291,7 +1291,7 @@ namespace EvmeDex.Server.Interview
             // most moves the selection. The selection is -1 (meaning none) unless the current node
             // changed and there is a current outline node.
             RootNode root = ((int)e.UpdateFlags & OutlineRefreshFlags) != 0 ? _interview.Root : null;
-            int selectedNodeID = e.CurrentNodeChanged && _interview.CurrentOutlineNode != null ? ((BaseInterviewNode)_interview.CurrentOutlineNode).ID : -1;
+            int selectedNodeID = e.CurrentNodeChanged && _interview.CurrentOutlineNode != null ? _interview.CurrentOutlineNode.ID : -1;
             _outlineControl.Update(root, selectedNodeID);
         }
 
@@ -1436,7 +1436,7 @@ namespace EvmeDex.Server.Interview
             // This reaches into the visual tree of Liquid.TreeView to read the scroll extents. It
             // assumes the first child of the visual root is a ContentControl wrapping a
             // ScrollViewer.
-            ScrollViewer scrollViewer = (((Liquid.Node)_outlineControl.Tree).VisualRoot.Children[0] as ContentControl).Content as ScrollViewer;
+            ScrollViewer scrollViewer = (_outlineControl.Tree.VisualRoot.Children[0] as ContentControl).Content as ScrollViewer;
 
             // The height fits the caption and all rows plus 10 of padding, and is capped below at
             // 67% of the host height.
