@@ -489,7 +489,7 @@ namespace EvmeDex.UploadPlugin.ViewModel
 
 			// Builds the multipart post from the form; file fields are numbered by the item's
 			// position in the queue, e.g. HD_Upload0, HD_Upload1.
-			FormToMultipartPostData formConverter = new FormToMultipartPostData(_webBrowser, _dnsubscribedForm, _uploadDebugLogging);
+			FormToMultipartPostData formConverter = new FormToMultipartPostData(_webBrowser, _subscribedFormElement, _uploadDebugLogging);
 
 			int i = 0;
 			for (; i < _uploadingItems.Count; i++)
@@ -502,7 +502,7 @@ namespace EvmeDex.UploadPlugin.ViewModel
 					formConverter.SetFile("HD_Upload" + i, uploadItem.PackageFileName);
 
 					// If a package manifest exists, set that too
-					HTMLInputElement manifest = _dnsubscribedForm.all("HD_Package_Manifest" + i);
+					HTMLInputElement manifest = _subscribedFormElement.all("HD_Package_Manifest" + i);
 					if (manifest != null)
 					{
 						formConverter.SetFile("HD_Package_Manifest" + i, uploadItem.PackageManifestXmlFileName);
@@ -523,7 +523,7 @@ namespace EvmeDex.UploadPlugin.ViewModel
 			// submit of the same form returns false.
 			_uploadingItems.RemoveRange(0, i);
 			_subscribedForm = null;
-			_dnsubscribedForm = null;
+			_subscribedFormElement = null;
 
 			if (log != null)
 			{
@@ -566,7 +566,7 @@ namespace EvmeDex.UploadPlugin.ViewModel
 			if (_uploadingItems.Count > 0)
 			{
 				_subscribedForm = form;
-				_dnsubscribedForm = form;
+				_subscribedFormElement = form;
 				form.onsubmit += PublishViewModel_onsubmit;
 			}
 		}
@@ -610,10 +610,7 @@ namespace EvmeDex.UploadPlugin.ViewModel
 			{
 				// Passes the whole range 0..1 to the collection, which reports progress back
 				// through this object.
-				double total = 1;
-				double progress = 0;
-
-				bool success = LibraryItemCollection.PrepareUpload(this, progress, total);
+				bool success = LibraryItemCollection.PrepareUpload(this, 0, 1);
 				if (!success)
 				{
 					_bFoundOneOrMoreErrors = true;
@@ -755,23 +752,22 @@ namespace EvmeDex.UploadPlugin.ViewModel
 			if (libraryItem.OtherItemsWithSameTemplateId.Count > 0)
 			{
 				// First, change the item colors of the duplicate ids
-				foreach (ILibraryItem each in libraryItem.OtherItemsWithSameTemplateId)
+				foreach (ILibraryItem otherItem in libraryItem.OtherItemsWithSameTemplateId)
 				{
-					foreach (Expander each2 in _itemsReady)
+					foreach (Expander expander in _itemsReady)
 					{
 						// Skips the expander just added, which already carries the template ID
 						// error.
-						if (!object.ReferenceEquals(each2, libraryItemExpander))
+						if (!object.ReferenceEquals(expander, libraryItemExpander))
 						{
-							LibraryItemViewModel eachViewModel = (LibraryItemViewModel)each2.DataContext;
-							ILibraryItem eachLibItem = eachViewModel.LibraryItem;
+							LibraryItemViewModel expanderViewModel = (LibraryItemViewModel)expander.DataContext;
 
-							if (object.ReferenceEquals(each, eachLibItem))
+							if (object.ReferenceEquals(otherItem, expanderViewModel.LibraryItem))
 							{
-								each2.Background = new LinearGradientBrush(_gradStopsError, pt1, pt2);
-								each2.IsExpanded = true;
-								each2.Style = _expanderStyleError;
-								AddTemplateIdErrorInfo(eachViewModel);
+								expander.Background = new LinearGradientBrush(_gradStopsError, pt1, pt2);
+								expander.IsExpanded = true;
+								expander.Style = _expanderStyleError;
+								AddTemplateIdErrorInfo(expanderViewModel);
 							}
 						}
 					}
@@ -862,11 +858,11 @@ namespace EvmeDex.UploadPlugin.ViewModel
 
 		#endregion Private Methods
 
-		#region STATIC CLASS DATA
+		#region Subscribed Form Data
 
-		private mshtml.HTMLFormElement _dnsubscribedForm = null;
+		private mshtml.HTMLFormElement _subscribedFormElement = null;
 
-		#endregion STATIC CLASS DATA
+		#endregion Subscribed Form Data
 
 
 		#region ResourceDictionary Data
