@@ -12,7 +12,7 @@ namespace EvmeDex.UploadPlugin
         {
             // The resource assembly is set only if it is not already set, since it can be set just
             // once.
-            if (Application.ResourceAssembly == (System.Reflection.Assembly)null)
+            if (Application.ResourceAssembly == null)
             {
                 Application.ResourceAssembly = System.Reflection.Assembly.GetExecutingAssembly();
             }

@@ -31,8 +31,7 @@ namespace EvmeDex.UploadPlugin
             get
             {
                 // Each read builds a new list from the registry, so two reads never share changes.
-                ContextMenuList cml = new ContextMenuList();
-                return cml;
+                return new ContextMenuList();
             }
         }
 
@@ -238,13 +237,13 @@ namespace EvmeDex.UploadPlugin
             ContextMenuEntry entry = _contextMenuEntries[index];
             // UniqueId is kept so the entry can be found again after the new name moves it in the
             // sort.
-            var test = entry.UniqueId;
+            var uniqueId = entry.UniqueId;
             entry.SiteName = siteName;
             entry.Url = url;
             Sort();
             for (int i = 0; i < _contextMenuEntries.Count; i++)
             {
-                if (_contextMenuEntries[i].UniqueId == test)
+                if (_contextMenuEntries[i].UniqueId == uniqueId)
                 {
                     newIndex = i;
                     break;
@@ -270,10 +269,10 @@ namespace EvmeDex.UploadPlugin
             }
             if (position != -1)
             {
-                List<ContextMenuEntry> entry = _contextMenuEntries.GetRange(0, position);
-                entry.Sort();
+                List<ContextMenuEntry> sites = _contextMenuEntries.GetRange(0, position);
+                sites.Sort();
                 _contextMenuEntries.RemoveRange(0, position);
-                _contextMenuEntries.InsertRange(0, entry);
+                _contextMenuEntries.InsertRange(0, sites);
             }
         }
     }

@@ -67,7 +67,6 @@ namespace EvmeDex.UploadPlugin {
 
         private void OnKeyUp(object sender, KeyEventArgs e)
         {
-            Keys keyPressed = e.KeyCode;
             e.Handled = false;
         }
 
@@ -78,12 +77,11 @@ namespace EvmeDex.UploadPlugin {
         static private bool UrlIsValid(string address) {
             // UriKind.Absolute rejects relative addresses such as "example.com/upload" that lack a
             // scheme.
-            bool uriOk = Uri.IsWellFormedUriString(address, UriKind.Absolute);
-            return uriOk;
+            return Uri.IsWellFormedUriString(address, UriKind.Absolute);
         }
 
-        private void SetDefault(Button myDefaultBtn) { //Accept
-            AcceptButton = myDefaultBtn;
+        private void SetDefault(Button defaultButton) { //Accept
+            AcceptButton = defaultButton;
         }
 
         private void EditPublishingSiteDialog_Load(object sender, EventArgs e) {

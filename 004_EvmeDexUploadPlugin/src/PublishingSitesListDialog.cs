@@ -393,9 +393,9 @@ namespace EvmeDex.UploadPlugin
          {
             // Row index is the first visible row plus the client Y divided by the item height,
             // e.g. Y 40 with ItemHeight 13 and the list scrolled down 2 rows gives row 5.
-            int IndexForLine = SitesListBox.TopIndex + pt.Y / SitesListBox.ItemHeight;
-            if (IndexForLine < SitesListBox.Items.Count)
-               entry = _contextMenuEntries[IndexForLine];
+            int lineIndex = SitesListBox.TopIndex + pt.Y / SitesListBox.ItemHeight;
+            if (lineIndex < SitesListBox.Items.Count)
+               entry = _contextMenuEntries[lineIndex];
          }
 
          return entry;

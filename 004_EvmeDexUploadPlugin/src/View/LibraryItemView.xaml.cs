@@ -17,9 +17,7 @@ namespace EvmeDex.UploadPlugin.View
         /// </summary>
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            var link = e.Uri.ToString();
-
-            Process.Start(new ProcessStartInfo(link));
+            Process.Start(new ProcessStartInfo(e.Uri.ToString()));
             e.Handled = true;
         }
     }

@@ -85,15 +85,14 @@ namespace EvmeDex.UploadPlugin.View
             }
 
             IntPtr hwnd = helper.Handle;
-            IntPtr parentHwnd = helper.Owner;
 			
             // make evmedex window the owner of the plugin window
             SetWindowLong((int)hwnd, GWL_HWNDPARENT, (int)HDPlugin.EvmeDexHwnd);
 
             // remove the minimize box
-            int affinityParam = GetWindowLong((int)hwnd, GWL_STYLE);
+            int style = GetWindowLong((int)hwnd, GWL_STYLE);
             // Only the minimize style bit is cleared; the maximize box stays.
-            SetWindowLong((int)hwnd, GWL_STYLE, affinityParam & ~WS_MINIMIZEBOX);
+            SetWindowLong((int)hwnd, GWL_STYLE, style & ~WS_MINIMIZEBOX);
 
             PublishViewModel publishViewModel = (PublishViewModel)this.DataContext;
             if (publishViewModel != null)

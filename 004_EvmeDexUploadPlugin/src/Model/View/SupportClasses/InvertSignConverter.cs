@@ -15,14 +15,12 @@ namespace EvmeDex.UploadPlugin.Model.View.SupportClasses
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var intValue = (double)value;
-            return intValue * -1.0;
+            return (double)value * -1.0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var intValue = (double)value;
-            return intValue * -1.0;
+            return (double)value * -1.0;
         }
     }
 }
