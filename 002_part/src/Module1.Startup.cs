@@ -102,106 +102,109 @@ internal partial class Module1
 	internal static __enative_startup_state __native_startup_state;
 
 	[FixedAddressValueType]
-	internal static bool xv;
+	internal static bool DefaultDomain_InitializedPerProcess;
 
 	[FixedAddressValueType]
-	internal static bool xw;
+	internal static bool DefaultDomain_UninitializationDue;
 
 	[FixedAddressValueType]
-	internal static bool xx;
+	internal static bool DefaultDomain_InitializedNative;
 
 	[FixedAddressValueType]
-	internal static bool yb;
+	internal static bool DefaultDomain_InitializedNativeFromCCTOR;
 
 	[FixedAddressValueType]
-	internal static int xy;
+	internal static int AppDomainCount;
 
 	[FixedAddressValueType]
-	internal static uint yf;
+	internal static uint __exit_list_size;
 
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* yg;
+	internal static unsafe delegate*<void>* __onexitbegin_m;
 
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* yh;
+	internal static unsafe delegate*<void>* __onexitend_m;
 
 	/// <summary>
 	/// The per-domain initialisation may run only when the native load reason allows managed code.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool aht()
+	internal static bool DefaultDomain_HasPerProcess()
 	{
-		return ahl();
+		return LoadReasonAllowsInitialization();
 	}
 
 	/// <summary>
 	/// The native start-up and the process exit list belong to the default domain.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ahu()
+	internal static bool DefaultDomain_HasNative()
 	{
 		return System.AppDomain.CurrentDomain.IsDefaultAppDomain();
 	}
 
 	/// <summary>
-	/// Default domain start-up. The C runtime is started here only when no native start-up ran
-	/// before; yb records it so that ain shuts it down, and a native start-up still running is a
-	/// conflict (run-time error 31). Then the process exit list is made, the module's exit-time
-	/// destructor is registered on it, xv marks that done and xw marks the uninitialisation as due.
+	/// Default domain start-up. The C runtime is started here only when no native start-up ran before;
+	/// DefaultDomain_InitializedNativeFromCCTOR records it so that UninitializeDefaultDomainCallback shuts
+	/// it down, and a native start-up still running is a conflict (run-time error 31). Then the process
+	/// exit list is made, the module's exit-time destructor is registered on it,
+	/// DefaultDomain_InitializedPerProcess marks that done and DefaultDomain_UninitializationDue marks the
+	/// uninitialisation as due.
 	/// </summary>
-	internal static void ahx()
+	internal static void DefaultDomain_Initialize()
 	{
 		if (__native_startup_state == __enative_startup_state.__initializing)
 		{
 			_amsg_exit(31);
 		}
-		if (!xx && __native_startup_state == __enative_startup_state.__uninitialized)
+		if (!DefaultDomain_InitializedNative && __native_startup_state == __enative_startup_state.__uninitialized)
 		{
 			__native_startup_state = __enative_startup_state.__initializing;
 			__security_init_cookie();
 			__native_startup_state = __enative_startup_state.__initialized;
-			yb = true;
+			DefaultDomain_InitializedNativeFromCCTOR = true;
 		}
-		xx = true;
+		DefaultDomain_InitializedNative = true;
 		_initatexit_m();
-		abj();
-		xv = true;
-		xw = true;
+		RegisterGlobalExitDestructor();
+		DefaultDomain_InitializedPerProcess = true;
+		DefaultDomain_UninitializationDue = true;
 	}
 
 	/// <summary>
-	/// The initialisation chain: the start-up fields are reset, the default domain gets its own
-	/// step when one is due (ahv), the domain's exit list is made, and the unload handler is
-	/// registered last. xn then marks the domain as initialised, so aip cleans it up.
+	/// The initialisation chain: the start-up fields are reset, the default domain gets its own step when
+	/// one is due (DefaultDomain_NeedsInitialization), the domain's exit list is made, and the unload
+	/// handler is registered last. CurrentDomain_Initialized then marks the domain as initialised, so
+	/// DomainUnload cleans it up.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void ail(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_RunInitializationSteps(c.LanguageSupport* lptr)
 	{
-		ahy();
-		ahz();
-		aia();
-		aib();
-		aic();
-		aid();
-		aie();
-		if (ahu() && ahv())
+		ResetCurrentDomainInitialized();
+		ResetCurrentDomainUninitialized();
+		ResetCurrentDomainIsDefaultDomain();
+		ResetCurrentDomainInitializedVtables();
+		ResetCurrentDomainInitializedNative();
+		ResetCurrentDomainInitializedPerProcess();
+		ResetCurrentDomainInitializedPerAppDomain();
+		if (DefaultDomain_HasNative() && DefaultDomain_NeedsInitialization())
 		{
-			aig(lptr);
+			LanguageSupport_InitializeDefaultDomain(lptr);
 		}
 		_initatexit_app_domain();
-		aik(lptr);
-		xn = 1;
+		LanguageSupport_InitializeUninitializer(lptr);
+		CurrentDomain_Initialized = 1;
 	}
 
 	/// <summary>
 	/// Uninitialises the default domain once, after its last reference is gone.
 	/// </summary>
-	internal unsafe static void aio()
+	internal unsafe static void DefaultDomain_Uninitialize()
 	{
-		if (ahw())
+		if (DefaultDomain_NeedsUninitialization())
 		{
-			ain(null);
-			xw = false;
+			UninitializeDefaultDomainCallback(null);
+			DefaultDomain_UninitializationDue = false;
 		}
 	}
 
@@ -217,9 +220,9 @@ internal partial class Module1
 
 	internal unsafe static void _exit_callback()
 	{
-		fixed (uint* size = &yf)
-		fixed (delegate*<void>** end = &yh)
-		fixed (delegate*<void>** begin = &yg)
+		fixed (uint* size = &__exit_list_size)
+		fixed (delegate*<void>** end = &__onexitend_m)
+		fixed (delegate*<void>** begin = &__onexitbegin_m)
 		{
 			_exit_helper(size, end, begin);
 		}
@@ -257,35 +260,36 @@ internal partial class Module1
 		*__ponexitbegin_e = (delegate*<void>*)_encoded_null();
 		*__ponexitend_e = *__ponexitbegin_e;
 		*__pexit_list_size = 0u;
-		ajm();
+		DeallocateLock();
 	}
 
 	/// <summary>
-	/// Appends func to the process exit list that ain runs. Returns 0, or -1 when it failed.
+	/// Appends func to the process exit list that UninitializeDefaultDomainCallback runs. Returns 0, or -1
+	/// when it failed.
 	/// </summary>
 	internal unsafe static int _atexit_m(delegate*<void> func)
 	{
-		fixed (uint* size = &yf)
-		fixed (delegate*<void>** end = &yh)
-		fixed (delegate*<void>** begin = &yg)
+		fixed (uint* size = &__exit_list_size)
+		fixed (delegate*<void>** end = &__onexitend_m)
+		fixed (delegate*<void>** begin = &__onexitbegin_m)
 		{
 			return _atexit_helper(func, size, end, begin);
 		}
 	}
 
 	/// <summary>
-	/// Stores the lock object in a new GCHandle kept in yi, or in the one already there.
+	/// Stores the lock object in a new GCHandle kept in __lock_handle, or in the one already there.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void ajb(object value)
+	internal unsafe static void SetLockObject(object value)
 	{
-		if (yi == null)
+		if (__lock_handle == null)
 		{
-			yi = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(value)).ToPointer();
+			__lock_handle = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(value)).ToPointer();
 		}
 		else
 		{
-			System.Runtime.InteropServices.GCHandle gCHandle = System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(yi));
+			System.Runtime.InteropServices.GCHandle gCHandle = System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(__lock_handle));
 			gCHandle.Target = value;
 		}
 	}
@@ -294,9 +298,9 @@ internal partial class Module1
 	/// Returns the lock object, or null when none is held.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
-	internal static object ajc()
+	internal static object GetLockObject()
 	{
-		System.ValueType value = aiz();
+		System.ValueType value = GetLockHandle();
 		if (value != null)
 		{
 			return ((System.Runtime.InteropServices.GCHandle)value).Target;
@@ -305,16 +309,16 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Frees the GCHandle in yi and clears it, so the next ajf makes a new lock object.
+	/// Frees the GCHandle in __lock_handle and clears it, so the next AddLockReference makes a new lock object.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void ajd()
+	internal unsafe static void FreeLockObject()
 	{
-		System.ValueType value = aiz();
+		System.ValueType value = GetLockHandle();
 		if (value != null)
 		{
 			((System.Runtime.InteropServices.GCHandle)value).Free();
-			yi = null;
+			__lock_handle = null;
 		}
 	}
 }

@@ -8,25 +8,25 @@ using System.Security;
 internal partial class Module1
 {
 	[FixedAddressValueType]
-	internal static int xd;
+	internal static int CurrentDomain_Uninitialized;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State xg;
+	internal static c.Progress.State CurrentDomain_InitializedPerAppDomain;
 
 	[FixedAddressValueType]
-	internal static bool xi;
+	internal static bool CurrentDomain_IsDefaultDomain;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State xl;
+	internal static c.Progress.State CurrentDomain_InitializedNative;
 
 	[FixedAddressValueType]
-	internal static int xn;
+	internal static int CurrentDomain_Initialized;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State xq;
+	internal static c.Progress.State CurrentDomain_InitializedVtables;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State xt;
+	internal static c.Progress.State CurrentDomain_InitializedPerProcess;
 
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
@@ -38,10 +38,10 @@ internal partial class Module1
 	internal static unsafe delegate*<void>* __onexitend_app_domain;
 
 	[FixedAddressValueType]
-	internal static unsafe void* yi;
+	internal static unsafe void* __lock_handle;
 
 	[FixedAddressValueType]
-	internal static int yj;
+	internal static int __lock_ref_count;
 
 	[DllImport("KERNEL32.dll", EntryPoint = "DecodePointer")]
 	[SecurityCritical]
@@ -1048,12 +1048,12 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void abj()
+	internal static unsafe void RegisterGlobalExitDestructor()
 	{
-		_atexit_m((delegate*<void>)(&abk));
+		_atexit_m((delegate*<void>)(&GlobalExitDestructor));
 	}
 
-	internal static unsafe void abx(CCmpComboBox* comboBox)
+	internal static unsafe void CCmpComboBox_dtor(CCmpComboBox* comboBox)
 	{
 		CComboBoxCS_dtor((CComboBoxCS*)comboBox);
 	}
@@ -1068,7 +1068,7 @@ internal partial class Module1
 	/// Adds the six pages at their fixed offsets, spaced 1968 bytes apart, and stores the sheet
 	/// pointer into each page at page+1964. The pages read their parent sheet from there.
 	/// </summary>
-	internal static unsafe void acg(CComponentFileProperties* sheet)
+	internal static unsafe void CComponentFileProperties_AddPages(CComponentFileProperties* sheet)
 	{
 		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 868));
 		*(int*)((nint)sheet + 868 + 1964) = (int)sheet;
@@ -1090,43 +1090,44 @@ internal partial class Module1
 		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 6772)) + 4) &= -33;
 		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 8740)) + 4) &= -33;
 		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 10708)) + 4) &= -33;
-		// ack runs before aci, which refreshes every page.
+		// ack runs before CComponentFileProperties_RefreshPages, which refreshes every page.
 		ack(sheet);
-		aci(sheet);
+		CComponentFileProperties_RefreshPages(sheet);
 	}
 
 	/// <summary>
-	/// Refreshes each page through adi, then calls CWnd_SendMessage with 0 only when the page window handle at
-	/// +32 exists. Pages that are not yet created get only the adi step.
+	/// Refreshes each page through CComponentFilePropertiesPage_Refresh, then calls CWnd_SendMessage with 0
+	/// only when the page window handle at +32 exists. Pages that are not yet created get only the
+	/// CComponentFilePropertiesPage_Refresh step.
 	/// </summary>
-	internal static unsafe void aci(CComponentFileProperties* sheet)
+	internal static unsafe void CComponentFileProperties_RefreshPages(CComponentFileProperties* sheet)
 	{
-		adi((CComponentFilePropertiesPage*)((nint)sheet + 868));
+		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 868));
 		if (*(int*)((nint)sheet + 868 + 32) != 0)
 		{
 			CWnd_SendMessage((CWnd*)((nint)sheet + 868), 0);
 		}
-		adi((CComponentFilePropertiesPage*)((nint)sheet + 2836));
+		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 2836));
 		if (*(int*)((nint)sheet + 2836 + 32) != 0)
 		{
 			CWnd_SendMessage((CWnd*)((nint)sheet + 2836), 0);
 		}
-		adi((CComponentFilePropertiesPage*)((nint)sheet + 4804));
+		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 4804));
 		if (*(int*)((nint)sheet + 4804 + 32) != 0)
 		{
 			CWnd_SendMessage((CWnd*)((nint)sheet + 4804), 0);
 		}
-		adi((CComponentFilePropertiesPage*)((nint)sheet + 6772));
+		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 6772));
 		if (*(int*)((nint)sheet + 6772 + 32) != 0)
 		{
 			CWnd_SendMessage((CWnd*)((nint)sheet + 6772), 0);
 		}
-		adi((CComponentFilePropertiesPage*)((nint)sheet + 8740));
+		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 8740));
 		if (*(int*)((nint)sheet + 8740 + 32) != 0)
 		{
 			CWnd_SendMessage((CWnd*)((nint)sheet + 8740), 0);
 		}
-		adi((CComponentFilePropertiesPage*)((nint)sheet + 10708));
+		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 10708));
 		if (*(int*)((nint)sheet + 10708 + 32) != 0)
 		{
 			CWnd_SendMessage((CWnd*)((nint)sheet + 10708), 0);
@@ -1137,7 +1138,7 @@ internal partial class Module1
 	/// Shows or hides and enables or disables the two controls at +12688 and +12804. The value 5 is
 	/// SW_SHOW and 0 is SW_HIDE.
 	/// </summary>
-	internal static unsafe void acj(CComponentFileProperties* sheet, [MarshalAs(UnmanagedType.U1)] bool bShow)
+	internal static unsafe void CComponentFileProperties_ShowExtraControls(CComponentFileProperties* sheet, [MarshalAs(UnmanagedType.U1)] bool bShow)
 	{
 		if (*(int*)((nint)sheet + 12688 + 32) != 0)
 		{
@@ -1171,7 +1172,7 @@ internal partial class Module1
 	/// Re-enables the window whose pointer is held at +192 before the base handler runs, so that
 	/// window is not left disabled.
 	/// </summary>
-	internal static unsafe void aco(CComponentFileProperties* sheet, int nRet)
+	internal static unsafe void CComponentFileProperties_EndDialog(CComponentFileProperties* sheet, int nRet)
 	{
 		CWnd_EnableWindow((CWnd*)(*(int*)((nint)sheet + 192)), 1);
 		CPropertySheet_OnInitDialog((CPropertySheet*)sheet, nRet);
@@ -1181,12 +1182,12 @@ internal partial class Module1
 	/// A key-up message (257, WM_KEYUP) for key 112 (VK_F1) opens help for the active page and is
 	/// consumed. Every other message goes to the base handler.
 	/// </summary>
-	internal static unsafe int acp(CComponentFileProperties* sheet, tagMSG* pMsg)
+	internal static unsafe int CComponentFileProperties_PreTranslateMessage(CComponentFileProperties* sheet, tagMSG* pMsg)
 	{
 		int result;
 		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
 		{
-			ade(sheet);
+			CComponentFileProperties_ShowPageHelp(sheet);
 			result = 1;
 		}
 		else
@@ -1196,9 +1197,9 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe AFX_MSGMAP* acq(CComponentFileProperties* sheet)
+	internal static unsafe AFX_MSGMAP* CComponentFileProperties_GetMessageMap(CComponentFileProperties* sheet)
 	{
-		AFX_MSGMAP* result = acr();
+		AFX_MSGMAP* result = CComponentFileProperties_GetThisMessageMap();
 		return result;
 	}
 
@@ -1206,11 +1207,11 @@ internal partial class Module1
 	/// The low 4 bits of a system command are masked off as the API requires. 61824 is 0xF180,
 	/// SC_CONTEXTHELP, and it is routed to page help.
 	/// </summary>
-	internal static unsafe void acs(CComponentFileProperties* sheet, uint nID, int lParam)
+	internal static unsafe void CComponentFileProperties_OnSysCommand(CComponentFileProperties* sheet, uint nID, int lParam)
 	{
 		if ((nID & 0xFFF0) == 61824)
 		{
-			ade(sheet);
+			CComponentFileProperties_ShowPageHelp(sheet);
 		}
 		else
 		{
@@ -1223,36 +1224,36 @@ internal partial class Module1
 		ada(sheet);
 	}
 
-	internal static unsafe int acv(CComponentFileProperties* sheet, uint wParam, int lParam)
+	internal static unsafe int CComponentFileProperties_QueryDragIcon(CComponentFileProperties* sheet, uint wParam, int lParam)
 	{
 		int result = CPropertySheet_QueryDragIcon((CPropertySheet*)sheet, wParam, lParam);
 		return result;
 	}
 
-	internal static unsafe void acw(CComponentFileProperties* sheet)
+	internal static unsafe void CComponentFileProperties_EnableFourthPage(CComponentFileProperties* sheet)
 	{
-		ael((CComponentFilePropertiesPage*)((nint)sheet + 6772), true);
+		CComponentFilePropertiesPage_Enable((CComponentFilePropertiesPage*)((nint)sheet + 6772), true);
 	}
 
-	internal static unsafe void acx(CComponentFileProperties* sheet)
+	internal static unsafe void CComponentFileProperties_DisableFourthPage(CComponentFileProperties* sheet)
 	{
-		ael((CComponentFilePropertiesPage*)((nint)sheet + 6772), false);
+		CComponentFilePropertiesPage_Enable((CComponentFilePropertiesPage*)((nint)sheet + 6772), false);
 	}
 
 	/// <summary>
-	/// The help id of -1 from adf is passed on unchanged when the active page is not one of the
-	/// six.
+	/// The help id of -1 from CComponentFileProperties_GetHelpId is passed on unchanged when the active
+	/// page is not one of the six.
 	/// </summary>
-	internal static unsafe void ade(CComponentFileProperties* sheet)
+	internal static unsafe void CComponentFileProperties_ShowPageHelp(CComponentFileProperties* sheet)
 	{
-		int helpId = adf(sheet, CPropertySheet_GetActivePage((CPropertySheet*)sheet));
+		int helpId = CComponentFileProperties_GetHelpId(sheet, CPropertySheet_GetActivePage((CPropertySheet*)sheet));
 		ShowHelp((CWnd*)sheet, helpId);
 	}
 
 	/// <summary>
 	/// Maps each page by its offset to help ids 55 to 60, and returns -1 for any other page.
 	/// </summary>
-	internal static unsafe int adf(CComponentFileProperties* sheet, CPropertyPage* activePage)
+	internal static unsafe int CComponentFileProperties_GetHelpId(CComponentFileProperties* sheet, CPropertyPage* activePage)
 	{
 		int result;
 		if ((nint)activePage == (nint)sheet + 868)
@@ -1286,12 +1287,12 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe int adl(CComponentFilePropertiesPage* page, tagMSG* pMsg)
+	internal static unsafe int CComponentFilePropertiesPage_PreTranslateMessage(CComponentFilePropertiesPage* page, tagMSG* pMsg)
 	{
 		int result;
 		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
 		{
-			adm(page);
+			CComponentFilePropertiesPage_ShowHelp(page);
 			result = 1;
 		}
 		else
@@ -1305,7 +1306,7 @@ internal partial class Module1
 	/// Picks the help id from the page's template id at +1944. Ids 10962 to 10968 are matched by
 	/// their offset from 10962, and unknown templates show no help.
 	/// </summary>
-	internal static unsafe void adm(CComponentFilePropertiesPage* page)
+	internal static unsafe void CComponentFilePropertiesPage_ShowHelp(CComponentFilePropertiesPage* page)
 	{
 		int num = -1;
 		switch (*(int*)((nint)page + 1944))
@@ -1345,7 +1346,7 @@ internal partial class Module1
 	/// is at +1940. The offsets are fixed into that block, so each template only touches its own
 	/// fields.
 	/// </summary>
-	internal static unsafe void adn(CComponentFilePropertiesPage* page, CDataExchange* pDX)
+	internal static unsafe void CComponentFilePropertiesPage_DoDataExchange(CComponentFilePropertiesPage* page, CDataExchange* pDX)
 	{
 		switch (*(int*)((nint)page + 1944))
 		{
@@ -1442,9 +1443,9 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe AFX_MSGMAP* ado(CComponentFilePropertiesPage* page)
+	internal static unsafe AFX_MSGMAP* CComponentFilePropertiesPage_GetMessageMap(CComponentFilePropertiesPage* page)
 	{
-		AFX_MSGMAP* result = adp();
+		AFX_MSGMAP* result = CComponentFilePropertiesPage_GetThisMessageMap();
 		return result;
 	}
 
@@ -1456,7 +1457,7 @@ internal partial class Module1
 	/// Cancel step: the base cancel runs, then the page is refreshed. Template 10967 also runs aeo,
 	/// and the parent sheet's extra controls are shown only for template 10968.
 	/// </summary>
-	internal static unsafe int adt(CComponentFilePropertiesPage* page)
+	internal static unsafe int CComponentFilePropertiesPage_OnCancel(CComponentFilePropertiesPage* page)
 	{
 		CPropertyPage_OnCancel((CPropertyPage*)page);
 		CWnd_SendMessage((CWnd*)page, 0);
@@ -1469,18 +1470,18 @@ internal partial class Module1
 		// The parent sheet is reached through the native parent of this page's window. The page
 		// window handle at +32 must be valid here.
 		CComponentFileProperties* wnd = (CComponentFileProperties*)GetParentAsCWnd(GetParent((HWND__*)(*(int*)((nint)page + 32))));
-		acj(wnd, nShowFlagsIn != 0);
+		CComponentFileProperties_ShowExtraControls(wnd, nShowFlagsIn != 0);
 		int result = 1;
 		return result;
 	}
 
-	internal static unsafe void adx(CComponentFilePropertiesPage* page)
+	internal static unsafe void CComponentFilePropertiesPage_RefreshControls(CComponentFilePropertiesPage* page)
 	{
-		adi(page);
+		CComponentFilePropertiesPage_Refresh(page);
 		CWnd_SendMessage((CWnd*)page, 0);
 	}
 
-	internal static unsafe int ady(CComponentFilePropertiesPage* page)
+	internal static unsafe int CComponentFilePropertiesPage_OnSetActive(CComponentFilePropertiesPage* page)
 	{
 		CPropertyPage_OnSetActive((CPropertyPage*)page);
 		CWnd_SendMessage((CWnd*)page, 1);
@@ -1495,7 +1496,7 @@ internal partial class Module1
 	internal static unsafe void aec(CComponentFilePropertiesPage* page)
 	{
 		CWnd_SendMessage((CWnd*)page, 1);
-		adx(page);
+		CComponentFilePropertiesPage_RefreshControls(page);
 		aeb(page);
 		if (*(int*)((nint)page + 1944) == 10967 && *(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
 		{
@@ -1538,7 +1539,7 @@ internal partial class Module1
 	/// Only template 10967 acts on a variable-name change. The name is stored first, then aeo runs
 	/// only when its control is live and enabled.
 	/// </summary>
-	internal static unsafe void aew(CComponentFilePropertiesPage* page, ATL.ah* varName)
+	internal static unsafe void CComponentFilePropertiesPage_OnVarNameChanged(CComponentFilePropertiesPage* page, ATL.ah* varName)
 	{
 		if (*(int*)((nint)page + 1944) == 10967)
 		{
@@ -1552,20 +1553,20 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void aey(CProfessionalFileDlg* dialog)
+	internal static unsafe void CProfessionalFileDlg_dtor(CProfessionalFileDlg* dialog)
 	{
 		BXFileDialog_dtor((BXFileDialog*)dialog);
 	}
 
-	internal static unsafe void aff(CCompManFolioPropDlg* dialog, CDataExchange* pDX)
+	internal static unsafe void CCompManFolioPropDlg_DoDataExchange(CCompManFolioPropDlg* dialog, CDataExchange* pDX)
 	{
 		DDX_Text(pDX, 11005, (ATL.ah*)((nint)dialog + 148));
 		DDX_Text(pDX, 11122, (ATL.ah*)((nint)dialog + 152));
 	}
 
-	internal static unsafe AFX_MSGMAP* afg(CCompManFolioPropDlg* dialog)
+	internal static unsafe AFX_MSGMAP* CCompManFolioPropDlg_GetMessageMap(CCompManFolioPropDlg* dialog)
 	{
-		AFX_MSGMAP* result = afh();
+		AFX_MSGMAP* result = CCompManFolioPropDlg_GetThisMessageMap();
 		return result;
 	}
 
@@ -1586,9 +1587,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The same six-page setup as acg, using 2172-byte spacing, but without the back-pointer store.
+	/// The same six-page setup as CComponentFileProperties_AddPages, using 2172-byte spacing, but without
+	/// the back-pointer store.
 	/// </summary>
-	internal static unsafe void afq(CComponentFilePropsMult* sheet)
+	internal static unsafe void CComponentFilePropsMult_AddPages(CComponentFilePropsMult* sheet)
 	{
 		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 668));
 		CPropertySheet_AddPage((CPropertySheet*)sheet, (CPropertyPage*)((nint)sheet + 2840));
@@ -1604,10 +1606,10 @@ internal partial class Module1
 		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 7184)) + 4) &= -33;
 		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 9356)) + 4) &= -33;
 		*(int*)((nint)CPropertyPage_GetPSP((CPropertyPage*)((nint)sheet + 11528)) + 4) &= -33;
-		afs(sheet);
+		CComponentFilePropsMult_RefreshPages(sheet);
 	}
 
-	internal static unsafe void afs(CComponentFilePropsMult* sheet)
+	internal static unsafe void CComponentFilePropsMult_RefreshPages(CComponentFilePropsMult* sheet)
 	{
 		if (*(int*)((nint)sheet + 668 + 32) != 0)
 		{
@@ -1635,18 +1637,18 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void afu(CComponentFilePropsMult* sheet, int nRet)
+	internal static unsafe void CComponentFilePropsMult_EndDialog(CComponentFilePropsMult* sheet, int nRet)
 	{
 		CWnd_EnableWindow((CWnd*)(*(int*)((nint)sheet + 192)), 1);
 		CPropertySheet_OnInitDialog((CPropertySheet*)sheet, nRet);
 	}
 
-	internal static unsafe int afv(CComponentFilePropsMult* sheet, tagMSG* pMsg)
+	internal static unsafe int CComponentFilePropsMult_PreTranslateMessage(CComponentFilePropsMult* sheet, tagMSG* pMsg)
 	{
 		int result;
 		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
 		{
-			afz(sheet);
+			CComponentFilePropsMult_ShowPageHelp(sheet);
 			result = 1;
 		}
 		else
@@ -1656,17 +1658,17 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe AFX_MSGMAP* afw(CComponentFilePropsMult* sheet)
+	internal static unsafe AFX_MSGMAP* CComponentFilePropsMult_GetMessageMap(CComponentFilePropsMult* sheet)
 	{
-		AFX_MSGMAP* result = afx();
+		AFX_MSGMAP* result = CComponentFilePropsMult_GetThisMessageMap();
 		return result;
 	}
 
-	internal static unsafe void afy(CComponentFilePropsMult* sheet, uint nID, int lParam)
+	internal static unsafe void CComponentFilePropsMult_OnSysCommand(CComponentFilePropsMult* sheet, uint nID, int lParam)
 	{
 		if ((nID & 0xFFF0) == 61824)
 		{
-			afz(sheet);
+			CComponentFilePropsMult_ShowPageHelp(sheet);
 		}
 		else
 		{
@@ -1674,13 +1676,13 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void afz(CComponentFilePropsMult* sheet)
+	internal static unsafe void CComponentFilePropsMult_ShowPageHelp(CComponentFilePropsMult* sheet)
 	{
-		int helpId = aga(sheet, CPropertySheet_GetActivePage((CPropertySheet*)sheet));
+		int helpId = CComponentFilePropsMult_GetHelpId(sheet, CPropertySheet_GetActivePage((CPropertySheet*)sheet));
 		ShowHelp((CWnd*)sheet, helpId);
 	}
 
-	internal static unsafe int aga(CComponentFilePropsMult* sheet, CPropertyPage* activePage)
+	internal static unsafe int CComponentFilePropsMult_GetHelpId(CComponentFilePropsMult* sheet, CPropertyPage* activePage)
 	{
 		int result;
 		if ((nint)activePage == (nint)sheet + 668)
@@ -1716,23 +1718,23 @@ internal partial class Module1
 
 	internal static unsafe void agb(CComponentFilePropsMult* sheet)
 	{
-		agg(sheet);
+		CComponentFilePropsMult_EndWithCancel(sheet);
 	}
 
 	/// <summary>
-	/// Ends the dialog through afu with return code 2, the value of IDCANCEL.
+	/// Ends the dialog through CComponentFilePropsMult_EndDialog with return code 2, the value of IDCANCEL.
 	/// </summary>
-	internal static unsafe void agg(CComponentFilePropsMult* sheet)
+	internal static unsafe void CComponentFilePropsMult_EndWithCancel(CComponentFilePropsMult* sheet)
 	{
-		afu(sheet, 2);
+		CComponentFilePropsMult_EndDialog(sheet, 2);
 	}
 
-	internal static unsafe int agp(CComponentFilePropsMultPage* page, tagMSG* pMsg)
+	internal static unsafe int CComponentFilePropsMultPage_PreTranslateMessage(CComponentFilePropsMultPage* page, tagMSG* pMsg)
 	{
 		int result;
 		if (*(int*)((nint)pMsg + 4) == 257 && *(int*)((nint)pMsg + 8) == 112)
 		{
-			agq(page);
+			CComponentFilePropsMultPage_ShowHelp(page);
 			result = 1;
 		}
 		else
@@ -1742,7 +1744,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void agq(CComponentFilePropsMultPage* page)
+	internal static unsafe void CComponentFilePropsMultPage_ShowHelp(CComponentFilePropsMultPage* page)
 	{
 		int num = -1;
 		switch (*(int*)((nint)page + 2152))
@@ -1781,7 +1783,7 @@ internal partial class Module1
 	/// When saving (the first field of pDX is 0) with the flag at +2169 set, the exchange is
 	/// skipped so values are not written back. Any load clears that flag.
 	/// </summary>
-	internal static unsafe void agr(CComponentFilePropsMultPage* page, CDataExchange* pDX)
+	internal static unsafe void CComponentFilePropsMultPage_DoDataExchange(CComponentFilePropsMultPage* page, CDataExchange* pDX)
 	{
 		if (*(int*)pDX == 0 && *(byte*)((nint)page + 2169) != 0)
 		{
@@ -1792,85 +1794,85 @@ internal partial class Module1
 		case 107:
 			DDX_Control(pDX, 11138, (CWnd*)((nint)page + 1800));
 			DDX_Control(pDX, 10847, (CWnd*)((nint)page + 1916));
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)1);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)2);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)0);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)3);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)4);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)1);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)2);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)0);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)3);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)4);
 			break;
 		case 10961:
 			DDX_Control(pDX, 10823, (CWnd*)((nint)page + 2032));
 			DDX_Control(pDX, 11098, (CWnd*)((nint)page + 928));
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)16);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)16);
 			// Each call to ago binds one shared preference type, and the order of the calls
 			// follows the order the page lists them in.
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)17);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)18);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)19);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)22);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)20);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)21);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)23);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)24);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)25);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)26);
-			ago(page, pDX, (CCEPrefsShared.SharedPrefType)27);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)17);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)18);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)19);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)22);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)20);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)21);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)23);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)24);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)25);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)26);
+			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)27);
 			break;
 		default:
 			switch (*(int*)((nint)page + 2152) - 10962)
 			{
 			case 0:
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)52);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)53);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)55);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)57);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)54);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)56);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)58);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)59);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)52);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)53);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)55);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)57);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)54);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)56);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)58);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)59);
 				break;
 			case 5:
 				DDX_Control(pDX, 11140, (CWnd*)((nint)page + 1684));
 				DDX_Control(pDX, 11097, (CWnd*)((nint)page + 172));
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)8);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)9);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)10);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)7);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)11);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)12);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)13);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)14);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)15);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)8);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)9);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)10);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)7);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)11);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)12);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)13);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)14);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)15);
 				break;
 			case 6:
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)28);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)30);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)29);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)43);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)46);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)45);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)47);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)32);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)33);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)34);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)35);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)36);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)37);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)38);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)39);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)40);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)41);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)42);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)44);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)48);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)49);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)50);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)51);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)28);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)30);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)29);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)43);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)46);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)45);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)47);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)32);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)33);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)34);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)35);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)36);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)37);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)38);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)39);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)40);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)41);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)42);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)44);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)48);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)49);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)50);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)51);
 				break;
 			case 2:
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)60);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)61);
-				ago(page, pDX, (CCEPrefsShared.SharedPrefType)62);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)60);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)61);
+				CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)62);
 				break;
 			}
 			break;
@@ -1881,9 +1883,9 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe AFX_MSGMAP* ags(CComponentFilePropsMultPage* page)
+	internal static unsafe AFX_MSGMAP* CComponentFilePropsMultPage_GetMessageMap(CComponentFilePropsMultPage* page)
 	{
-		AFX_MSGMAP* result = agt();
+		AFX_MSGMAP* result = CComponentFilePropsMultPage_GetThisMessageMap();
 		return result;
 	}
 
@@ -1891,7 +1893,7 @@ internal partial class Module1
 	/// When the page has the value at +156 set, it loads the controls and marks +2169 so that the
 	/// following save through the base cancel is skipped.
 	/// </summary>
-	internal static unsafe int agy(CComponentFilePropsMultPage* page)
+	internal static unsafe int CComponentFilePropsMultPage_OnCancel(CComponentFilePropsMultPage* page)
 	{
 		if (*(int*)((nint)page + 156) != 0)
 		{
@@ -1912,13 +1914,13 @@ internal partial class Module1
 	/// The flag at +2168 guards against re-entry while the selection message is sent. The combo
 	/// index at +2164 is set to 0 when it is negative.
 	/// </summary>
-	internal static unsafe void agz(CComponentFilePropsMultPage* page)
+	internal static unsafe void CComponentFilePropsMultPage_RestoreComboSelection(CComponentFilePropsMultPage* page)
 	{
 		if (*(byte*)((nint)page + 2168) != 0)
 		{
 			return;
 		}
-		if (!ahg(page))
+		if (!CComponentFilePropsMultPage_IsSelectionChangePending(page))
 		{
 			*(sbyte*)((nint)page + 2168) = 1;
 			// Message 334 is CB_SETCURSEL and 327 is CB_GETCURSEL; the current selection is saved
@@ -1944,7 +1946,7 @@ internal partial class Module1
 	/// <summary>
 	/// Ends the dialog with OK only when its window still exists.
 	/// </summary>
-	internal static unsafe void ahe(CComponentFilePropsMultPage* page)
+	internal static unsafe void CComponentFilePropsMultPage_CloseWithOK(CComponentFilePropsMultPage* page)
 	{
 		if (*(int*)((nint)page + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 32))) != 0)
 		{
@@ -1957,7 +1959,7 @@ internal partial class Module1
 	/// value means the reason is unset; reasons 0 and 1 block it.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ahl()
+	internal static bool LoadReasonAllowsInitialization()
 	{
 		bool result;
 		if (__native_dllmain_reason == uint.MaxValue)
@@ -1975,22 +1977,22 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static void ahm(System.Exception innerException, System.Exception nestedException)
+	internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
 	{
 		throw new c.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
-	internal static void ahn(string errorMessage)
+	internal static void ThrowModuleLoadException(string errorMessage)
 	{
 		throw new c.ModuleLoadException(errorMessage);
 	}
 
-	internal static void ahn(string errorMessage, System.Exception innerException)
+	internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
 	{
 		throw new c.ModuleLoadException(errorMessage, innerException);
 	}
 
-	internal static void aho(System.EventHandler handler)
+	internal static void RegisterModuleUninitializer(System.EventHandler handler)
 	{
 		c.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
@@ -2000,7 +2002,7 @@ internal partial class Module1
 	/// then 8 single bytes. This matches the native GUID layout.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static unsafe System.Guid ahp(_GUID* guid)
+	internal static unsafe System.Guid FromGUID(_GUID* guid)
 	{
 		System.Guid result = new System.Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
 		return result;
@@ -2010,7 +2012,7 @@ internal partial class Module1
 	/// Keeps the argument alive and always returns 0.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal unsafe static int ahs(void* cookie)
+	internal unsafe static int DoNothing(void* cookie)
 	{
 		System.GC.KeepAlive(int.MaxValue);
 		return 0;
@@ -2021,181 +2023,182 @@ internal partial class Module1
 	/// </summary>
 	[SecuritySafeCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ahv()
+	internal static bool DefaultDomain_NeedsInitialization()
 	{
-		return (aht() && !xv) || (ahu() && !xx && __native_startup_state == __enative_startup_state.__uninitialized);
+		return (DefaultDomain_HasPerProcess() && !DefaultDomain_InitializedPerProcess) || (DefaultDomain_HasNative() && !DefaultDomain_InitializedNative && __native_startup_state == __enative_startup_state.__uninitialized);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ahw()
+	internal static bool DefaultDomain_NeedsUninitialization()
 	{
-		return xw;
+		return DefaultDomain_UninitializationDue;
 	}
 
-	internal static void ahy()
+	internal static void ResetCurrentDomainInitialized()
 	{
-		xn = 0;
+		CurrentDomain_Initialized = 0;
 	}
 
-	internal static void ahz()
+	internal static void ResetCurrentDomainUninitialized()
 	{
-		xd = 0;
+		CurrentDomain_Uninitialized = 0;
 	}
 
-	internal static void aia()
+	internal static void ResetCurrentDomainIsDefaultDomain()
 	{
-		xi = false;
+		CurrentDomain_IsDefaultDomain = false;
 	}
 
-	internal static void aib()
+	internal static void ResetCurrentDomainInitializedVtables()
 	{
-		xq = (c.Progress.State)0;
+		CurrentDomain_InitializedVtables = (c.Progress.State)0;
 	}
 
-	internal static void aic()
+	internal static void ResetCurrentDomainInitializedNative()
 	{
-		xl = (c.Progress.State)0;
+		CurrentDomain_InitializedNative = (c.Progress.State)0;
 	}
 
-	internal static void aid()
+	internal static void ResetCurrentDomainInitializedPerProcess()
 	{
-		xt = (c.Progress.State)0;
+		CurrentDomain_InitializedPerProcess = (c.Progress.State)0;
 	}
 
-	internal static void aie()
+	internal static void ResetCurrentDomainInitializedPerAppDomain()
 	{
-		xg = (c.Progress.State)0;
+		CurrentDomain_InitializedPerAppDomain = (c.Progress.State)0;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void aig(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_InitializeDefaultDomain(c.LanguageSupport* lptr)
 	{
-		aiw((er*)lptr, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		ahx();
+		StringGCRoot_assign((er*)lptr, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		DefaultDomain_Initialize();
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static void aik(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_InitializeUninitializer(c.LanguageSupport* lptr)
 	{
-		aiw((er*)lptr, "The C++ module failed to load during registration for the unload events.\n");
-		aho(new System.EventHandler(aip));
+		StringGCRoot_assign((er*)lptr, "The C++ module failed to load during registration for the unload events.\n");
+		RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
 	}
 
 	[SecurityCritical]
-	internal static void aim()
+	internal static void UninitializeAppDomain()
 	{
 		_app_exit_callback();
 	}
 
 	/// <summary>
-	/// Runs the exit callbacks. The C runtime shutdown through _cexit happens only if yb is set,
-	/// and yb is then cleared so it cannot run twice.
+	/// Runs the exit callbacks. The C runtime shutdown through _cexit happens only if
+	/// DefaultDomain_InitializedNativeFromCCTOR is set, and DefaultDomain_InitializedNativeFromCCTOR is
+	/// then cleared so it cannot run twice.
 	/// </summary>
 	[SecurityCritical]
-	internal unsafe static int ain(void* cookie)
+	internal unsafe static int UninitializeDefaultDomainCallback(void* cookie)
 	{
 		_exit_callback();
-		xv = false;
-		if (yb)
+		DefaultDomain_InitializedPerProcess = false;
+		if (DefaultDomain_InitializedNativeFromCCTOR)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.__uninitialized;
-			yb = false;
+			DefaultDomain_InitializedNativeFromCCTOR = false;
 		}
-		xx = false;
+		DefaultDomain_InitializedNative = false;
 		return 0;
 	}
 
 	/// <summary>
-	/// Unload handler. xn must be nonzero, and the exchange on xd lets only the first caller
-	/// proceed, so the cleanup runs at most once.
+	/// Unload handler. CurrentDomain_Initialized must be nonzero, and the exchange on
+	/// CurrentDomain_Uninitialized lets only the first caller proceed, so the cleanup runs at most once.
 	/// </summary>
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
 	[SecurityCritical]
-	internal static void aip(object source, System.EventArgs arguments)
+	internal static void DomainUnload(object source, System.EventArgs arguments)
 	{
-		if (xn != 0 && System.Threading.Interlocked.Exchange(ref xd, 1) == 0)
+		if (CurrentDomain_Initialized != 0 && System.Threading.Interlocked.Exchange(ref CurrentDomain_Uninitialized, 1) == 0)
 		{
 			// The decrement and the zero test are one atomic step, so only one caller sees the
 			// last reference.
-			bool lastReference = System.Threading.Interlocked.Decrement(ref xy) == 0;
-			aim();
+			bool lastReference = System.Threading.Interlocked.Decrement(ref AppDomainCount) == 0;
+			UninitializeAppDomain();
 			if (lastReference)
 			{
-				aio();
+				DefaultDomain_Uninitialize();
 			}
 		}
 	}
 
 	/// <summary>
-	/// Cleanup after a failed load. The last reference triggers aio, and a second failure is
-	/// wrapped together with the first.
+	/// Cleanup after a failed load. The last reference triggers DefaultDomain_Uninitialize, and a second
+	/// failure is wrapped together with the first.
 	/// </summary>
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void aiq(c.LanguageSupport* lptr, System.Exception innerException)
+	internal unsafe static void LanguageSupport_Cleanup(c.LanguageSupport* lptr, System.Exception innerException)
 	{
 		try
 		{
-			bool lastReference = System.Threading.Interlocked.Decrement(ref xy) == 0;
-			aim();
+			bool lastReference = System.Threading.Interlocked.Decrement(ref AppDomainCount) == 0;
+			UninitializeAppDomain();
 			if (lastReference)
 			{
-				aio();
+				DefaultDomain_Uninitialize();
 			}
 		}
 		catch (System.Exception ex)
 		{
-			ahm(innerException, ex);
+			ThrowNestedModuleLoadException(innerException, ex);
 		}
 		catch
 		{
-			ahm(innerException, null);
+			ThrowNestedModuleLoadException(innerException, null);
 		}
 	}
 
 	[SecurityCritical]
-	internal unsafe static c.LanguageSupport* air(c.LanguageSupport* lptr)
+	internal unsafe static c.LanguageSupport* LanguageSupport_ctor(c.LanguageSupport* lptr)
 	{
-		aiu((er*)lptr);
+		StringGCRoot_ctor((er*)lptr);
 		return lptr;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void ais(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_dtor(c.LanguageSupport* lptr)
 	{
-		aiv((er*)lptr);
+		StringGCRoot_dtor((er*)lptr);
 	}
 
 	/// <summary>
 	/// Runs the module initialisation with failure handling. Any exception is rethrown as a
-	/// ModuleLoadException carrying the last message stored through aiw.
+	/// ModuleLoadException carrying the last message stored through StringGCRoot_assign.
 	/// </summary>
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void ait(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_Initialize(c.LanguageSupport* lptr)
 	{
 		bool flag = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			aiw((er*)lptr, "The C++ module failed to load.\n");
+			StringGCRoot_assign((er*)lptr, "The C++ module failed to load.\n");
 			// The increment sits in a finally block of a constrained region, so it cannot be cut
-			// off by an asynchronous abort. This keeps flag in step with the count in xy.
+			// off by an asynchronous abort. This keeps flag in step with the count in AppDomainCount.
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				System.Threading.Interlocked.Increment(ref xy);
+				System.Threading.Interlocked.Increment(ref AppDomainCount);
 				flag = true;
 			}
-			ail(lptr);
+			LanguageSupport_RunInitializationSteps(lptr);
 		}
 		catch (System.Exception ex)
 		{
@@ -2203,27 +2206,27 @@ internal partial class Module1
 			// its true value.
 			if (flag)
 			{
-				aiq(lptr, ex);
+				LanguageSupport_Cleanup(lptr, ex);
 			}
-			ahn(aix((er*)lptr), ex);
+			ThrowModuleLoadException(StringGCRoot_GetString((er*)lptr), ex);
 		}
 		catch
 		{
 			if (flag)
 			{
-				aiq(lptr, null);
+				LanguageSupport_Cleanup(lptr, null);
 			}
-			ahn(aix((er*)lptr), (System.Exception)null);
+			ThrowModuleLoadException(StringGCRoot_GetString((er*)lptr), (System.Exception)null);
 		}
 	}
 
 	/// <summary>
 	/// Allocates an empty GCHandle and stores it in the first 4 bytes of the root. The handle must
-	/// later be freed by aiv or it leaks.
+	/// later be freed by StringGCRoot_dtor or it leaks.
 	/// </summary>
 	[SecuritySafeCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static er* aiu(er* gcroot)
+	internal unsafe static er* StringGCRoot_ctor(er* gcroot)
 	{
 		System.IntPtr value = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
 		*(int*)gcroot = (int)value.ToPointer();
@@ -2235,7 +2238,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static void aiv(er* gcroot)
+	internal unsafe static void StringGCRoot_dtor(er* gcroot)
 	{
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
 		gCHandle.Free();
@@ -2248,7 +2251,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static er* aiw(er* gcroot, string value)
+	internal unsafe static er* StringGCRoot_assign(er* gcroot, string value)
 	{
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
 		gCHandle.Target = value;
@@ -2256,44 +2259,44 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string aix(er* gcroot)
+	internal unsafe static string StringGCRoot_GetString(er* gcroot)
 	{
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
 		return (string)gCHandle.Target;
 	}
 
 	/// <summary>
-	/// Returns the boxed GCHandle stored in yi, or null when nothing has been stored.
+	/// Returns the boxed GCHandle stored in __lock_handle, or null when nothing has been stored.
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static System.ValueType aiz()
+	internal unsafe static System.ValueType GetLockHandle()
 	{
-		if (yi != null)
+		if (__lock_handle != null)
 		{
-			System.IntPtr value = new System.IntPtr(yi);
+			System.IntPtr value = new System.IntPtr(__lock_handle);
 			return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(value);
 		}
 		return null;
 	}
 
 	/// <summary>
-	/// Clears yi before handing the new value to ajb.
+	/// Clears __lock_handle before handing the new value to SetLockObject.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static void aja(object value)
+	internal unsafe static void SetNewLockObject(object value)
 	{
-		yi = null;
-		ajb(value);
+		__lock_handle = null;
+		SetLockObject(value);
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecuritySafeCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool aje()
+	internal static bool HasLockObject()
 	{
-		return ajc() != null;
+		return GetLockObject() != null;
 	}
 
 	/// <summary>
@@ -2302,76 +2305,76 @@ internal partial class Module1
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal static void ajf()
+	internal static void AddLockReference()
 	{
-		if (!aje())
+		if (!HasLockObject())
 		{
-			aja(new object());
-			yj = 0;
+			SetNewLockObject(new object());
+			__lock_ref_count = 0;
 		}
-		yj++;
+		__lock_ref_count++;
 	}
 
 	/// <summary>
-	/// Drops one reference; at zero the lock object is released through ajd. Calls must pair with
-	/// ajf or the count goes out of balance.
+	/// Drops one reference; at zero the lock object is released through FreeLockObject. Calls must pair with
+	/// AddLockReference or the count goes out of balance.
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal static void ajg()
+	internal static void ReleaseLockReference()
 	{
-		yj--;
-		if (yj == 0)
+		__lock_ref_count--;
+		if (__lock_ref_count == 0)
 		{
-			ajd();
+			FreeLockObject();
 		}
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal static void ajh()
+	internal static void EnterLock()
 	{
-		System.Threading.Monitor.Enter(ajc());
+		System.Threading.Monitor.Enter(GetLockObject());
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal static void aji()
+	internal static void ExitLock()
 	{
-		System.Threading.Monitor.Exit(ajc());
+		System.Threading.Monitor.Exit(GetLockObject());
 	}
 
 	/// <summary>
 	/// Enters the monitor only if the lock object exists, and reports whether it did. A true result
-	/// must be matched by ajk.
+	/// must be matched by ExitLockIfPresent.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ajj()
+	internal static bool EnterLockIfPresent()
 	{
 		bool result = false;
-		if (aje())
+		if (HasLockObject())
 		{
-			ajh();
+			EnterLock();
 			result = true;
 		}
 		return result;
 	}
 
 	/// <summary>
-	/// Exits the monitor only if the lock object exists. This mirrors ajj, so the enter and exit
+	/// Exits the monitor only if the lock object exists. This mirrors EnterLockIfPresent, so the enter and exit
 	/// must see the same object.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ajk()
+	internal static bool ExitLockIfPresent()
 	{
 		bool result = false;
-		if (aje())
+		if (HasLockObject())
 		{
-			aji();
+			ExitLock();
 			result = true;
 		}
 		return result;
@@ -2380,17 +2383,17 @@ internal partial class Module1
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ajl()
+	internal static bool AllocateLock()
 	{
-		ajf();
-		return aje();
+		AddLockReference();
+		return HasLockObject();
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal static void ajm()
+	internal static void DeallocateLock()
 	{
-		ajg();
+		ReleaseLockReference();
 	}
 
 	/// <summary>
@@ -2407,7 +2410,7 @@ internal partial class Module1
 			return -1;
 		}
 		bool flag2 = false;
-		if (ajj() == flag)
+		if (EnterLockIfPresent() == flag)
 		{
 			try
 			{
@@ -2460,9 +2463,9 @@ internal partial class Module1
 			}
 			finally
 			{
-				// Releases the lock taken by ajj on every path, including a swallowed
+				// Releases the lock taken by EnterLockIfPresent on every path, including a swallowed
 				// OutOfMemoryException.
-				ajk();
+				ExitLockIfPresent();
 			}
 		}
 		return flag2 ? 0 : (-1);
@@ -2474,15 +2477,15 @@ internal partial class Module1
 	{
 		bool result = true;
 		int num = 0;
-		if (ajl() == result)
+		if (AllocateLock() == result)
 		{
 			// The initial list is 128 bytes, which holds 32 four-byte entries; this is why the
 			// size field is set to 32.
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-			yg = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
 			// An empty list has its end pointer equal to its begin pointer.
-			yh = yg;
-			yf = 32u;
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32u;
 			num = 1;
 		}
 		return num;
@@ -2493,7 +2496,7 @@ internal partial class Module1
 	internal unsafe static int _initatexit_app_domain()
 	{
 		bool flag = true;
-		if (ajl() == flag)
+		if (AllocateLock() == flag)
 		{
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
@@ -2508,16 +2511,16 @@ internal partial class Module1
 	/// module.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
-	internal static System.ModuleHandle ajn()
+	internal static System.ModuleHandle GetThisModuleHandle()
 	{
 		return typeof(c.ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static delegate*<void*> ajo(delegate*<void*> methodToken)
+	internal unsafe static delegate*<void*> GetFunctionPointerFromToken(delegate*<void*> methodToken)
 	{
-		RuntimeMethodHandle value = ajn().ResolveMethodHandle((int)methodToken);
+		RuntimeMethodHandle value = GetThisModuleHandle().ResolveMethodHandle((int)methodToken);
 		System.IntPtr functionPointer = value.GetFunctionPointer();
 		return (delegate*<void*>)functionPointer.ToPointer();
 	}

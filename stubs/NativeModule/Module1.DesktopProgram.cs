@@ -1,11 +1,12 @@
-// Stand-in for the desktop program's native members that Module1 calls but the file does not declare:
-// the sheets' and pages' own handlers, their message maps and a global's exit-time destructor. The
-// desktop program is not rebuilt here; each member does nothing (message maps are empty, ahg reports
-// no pending selection change) so that the managed code that calls them can be built and followed.
+// Stand-in for the desktop program's native members that Module1 calls but the file does not declare: the
+// sheets' and pages' own handlers, their message maps and a global's exit-time destructor. The desktop
+// program is not rebuilt here; each member does nothing (message maps are empty,
+// CComponentFilePropsMultPage_IsSelectionChangePending reports no pending selection change) so that the
+// managed code that calls them can be built and followed.
 
 internal partial class Module1
 {
-	internal static void abk()
+	internal static void GlobalExitDestructor()
 	{
 	}
 
@@ -13,7 +14,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe AFX_MSGMAP* acr()
+	internal static unsafe AFX_MSGMAP* CComponentFileProperties_GetThisMessageMap()
 	{
 		return null;
 	}
@@ -22,7 +23,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void adi(CComponentFilePropertiesPage* page)
+	internal static unsafe void CComponentFilePropertiesPage_Refresh(CComponentFilePropertiesPage* page)
 	{
 	}
 
@@ -30,7 +31,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe AFX_MSGMAP* adp()
+	internal static unsafe AFX_MSGMAP* CComponentFilePropertiesPage_GetThisMessageMap()
 	{
 		return null;
 	}
@@ -39,7 +40,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void ael(CComponentFilePropertiesPage* page, bool enable)
+	internal static unsafe void CComponentFilePropertiesPage_Enable(CComponentFilePropertiesPage* page, bool enable)
 	{
 	}
 
@@ -51,21 +52,21 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe AFX_MSGMAP* afh()
+	internal static unsafe AFX_MSGMAP* CCompManFolioPropDlg_GetThisMessageMap()
 	{
 		return null;
 	}
 
-	internal static unsafe AFX_MSGMAP* afx()
+	internal static unsafe AFX_MSGMAP* CComponentFilePropsMult_GetThisMessageMap()
 	{
 		return null;
 	}
 
-	internal static unsafe void ago(CComponentFilePropsMultPage* page, CDataExchange* pDX, CCEPrefsShared.SharedPrefType prefType)
+	internal static unsafe void CComponentFilePropsMultPage_BindSharedPref(CComponentFilePropsMultPage* page, CDataExchange* pDX, CCEPrefsShared.SharedPrefType prefType)
 	{
 	}
 
-	internal static unsafe AFX_MSGMAP* agt()
+	internal static unsafe AFX_MSGMAP* CComponentFilePropsMultPage_GetThisMessageMap()
 	{
 		return null;
 	}
@@ -78,7 +79,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe bool ahg(CComponentFilePropsMultPage* page)
+	internal static unsafe bool CComponentFilePropsMultPage_IsSelectionChangePending(CComponentFilePropsMultPage* page)
 	{
 		return false;
 	}

@@ -15,9 +15,9 @@ public unsafe class Module1Tests
 		nint sheet = 0x100000;
 		for (int i = 0; i < pages.Length; i++)
 		{
-			Assert.Equal(HelpIds[i], Module1.adf((CComponentFileProperties*)sheet, (CPropertyPage*)(sheet + pages[i])));
+			Assert.Equal(HelpIds[i], Module1.CComponentFileProperties_GetHelpId((CComponentFileProperties*)sheet, (CPropertyPage*)(sheet + pages[i])));
 		}
-		Assert.Equal(-1, Module1.adf((CComponentFileProperties*)sheet, (CPropertyPage*)(sheet + 668)));
+		Assert.Equal(-1, Module1.CComponentFileProperties_GetHelpId((CComponentFileProperties*)sheet, (CPropertyPage*)(sheet + 668)));
 	}
 
 	[Fact]
@@ -27,9 +27,9 @@ public unsafe class Module1Tests
 		nint sheet = 0x200000;
 		for (int i = 0; i < pages.Length; i++)
 		{
-			Assert.Equal(HelpIds[i], Module1.aga((CComponentFilePropsMult*)sheet, (CPropertyPage*)(sheet + pages[i])));
+			Assert.Equal(HelpIds[i], Module1.CComponentFilePropsMult_GetHelpId((CComponentFilePropsMult*)sheet, (CPropertyPage*)(sheet + pages[i])));
 		}
-		Assert.Equal(-1, Module1.aga((CComponentFilePropsMult*)sheet, (CPropertyPage*)(sheet + 868)));
+		Assert.Equal(-1, Module1.CComponentFilePropsMult_GetHelpId((CComponentFilePropsMult*)sheet, (CPropertyPage*)(sheet + 868)));
 	}
 
 	[Fact]
@@ -39,7 +39,7 @@ public unsafe class Module1Tests
 		byte[] native = expected.ToByteArray();
 		fixed (byte* block = native)
 		{
-			Assert.Equal(expected, Module1.ahp((_GUID*)block));
+			Assert.Equal(expected, Module1.FromGUID((_GUID*)block));
 		}
 	}
 
@@ -52,16 +52,16 @@ public unsafe class Module1Tests
 		{
 			Module1.__native_vcclrit_reason = uint.MaxValue;
 			Module1.__native_dllmain_reason = uint.MaxValue;
-			Assert.True(Module1.ahl());
+			Assert.True(Module1.LoadReasonAllowsInitialization());
 			Module1.__native_dllmain_reason = 0;
-			Assert.False(Module1.ahl());
+			Assert.False(Module1.LoadReasonAllowsInitialization());
 			Module1.__native_dllmain_reason = 1;
-			Assert.False(Module1.ahl());
+			Assert.False(Module1.LoadReasonAllowsInitialization());
 			Module1.__native_dllmain_reason = 2;
-			Assert.True(Module1.ahl());
+			Assert.True(Module1.LoadReasonAllowsInitialization());
 			Module1.__native_dllmain_reason = 1;
 			Module1.__native_vcclrit_reason = 1;
-			Assert.True(Module1.ahl());
+			Assert.True(Module1.LoadReasonAllowsInitialization());
 		}
 		finally
 		{
@@ -74,32 +74,32 @@ public unsafe class Module1Tests
 	public void DefaultDomainStepIsDueUntilDoneWhenTheLoadReasonAllowsIt()
 	{
 		uint dllmain = Module1.__native_dllmain_reason;
-		bool xv = Module1.xv, xx = Module1.xx;
+		bool initializedPerProcess = Module1.DefaultDomain_InitializedPerProcess, initializedNative = Module1.DefaultDomain_InitializedNative;
 		__enative_startup_state state = Module1.__native_startup_state;
 		try
 		{
 			Module1.__native_dllmain_reason = uint.MaxValue;
 			Module1.__native_startup_state = __enative_startup_state.__uninitialized;
-			Module1.xv = false;
-			Module1.xx = true;
-			Assert.True(Module1.ahv());
-			Module1.xv = true;
-			Module1.xx = false;
-			Assert.True(Module1.ahv());
-			Module1.xx = true;
-			Assert.False(Module1.ahv());
-			Module1.xv = false;
+			Module1.DefaultDomain_InitializedPerProcess = false;
+			Module1.DefaultDomain_InitializedNative = true;
+			Assert.True(Module1.DefaultDomain_NeedsInitialization());
+			Module1.DefaultDomain_InitializedPerProcess = true;
+			Module1.DefaultDomain_InitializedNative = false;
+			Assert.True(Module1.DefaultDomain_NeedsInitialization());
+			Module1.DefaultDomain_InitializedNative = true;
+			Assert.False(Module1.DefaultDomain_NeedsInitialization());
+			Module1.DefaultDomain_InitializedPerProcess = false;
 			Module1.__native_dllmain_reason = 1;
-			Assert.False(Module1.ahv());
-			Module1.xx = false;
+			Assert.False(Module1.DefaultDomain_NeedsInitialization());
+			Module1.DefaultDomain_InitializedNative = false;
 			Module1.__native_startup_state = __enative_startup_state.__initialized;
-			Assert.False(Module1.ahv());
+			Assert.False(Module1.DefaultDomain_NeedsInitialization());
 
 			AppDomain other = AppDomain.CreateDomain("other", null, new AppDomainSetup { ApplicationBase = System.IO.Path.GetDirectoryName(typeof(Module1).Assembly.Location) });
 			try
 			{
-				other.DoCallBack(ValueOfAhvInThisDomain);
-				Assert.False((bool)other.GetData("ahv"));
+				other.DoCallBack(ValueOfNeedsInitializationInThisDomain);
+				Assert.False((bool)other.GetData("NeedsInitialization"));
 			}
 			finally
 			{
@@ -110,61 +110,61 @@ public unsafe class Module1Tests
 		{
 			Module1.__native_dllmain_reason = dllmain;
 			Module1.__native_startup_state = state;
-			Module1.xv = xv;
-			Module1.xx = xx;
+			Module1.DefaultDomain_InitializedPerProcess = initializedPerProcess;
+			Module1.DefaultDomain_InitializedNative = initializedNative;
 		}
 	}
 
 	// In a domain of its own the fields start over: the load reason allows it, the C runtime is not started.
-	private static void ValueOfAhvInThisDomain()
+	private static void ValueOfNeedsInitializationInThisDomain()
 	{
-		Module1.xv = true;
-		AppDomain.CurrentDomain.SetData("ahv", Module1.ahv());
+		Module1.DefaultDomain_InitializedPerProcess = true;
+		AppDomain.CurrentDomain.SetData("NeedsInitialization", Module1.DefaultDomain_NeedsInitialization());
 	}
 
 	[Fact]
 	public void GcRootHoldsTheStepMessageUntilFreed()
 	{
 		er root;
-		Assert.True(&root == Module1.aiu(&root));
+		Assert.True(&root == Module1.StringGCRoot_ctor(&root));
 		Assert.NotEqual(0, root.handle);
-		Assert.Null(Module1.aix(&root));
-		Module1.aiw(&root, "The C++ module failed to load.\n");
-		Module1.aiw(&root, "The C++ module failed to load during registration for the unload events.\n");
-		Assert.Equal("The C++ module failed to load during registration for the unload events.\n", Module1.aix(&root));
-		Module1.aiv(&root);
+		Assert.Null(Module1.StringGCRoot_GetString(&root));
+		Module1.StringGCRoot_assign(&root, "The C++ module failed to load.\n");
+		Module1.StringGCRoot_assign(&root, "The C++ module failed to load during registration for the unload events.\n");
+		Assert.Equal("The C++ module failed to load during registration for the unload events.\n", Module1.StringGCRoot_GetString(&root));
+		Module1.StringGCRoot_dtor(&root);
 		Assert.Equal(0, root.handle);
 	}
 
 	[Fact]
 	public void LockObjectIsCreatedSharedAndReleasedWithTheLastReference()
 	{
-		Assert.False(Module1.aje());
-		Assert.False(Module1.ajj());
-		Assert.False(Module1.ajk());
+		Assert.False(Module1.HasLockObject());
+		Assert.False(Module1.EnterLockIfPresent());
+		Assert.False(Module1.ExitLockIfPresent());
 
-		Assert.True(Module1.ajl());
-		object lockObject = Module1.ajc();
+		Assert.True(Module1.AllocateLock());
+		object lockObject = Module1.GetLockObject();
 		Assert.NotNull(lockObject);
-		Module1.ajf();
-		Assert.Same(lockObject, Module1.ajc());
-		Assert.Equal(2, Module1.yj);
+		Module1.AddLockReference();
+		Assert.Same(lockObject, Module1.GetLockObject());
+		Assert.Equal(2, Module1.__lock_ref_count);
 
-		Assert.True(Module1.ajj());
+		Assert.True(Module1.EnterLockIfPresent());
 		Assert.True(Monitor.IsEntered(lockObject));
-		Assert.True(Module1.ajk());
+		Assert.True(Module1.ExitLockIfPresent());
 		Assert.False(Monitor.IsEntered(lockObject));
 
-		Module1.ajg();
-		Assert.Same(lockObject, Module1.ajc());
-		Module1.ajm();
-		Assert.False(Module1.aje());
-		Assert.True(Module1.yi == null);
+		Module1.ReleaseLockReference();
+		Assert.Same(lockObject, Module1.GetLockObject());
+		Module1.DeallocateLock();
+		Assert.False(Module1.HasLockObject());
+		Assert.True(Module1.__lock_handle == null);
 
-		Module1.ajf();
-		Assert.NotSame(lockObject, Module1.ajc());
-		Assert.Equal(1, Module1.yj);
-		Module1.ajg();
-		Assert.False(Module1.aje());
+		Module1.AddLockReference();
+		Assert.NotSame(lockObject, Module1.GetLockObject());
+		Assert.Equal(1, Module1.__lock_ref_count);
+		Module1.ReleaseLockReference();
+		Assert.False(Module1.HasLockObject());
 	}
 }
