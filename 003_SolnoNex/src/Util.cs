@@ -21,9 +21,9 @@ namespace SolnoNex
         public static string GetKeyword(string fieldText)
         {
             string text = fieldText.Trim();
-            int num = text.IndexOf(' ', 0);
+            int spaceIndex = text.IndexOf(' ', 0);
             // A result of 0 cannot happen after Trim, so only a positive index splits the text.
-            return (num > 0) ? text.Substring(0, num) : text;
+            return (spaceIndex > 0) ? text.Substring(0, spaceIndex) : text;
         }
 
         /// <summary>
@@ -56,16 +56,16 @@ namespace SolnoNex
         public static string GetOutlineNodeText(string fieldText)
         {
             string text = fieldText.Trim();
-            int num = 0, num2 = 0;
-            while (num2 < text.Length)
+            int quoteCount = 0, end = 0;
+            while (end < text.Length)
             {
-                if (text[num2] == '"')
-                    ++num;
-                else if (text[num2] == ':' && num % 2 == 0)
+                if (text[end] == '"')
+                    ++quoteCount;
+                else if (text[end] == ':' && quoteCount % 2 == 0)
                     break;
-                ++num2;
+                ++end;
             }
-            return text.Substring(0, num2);
+            return text.Substring(0, end);
         }
 
         /// <summary>
