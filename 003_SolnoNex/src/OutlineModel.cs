@@ -143,8 +143,8 @@ namespace SolnoNex
         {
             get
             {
-                Microsoft.Office.Interop.Word.Range range = _doc.Application.Selection.Range;
-                Microsoft.Office.Interop.Word.Bookmark bookmark = range.Bookmarks.Cast<Microsoft.Office.Interop.Word.Bookmark>().FirstOrDefault(bm => bm.Name.StartsWith("HD_"));
+                Word.Range range = _doc.Application.Selection.Range;
+                Word.Bookmark bookmark = range.Bookmarks.Cast<Word.Bookmark>().FirstOrDefault(bm => bm.Name.StartsWith(Util.BookmarkPrefix));
                 // When the cursor is inside a marked instruction, searching starts after it so
                 // that instruction itself is the first one found.
                 if (bookmark != null)
@@ -167,7 +167,7 @@ namespace SolnoNex
                             // values consume one pending End.
                             if (endLevel <= 1)
                             {
-                                bookmark = range.Bookmarks.Cast<Microsoft.Office.Interop.Word.Bookmark>().FirstOrDefault(bm => bm.Name.StartsWith("HD_"));
+                                bookmark = range.Bookmarks.Cast<Word.Bookmark>().FirstOrDefault(bm => bm.Name.StartsWith(Util.BookmarkPrefix));
                                 if (bookmark != null)
                                 {
                                     if (endLevel == 0)
@@ -203,7 +203,7 @@ namespace SolnoNex
                         default:
                             if (endLevel == 0)
                             {
-                                bookmark = range.Bookmarks.Cast<Microsoft.Office.Interop.Word.Bookmark>().FirstOrDefault(bm => bm.Name.StartsWith("HD_"));
+                                bookmark = range.Bookmarks.Cast<Word.Bookmark>().FirstOrDefault(bm => bm.Name.StartsWith(Util.BookmarkPrefix));
                                 if (bookmark != null)
                                 {
                                     return bookmark.Name;
@@ -229,21 +229,12 @@ namespace SolnoNex
             while (result)
             {
                 object startMarker = "«";
-                object v = true;
-                object wdFindStop = Microsoft.Office.Interop.Word.WdFindWrap.wdFindStop;
+                object searchForward = true;
+                object wdFindStop = Word.WdFindWrap.wdFindStop;
                 object matchCase = Type.Missing;
                 object matchWholeWord = Type.Missing;
                 object missing = Type.Missing;
-                object missing2 = Type.Missing;
-                object missing3 = Type.Missing;
-                object missing4 = Type.Missing;
-                object missing5 = Type.Missing;
-                object missing6 = Type.Missing;
-                object missing7 = Type.Missing;
-                object missing8 = Type.Missing;
-                object missing9 = Type.Missing;
-                object missing10 = Type.Missing;
-                if (!range.Find.Execute(ref startMarker, ref matchCase, ref matchWholeWord, ref missing, ref missing2, ref missing3, ref v, ref wdFindStop, ref missing4, ref missing5, ref missing6, ref missing7, ref missing8, ref missing9, ref missing10))
+                if (!range.Find.Execute(ref startMarker, ref matchCase, ref matchWholeWord, ref missing, ref missing, ref missing, ref searchForward, ref wdFindStop, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing))
                 {
                     break;
                 }
@@ -302,29 +293,29 @@ namespace SolnoNex
                                     break;
                                 case OutlineNodeType.Repeat:
                                 case OutlineNodeType.Span:
-                                    OutlineNode newNode2 = new OutlineNode(parent, fieldRange.Text, CreateBookmark(fieldRange));
-                                    outlineNodes.Add(newNode2);
-                                    result = RecursiveFindFields(newNode2, range, newNode2.ChildNodes, variableNames, out fieldRange);
+                                    OutlineNode blockNode = new OutlineNode(parent, fieldRange.Text, CreateBookmark(fieldRange));
+                                    outlineNodes.Add(blockNode);
+                                    result = RecursiveFindFields(blockNode, range, blockNode.ChildNodes, variableNames, out fieldRange);
                                     // An End is accepted only when the nested scan stopped on a
                                     // marker; reaching the end of the document leaves
                                     // EndBookmarkName null.
                                     if (result && fieldRange != null && Util.GetOutlineNodeType(fieldRange.Text) == OutlineNodeType.End)
                                     {
-                                        newNode2.EndBookmarkName = CreateBookmark(fieldRange);
+                                        blockNode.EndBookmarkName = CreateBookmark(fieldRange);
                                     }
                                     break;
                                 case OutlineNodeType.Else:
                                 case OutlineNodeType.End:
                                     return true;
                                 case OutlineNodeType.Variable:
-                                    OutlineNode newNode3 = new OutlineNode(parent, fieldRange.Text, CreateBookmark(fieldRange));
-                                    newNode3.IsVisible = ShowVariables;
-                                    outlineNodes.Add(newNode3);
+                                    OutlineNode variableNode = new OutlineNode(parent, fieldRange.Text, CreateBookmark(fieldRange));
+                                    variableNode.IsVisible = ShowVariables;
+                                    outlineNodes.Add(variableNode);
                                     variableNames.Add(Util.GetOutlineNodeText(fieldRange.Text));
                                     break;
                                 default:
-                                    OutlineNode newNode4 = new OutlineNode(parent, fieldRange.Text, CreateBookmark(fieldRange));
-                                    outlineNodes.Add(newNode4);
+                                    OutlineNode instructionNode = new OutlineNode(parent, fieldRange.Text, CreateBookmark(fieldRange));
+                                    outlineNodes.Add(instructionNode);
                                     break;
                             }
                         }
@@ -342,7 +333,7 @@ namespace SolnoNex
         {
             // Hyphens are replaced because they are not valid in Word bookmark names; the "HD_"
             // prefix is how this class recognises its own bookmarks.
-            string name = "HD_" + Guid.NewGuid().ToString().Replace('-', '_');
+            string name = Util.BookmarkPrefix + Guid.NewGuid().ToString().Replace('-', '_');
             range.End++;
             object rangeBM = range;
             _doc.Bookmarks.Add(name, ref rangeBM);
@@ -356,7 +347,7 @@ namespace SolnoNex
             // pass over the bookmark that follows each deleted one.
             foreach (Word.Bookmark bookmark in _doc.Bookmarks.Cast<Word.Bookmark>().ToList())
             {
-                if (bookmark.Name.StartsWith("HD_"))
+                if (bookmark.Name.StartsWith(Util.BookmarkPrefix))
                 {
                     bookmark.Delete();
                 }
@@ -373,22 +364,13 @@ namespace SolnoNex
             range.Collapse(ref collapseStart);
             while (true)
             {
-                object text = "»";
-                object v = false;
-                object wdFindStop = Microsoft.Office.Interop.Word.WdFindWrap.wdFindStop;
+                object endMarker = "»";
+                object searchForward = false;
+                object wdFindStop = Word.WdFindWrap.wdFindStop;
                 object matchCase = Type.Missing;
                 object matchWholeWord = Type.Missing;
                 object missing = Type.Missing;
-                object missing2 = Type.Missing;
-                object missing3 = Type.Missing;
-                object missing4 = Type.Missing;
-                object missing5 = Type.Missing;
-                object missing6 = Type.Missing;
-                object missing7 = Type.Missing;
-                object missing8 = Type.Missing;
-                object missing9 = Type.Missing;
-                object missing10 = Type.Missing;
-                if (!range.Find.Execute(ref text, ref matchCase, ref matchWholeWord, ref missing, ref missing2, ref missing3, ref v, ref wdFindStop, ref missing4, ref missing5, ref missing6, ref missing7, ref missing8, ref missing9, ref missing10))
+                if (!range.Find.Execute(ref endMarker, ref matchCase, ref matchWholeWord, ref missing, ref missing, ref missing, ref searchForward, ref wdFindStop, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing))
                 {
                     break;
                 }

@@ -53,7 +53,7 @@ namespace SolnoNex
                 // are ignored. The query is lazy and rereads the Word collection each time it is
                 // enumerated.
                 var filteredBookmarks = from bookmark in _range.Bookmarks.Cast<Word.Bookmark>()
-                                        where bookmark.Name.StartsWith("HD_")
+                                        where bookmark.Name.StartsWith(Util.BookmarkPrefix)
                                         select new Bookmark(bookmark);
                 return filteredBookmarks;
             }
