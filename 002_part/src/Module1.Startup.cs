@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace c
+namespace CrtImplementationDetails
 {
 	internal class Progress
 	{
@@ -21,7 +21,7 @@ namespace c
 	/// </summary>
 	internal struct LanguageSupport
 	{
-		internal er ErrorMessage;
+		internal StringGCRoot ErrorMessage;
 	}
 
 	internal class ModuleLoadException : System.Exception
@@ -76,9 +76,9 @@ namespace c
 }
 
 /// <summary>
-/// A GCHandle kept in native memory: its first 4 bytes hold the handle value.
+/// A GCHandle to a string, kept in native memory: its first 4 bytes hold the handle value.
 /// </summary>
-internal struct er
+internal struct StringGCRoot
 {
 	internal int handle;
 }
@@ -178,7 +178,7 @@ internal partial class Module1
 	/// DomainUnload cleans it up.
 	/// </summary>
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void LanguageSupport_RunInitializationSteps(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_RunInitializationSteps(CrtImplementationDetails.LanguageSupport* lptr)
 	{
 		ResetCurrentDomainInitialized();
 		ResetCurrentDomainUninitialized();

@@ -11,22 +11,22 @@ internal partial class Module1
 	internal static int CurrentDomain_Uninitialized;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State CurrentDomain_InitializedPerAppDomain;
+	internal static CrtImplementationDetails.Progress.State CurrentDomain_InitializedPerAppDomain;
 
 	[FixedAddressValueType]
 	internal static bool CurrentDomain_IsDefaultDomain;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State CurrentDomain_InitializedNative;
+	internal static CrtImplementationDetails.Progress.State CurrentDomain_InitializedNative;
 
 	[FixedAddressValueType]
 	internal static int CurrentDomain_Initialized;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State CurrentDomain_InitializedVtables;
+	internal static CrtImplementationDetails.Progress.State CurrentDomain_InitializedVtables;
 
 	[FixedAddressValueType]
-	internal static c.Progress.State CurrentDomain_InitializedPerProcess;
+	internal static CrtImplementationDetails.Progress.State CurrentDomain_InitializedPerProcess;
 
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
@@ -149,89 +149,89 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetData@?$CSimpleStringT@_W$0A@@ATL@@QBEPB_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe char* CSimpleStringT_GetData(ATL.av* p0);
+	internal static extern unsafe char* CSimpleStringT_GetData(ATL.CSimpleStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetAt@?$CSimpleStringT@_W$0A@@ATL@@QBE_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U2)]
-	internal static extern unsafe char CSimpleStringT_GetAt(ATL.av* p0, int p1);
+	internal static extern unsafe char CSimpleStringT_GetAt(ATL.CSimpleStringT* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetLength@?$CSimpleStringT@_W$0A@@ATL@@QBEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int CSimpleStringT_GetLength(ATL.av* p0);
+	internal static extern unsafe int CSimpleStringT_GetLength(ATL.CSimpleStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?IsEmpty@?$CSimpleStringT@_W$0A@@ATL@@QBE_NXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static extern unsafe bool CSimpleStringT_IsEmpty(ATL.av* p0);
+	internal static extern unsafe bool CSimpleStringT_IsEmpty(ATL.CSimpleStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Come@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEAAV01@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0);
+	internal static extern unsafe ATL.CStringT* String__Concatenate(ATL.CStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0, ATL.ah* p1);
+	internal static extern unsafe ATL.CStringT* String__Concatenate(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0, char* p1);
+	internal static extern unsafe ATL.CStringT* String__Concatenate(ATL.CStringT* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Check@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CStringT_Check(ATL.ah* p0);
+	internal static extern unsafe void CStringT_Check(ATL.CStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@ABV2@0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String_Concat(ATL.ah* p0, ATL.ah* p1);
+	internal static extern unsafe ATL.CStringT* String_Concat(ATL.CStringT* p0, ATL.CStringT* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Concat@String@@QBE?AVRWTValue@@PB_W0@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String_Concat(ATL.ah* p0, char* p1);
+	internal static extern unsafe ATL.CStringT* String_Concat(ATL.CStringT* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Mid@?$CSimpleStringT@_W$0A@@ATL@@QBE?AV12@HH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* CSimpleStringT_Mid(ATL.ah* p0, ATL.av* p1);
+	internal static extern unsafe ATL.CStringT* CSimpleStringT_Mid(ATL.CStringT* p0, ATL.CSimpleStringT* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Delete@String@@QBE?AVRWTValue@@PB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* CSimpleStringT_Mid(ATL.ah* p0, char* p1);
+	internal static extern unsafe ATL.CStringT* CSimpleStringT_Mid(ATL.CStringT* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int CStringT_Find(ATL.ah* p0, char* p1);
+	internal static extern unsafe int CStringT_Find(ATL.CStringT* p0, char* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int CStringT_Find(ATL.ah* p0, char* p1, int p2);
+	internal static extern unsafe int CStringT_Find(ATL.CStringT* p0, char* p1, int p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Tail@String@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String_Tail(ATL.ah* p0);
+	internal static extern unsafe ATL.CStringT* String_Tail(ATL.CStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@I@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String_Tokenize(ATL.ah* p0, ATL.ah* p1, int p2);
+	internal static extern unsafe ATL.CStringT* String_Tokenize(ATL.CStringT* p0, ATL.CStringT* p1, int p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Tokenize@String@@QBE?AVRWTValue@@ABV2@II@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String_Tokenize(ATL.ah* p0, ATL.ah* p1, int p2, int p3);
+	internal static extern unsafe ATL.CStringT* String_Tokenize(ATL.CStringT* p0, ATL.CStringT* p1, int p2, int p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_RWC_NSTR_GROW_BY@@3IA", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -241,22 +241,22 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetString@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEXPB_WH@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CStringT_SetString(ATL.av* p0, char* p1, int p2, char* p3, int p4);
+	internal static extern unsafe void CStringT_SetString(ATL.CSimpleStringT* p0, char* p1, int p2, char* p3, int p4);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?_Concatenate@String@@SA?AVRWTValue@@ABV2@0PBVRWSubstring@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String__Concatenate(ATL.ah* p0, ATL.IAtlStringMgr* p1);
+	internal static extern unsafe ATL.CStringT* String__Concatenate(ATL.CStringT* p0, ATL.IAtlStringMgr* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetManager@?$CSimpleStringT@_W$0A@@ATL@@QBEPAVIAtlStringMgr@2@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.IAtlStringMgr* CSimpleStringT_GetManager(ATL.ah* p0);
+	internal static extern unsafe ATL.IAtlStringMgr* CSimpleStringT_GetManager(ATL.CStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Find@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QBEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int CStringT_Find_duplicate(ATL.ah* p0, char* p1);
+	internal static extern unsafe int CStringT_Find_duplicate(ATL.CStringT* p0, char* p1);
 
 	[DllImport("KERNEL32.dll", EntryPoint = "LocalFree", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -296,7 +296,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetWindowText@CWnd@@QAEXPAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CWnd_SetWindowText(CWnd* p0, ATL.ah* p1);
+	internal static extern unsafe void CWnd_SetWindowText(CWnd* p0, ATL.CStringT* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?MoveWindow@CWnd@@QAEXHHHHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -374,7 +374,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAVRWTValue@@@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void DDX_Text(CDataExchange* p0, int p1, ATL.ah* p2);
+	internal static extern unsafe void DDX_Text(CDataExchange* p0, int p1, ATL.CStringT* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DDX_Text@@YGXPAVCDataExchange@@HAAH@Z", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -711,7 +711,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?AddString@CComboBox@@QAEHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CComboBox_AddString(CComboBox* p0, int p1, ATL.ah* p2);
+	internal static extern unsafe void CComboBox_AddString(CComboBox* p0, int p1, ATL.CStringT* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?ResetContent@CComboBox@@QAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -814,7 +814,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetPathName@CFileDialog@@QBE?AVRWTValue@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* CFileDialog_GetPathName(CFileDialog* p0, ATL.ah* p1);
+	internal static extern unsafe ATL.CStringT* CFileDialog_GetPathName(CFileDialog* p0, ATL.CStringT* p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -880,7 +880,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int aoc(CCmpComboBox* p0, ComponentLibrary* p1, CompType p2, ATL.ah* p3);
+	internal static extern unsafe int aoc(CCmpComboBox* p0, ComponentLibrary* p1, CompType p2, ATL.CStringT* p3);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?getHDStringTable@CCEPrefsShared@@SAPAUHDStringTable@@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -895,17 +895,17 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?Preallocate@?$CSimpleStringT@_W$0A@@ATL@@QAEXH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CSimpleStringT_Preallocate(ATL.av* p0);
+	internal static extern unsafe void CSimpleStringT_Preallocate(ATL.CSimpleStringT* p0);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?GetBuffer@?$CStringT@_WV?$StrTraitMFC_DLL@_WV?$ChTraitsCRT@_W@ATL@@U?$CRuntimeClassTraits@_W@ATL@@@ATL@@@ATL@@QAEPA_WXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe ATL.ah* String_Concat(ATL.ah* p0, sbyte* p1);
+	internal static extern unsafe ATL.CStringT* String_Concat(ATL.CStringT* p0, sbyte* p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?DDV_MaxChars@@YGXPAVCDataExchange@@AAVRWTValue@@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int DDV_MaxChars(CWnd* p0, int p1, ATL.ah* p2);
+	internal static extern unsafe int DDV_MaxChars(CWnd* p0, int p1, ATL.CStringT* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SetDlgItemText@CWnd@@QAEXHPB_W@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -928,7 +928,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aoj(char* p0, ATL.ah* p1, CWnd* p2);
+	internal static extern unsafe void aoj(char* p0, ATL.CStringT* p1, CWnd* p2);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?free@HDStringTable@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -959,7 +959,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void aoq(CCEPrefsShared* p0, ComponentLibrary.SaveAsVersion p1, ATL.ah* p2, ATL.ah* p3);
+	internal static extern unsafe void aoq(CCEPrefsShared* p0, ComponentLibrary.SaveAsVersion p1, ATL.CStringT* p2, ATL.CStringT* p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -974,7 +974,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static extern unsafe bool aot(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, ATL.ah* p2);
+	internal static extern unsafe bool aot(CCEPrefsShared* p0, CCEPrefsShared.SharedPrefType p1, ATL.CStringT* p2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -1351,16 +1351,16 @@ internal partial class Module1
 		switch (*(int*)((nint)page + 1944))
 		{
 		case 107:
-			DDX_Text(pDX, 10745, (ATL.ah*)(*(int*)((nint)page + 1940) + 4));
-			DDX_Text(pDX, 10848, (ATL.ah*)(*(int*)((nint)page + 1940) + 8));
+			DDX_Text(pDX, 10745, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 4));
+			DDX_Text(pDX, 10848, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 8));
 			DDX_Control(pDX, 11138, (CWnd*)(*(int*)((nint)page + 1940) + 12));
-			DDX_Text(pDX, 11138, (ATL.ah*)(*(int*)((nint)page + 1940) + 128));
+			DDX_Text(pDX, 11138, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 128));
 			DDX_Control(pDX, 10847, (CWnd*)(*(int*)((nint)page + 1940) + 132));
-			DDX_Text(pDX, 10847, (ATL.ah*)(*(int*)((nint)page + 1940) + 248));
-			DDX_Text(pDX, 11118, (ATL.ah*)(*(int*)((nint)page + 1940) + 252));
+			DDX_Text(pDX, 10847, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 248));
+			DDX_Text(pDX, 11118, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 252));
 			break;
 		case 10961:
-			DDX_Text(pDX, 10794, (ATL.ah*)(*(int*)((nint)page + 1940) + 316));
+			DDX_Text(pDX, 10794, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 316));
 			DDX_Check(pDX, 10802, (int*)(*(int*)((nint)page + 1940) + 320));
 			DDX_Check(pDX, 10798, (int*)(*(int*)((nint)page + 1940) + 324));
 			DDX_Check(pDX, 10806, (int*)(*(int*)((nint)page + 1940) + 328));
@@ -1369,12 +1369,12 @@ internal partial class Module1
 			DDX_Check(pDX, 10997, (int*)(*(int*)((nint)page + 1940) + 344));
 			DDX_Check(pDX, 10982, (int*)(*(int*)((nint)page + 1940) + 348));
 			DDX_Control(pDX, 10823, (CWnd*)(*(int*)((nint)page + 1940) + 352));
-			DDX_Text(pDX, 10823, (ATL.ah*)(*(int*)((nint)page + 1940) + 468));
-			DDX_Text(pDX, 11115, (ATL.ah*)(*(int*)((nint)page + 1940) + 472));
+			DDX_Text(pDX, 10823, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 468));
+			DDX_Text(pDX, 11115, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 472));
 			DDX_Control(pDX, 11098, (CWnd*)((nint)page + 928));
-			DDX_Text(pDX, 11002, (ATL.ah*)(*(int*)((nint)page + 1940) + 476));
-			DDX_Text(pDX, 11120, (ATL.ah*)(*(int*)((nint)page + 1940) + 480));
-			DDX_Text(pDX, 11126, (ATL.ah*)(*(int*)((nint)page + 1940) + 484));
+			DDX_Text(pDX, 11002, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 476));
+			DDX_Text(pDX, 11120, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 480));
+			DDX_Text(pDX, 11126, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 484));
 			DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 488));
 			break;
 		default:
@@ -1393,7 +1393,7 @@ internal partial class Module1
 				break;
 			case 5:
 				DDX_Check(pDX, 11095, (int*)(*(int*)((nint)page + 1940) + 276));
-				DDX_Text(pDX, 11140, (ATL.ah*)(*(int*)((nint)page + 1940) + 280));
+				DDX_Text(pDX, 11140, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 280));
 				DDX_Control(pDX, 11140, (CWnd*)((nint)page + 1684));
 				DDX_Control(pDX, 11097, (CWnd*)((nint)page + 172));
 				DDX_Check(pDX, 11019, (int*)(*(int*)((nint)page + 1940) + 272));
@@ -1403,7 +1403,7 @@ internal partial class Module1
 				DDX_Check(pDX, 10973, (int*)(*(int*)((nint)page + 1940) + 296));
 				DDX_Check(pDX, 10723, (int*)(*(int*)((nint)page + 1940) + 300));
 				DDX_Check(pDX, 11276, (int*)(*(int*)((nint)page + 1940) + 304));
-				DDX_Text(pDX, 10841, (ATL.ah*)(*(int*)((nint)page + 1940) + 308));
+				DDX_Text(pDX, 10841, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 308));
 				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 312));
 				break;
 			case 6:
@@ -1433,8 +1433,8 @@ internal partial class Module1
 				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 588));
 				break;
 			case 2:
-				DDX_Text(pDX, 10817, (ATL.ah*)(*(int*)((nint)page + 1940) + 644));
-				DDX_Text(pDX, 10819, (ATL.ah*)(*(int*)((nint)page + 1940) + 636));
+				DDX_Text(pDX, 10817, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 644));
+				DDX_Text(pDX, 10819, (ATL.CStringT*)(*(int*)((nint)page + 1940) + 636));
 				DDX_Check(pDX, 10821, (int*)(*(int*)((nint)page + 1940) + 640));
 				DDX_Check(pDX, 11042, (int*)(*(int*)((nint)page + 1940) + 648));
 				break;
@@ -1539,12 +1539,12 @@ internal partial class Module1
 	/// Only template 10967 acts on a variable-name change. The name is stored first, then aeo runs
 	/// only when its control is live and enabled.
 	/// </summary>
-	internal static unsafe void CComponentFilePropertiesPage_OnVarNameChanged(CComponentFilePropertiesPage* page, ATL.ah* varName)
+	internal static unsafe void CComponentFilePropertiesPage_OnVarNameChanged(CComponentFilePropertiesPage* page, ATL.CStringT* varName)
 	{
 		if (*(int*)((nint)page + 1944) == 10967)
 		{
 			CWnd_SendMessage((CWnd*)page, 1);
-			String_Concat((ATL.ah*)(*(int*)((nint)page + 1940) + 280), varName);
+			String_Concat((ATL.CStringT*)(*(int*)((nint)page + 1940) + 280), varName);
 			if (*(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0 && IsWindowEnabled((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
 			{
 				CWnd_SendMessage((CWnd*)page, 0);
@@ -1560,8 +1560,8 @@ internal partial class Module1
 
 	internal static unsafe void CCompManFolioPropDlg_DoDataExchange(CCompManFolioPropDlg* dialog, CDataExchange* pDX)
 	{
-		DDX_Text(pDX, 11005, (ATL.ah*)((nint)dialog + 148));
-		DDX_Text(pDX, 11122, (ATL.ah*)((nint)dialog + 152));
+		DDX_Text(pDX, 11005, (ATL.CStringT*)((nint)dialog + 148));
+		DDX_Text(pDX, 11122, (ATL.CStringT*)((nint)dialog + 152));
 	}
 
 	internal static unsafe AFX_MSGMAP* CCompManFolioPropDlg_GetMessageMap(CCompManFolioPropDlg* dialog)
@@ -1979,22 +1979,22 @@ internal partial class Module1
 
 	internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
 	{
-		throw new c.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 	internal static void ThrowModuleLoadException(string errorMessage)
 	{
-		throw new c.ModuleLoadException(errorMessage);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
 	}
 
 	internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
 	{
-		throw new c.ModuleLoadException(errorMessage, innerException);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
 	}
 
 	internal static void RegisterModuleUninitializer(System.EventHandler handler)
 	{
-		c.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+		CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 	/// <summary>
@@ -2051,36 +2051,36 @@ internal partial class Module1
 
 	internal static void ResetCurrentDomainInitializedVtables()
 	{
-		CurrentDomain_InitializedVtables = (c.Progress.State)0;
+		CurrentDomain_InitializedVtables = (CrtImplementationDetails.Progress.State)0;
 	}
 
 	internal static void ResetCurrentDomainInitializedNative()
 	{
-		CurrentDomain_InitializedNative = (c.Progress.State)0;
+		CurrentDomain_InitializedNative = (CrtImplementationDetails.Progress.State)0;
 	}
 
 	internal static void ResetCurrentDomainInitializedPerProcess()
 	{
-		CurrentDomain_InitializedPerProcess = (c.Progress.State)0;
+		CurrentDomain_InitializedPerProcess = (CrtImplementationDetails.Progress.State)0;
 	}
 
 	internal static void ResetCurrentDomainInitializedPerAppDomain()
 	{
-		CurrentDomain_InitializedPerAppDomain = (c.Progress.State)0;
+		CurrentDomain_InitializedPerAppDomain = (CrtImplementationDetails.Progress.State)0;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void LanguageSupport_InitializeDefaultDomain(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* lptr)
 	{
-		StringGCRoot_assign((er*)lptr, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		StringGCRoot_assign((StringGCRoot*)lptr, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		DefaultDomain_Initialize();
 	}
 
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static void LanguageSupport_InitializeUninitializer(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_InitializeUninitializer(CrtImplementationDetails.LanguageSupport* lptr)
 	{
-		StringGCRoot_assign((er*)lptr, "The C++ module failed to load during registration for the unload events.\n");
+		StringGCRoot_assign((StringGCRoot*)lptr, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
 	}
 
@@ -2139,7 +2139,7 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void LanguageSupport_Cleanup(c.LanguageSupport* lptr, System.Exception innerException)
+	internal unsafe static void LanguageSupport_Cleanup(CrtImplementationDetails.LanguageSupport* lptr, System.Exception innerException)
 	{
 		try
 		{
@@ -2161,16 +2161,16 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal unsafe static c.LanguageSupport* LanguageSupport_ctor(c.LanguageSupport* lptr)
+	internal unsafe static CrtImplementationDetails.LanguageSupport* LanguageSupport_ctor(CrtImplementationDetails.LanguageSupport* lptr)
 	{
-		StringGCRoot_ctor((er*)lptr);
+		StringGCRoot_ctor((StringGCRoot*)lptr);
 		return lptr;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void LanguageSupport_dtor(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_dtor(CrtImplementationDetails.LanguageSupport* lptr)
 	{
-		StringGCRoot_dtor((er*)lptr);
+		StringGCRoot_dtor((StringGCRoot*)lptr);
 	}
 
 	/// <summary>
@@ -2180,13 +2180,13 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static void LanguageSupport_Initialize(c.LanguageSupport* lptr)
+	internal unsafe static void LanguageSupport_Initialize(CrtImplementationDetails.LanguageSupport* lptr)
 	{
 		bool flag = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			StringGCRoot_assign((er*)lptr, "The C++ module failed to load.\n");
+			StringGCRoot_assign((StringGCRoot*)lptr, "The C++ module failed to load.\n");
 			// The increment sits in a finally block of a constrained region, so it cannot be cut
 			// off by an asynchronous abort. This keeps flag in step with the count in AppDomainCount.
 			RuntimeHelpers.PrepareConstrainedRegions();
@@ -2208,7 +2208,7 @@ internal partial class Module1
 			{
 				LanguageSupport_Cleanup(lptr, ex);
 			}
-			ThrowModuleLoadException(StringGCRoot_GetString((er*)lptr), ex);
+			ThrowModuleLoadException(StringGCRoot_GetString((StringGCRoot*)lptr), ex);
 		}
 		catch
 		{
@@ -2216,7 +2216,7 @@ internal partial class Module1
 			{
 				LanguageSupport_Cleanup(lptr, null);
 			}
-			ThrowModuleLoadException(StringGCRoot_GetString((er*)lptr), (System.Exception)null);
+			ThrowModuleLoadException(StringGCRoot_GetString((StringGCRoot*)lptr), (System.Exception)null);
 		}
 	}
 
@@ -2226,7 +2226,7 @@ internal partial class Module1
 	/// </summary>
 	[SecuritySafeCritical]
 	[DebuggerStepThroughAttribute]
-	internal unsafe static er* StringGCRoot_ctor(er* gcroot)
+	internal unsafe static StringGCRoot* StringGCRoot_ctor(StringGCRoot* gcroot)
 	{
 		System.IntPtr value = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
 		*(int*)gcroot = (int)value.ToPointer();
@@ -2238,7 +2238,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static void StringGCRoot_dtor(er* gcroot)
+	internal unsafe static void StringGCRoot_dtor(StringGCRoot* gcroot)
 	{
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
 		gCHandle.Free();
@@ -2251,7 +2251,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThroughAttribute]
 	[SecurityCritical]
-	internal unsafe static er* StringGCRoot_assign(er* gcroot, string value)
+	internal unsafe static StringGCRoot* StringGCRoot_assign(StringGCRoot* gcroot, string value)
 	{
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
 		gCHandle.Target = value;
@@ -2259,7 +2259,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string StringGCRoot_GetString(er* gcroot)
+	internal unsafe static string StringGCRoot_GetString(StringGCRoot* gcroot)
 	{
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
 		return (string)gCHandle.Target;
@@ -2513,7 +2513,7 @@ internal partial class Module1
 	[DebuggerStepThroughAttribute]
 	internal static System.ModuleHandle GetThisModuleHandle()
 	{
-		return typeof(c.ThisModule).Module.ModuleHandle;
+		return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThroughAttribute]

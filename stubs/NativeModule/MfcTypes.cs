@@ -21,8 +21,8 @@ internal struct AFX_MODULE_STATE { }
 
 namespace ATL
 {
-	internal struct ah { }
-	internal struct av { }
+	internal struct CStringT { }
+	internal struct CSimpleStringT { }
 	internal struct IAtlStringMgr { }
 }
 

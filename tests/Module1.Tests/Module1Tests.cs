@@ -125,7 +125,7 @@ public unsafe class Module1Tests
 	[Fact]
 	public void GcRootHoldsTheStepMessageUntilFreed()
 	{
-		er root;
+		StringGCRoot root;
 		Assert.True(&root == Module1.StringGCRoot_ctor(&root));
 		Assert.NotEqual(0, root.handle);
 		Assert.Null(Module1.StringGCRoot_GetString(&root));
