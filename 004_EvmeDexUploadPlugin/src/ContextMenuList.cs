@@ -83,13 +83,11 @@ namespace EvmeDex.UploadPlugin
             if (regSubKey == null)
                 regSubKey = Registry.CurrentUser.CreateSubKey(_EvmeDexUploadLocations);
 
-            object value;
             foreach (string valueName in regSubKey.GetValueNames())
             {
                 try
                 {
-                    value = regSubKey.GetValue(valueName);
-                    url = value as string;
+                    url = regSubKey.GetValue(valueName) as string;
 
                     // Values that are not strings, such as DWORD or binary values, are skipped.
                     if (url != null)

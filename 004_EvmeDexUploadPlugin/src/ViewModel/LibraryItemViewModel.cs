@@ -23,9 +23,9 @@ namespace EvmeDex.UploadPlugin.ViewModel
 
             // The list is copied once here; later changes to the item's RequiredFiles are not seen
             // through RequiredFiles.
-            foreach (string item in _libraryItem.RequiredFiles)
+            foreach (string file in _libraryItem.RequiredFiles)
             {
-                requiredFiles.Add(item);
+                requiredFiles.Add(file);
             }
 
             RequiredFiles = new ReadOnlyObservableCollection<string>(requiredFiles);
