@@ -533,8 +533,7 @@ namespace SolnoNex
     {
       // If, Else, Repeat and Span qualify. Other node types and a null parameter disable the
       // command.
-      bool canExecute = this.IsBlockNode(parameter);
-      return canExecute;
+      return this.IsBlockNode(parameter);
     }
 
     private void FindMatchingEnd(object parameter)
@@ -548,8 +547,7 @@ namespace SolnoNex
 
     private bool CanFindMatchingEnd(object parameter)
     {
-      bool canExecute = this.IsBlockNode(parameter);
-      return canExecute;
+      return this.IsBlockNode(parameter);
     }
 
     /// <summary>
@@ -727,33 +725,33 @@ namespace SolnoNex
         case OutlineNodeType.Else:
           // Each node type uses a fixed index into the standard palette, so the palettes from
           // Util.GetStandardColors need at least six entries.
-          outlineNode.NodeForegroundColor = state.StandardColors[1];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[1];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.If];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.If];
           break;
 
         case OutlineNodeType.Repeat:
-          outlineNode.NodeForegroundColor = state.StandardColors[4];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[4];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.Repeat];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.Repeat];
           break;
 
         case OutlineNodeType.Span:
-          outlineNode.NodeForegroundColor = state.StandardColors[5];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[5];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.Span];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.Span];
           break;
 
         case OutlineNodeType.Ask:
-          outlineNode.NodeForegroundColor = state.StandardColors[2];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[2];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.Ask];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.Ask];
           break;
 
         case OutlineNodeType.Insert:
-          outlineNode.NodeForegroundColor = state.StandardColors[3];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[3];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.Insert];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.Insert];
           break;
 
         default:
-          outlineNode.NodeForegroundColor = state.StandardColors[0];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[0];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.Variable];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.Variable];
           break;
       }
 
@@ -791,8 +789,8 @@ namespace SolnoNex
           break;
 
         default:
-          outlineNode.NodeForegroundColor = state.StandardColors[0];
-          outlineNode.NodeBackgroundColor = state.StandardColorsB[0];
+          outlineNode.NodeForegroundColor = state.StandardColors[(int)StandardColor.Variable];
+          outlineNode.NodeBackgroundColor = state.StandardColorsB[(int)StandardColor.Variable];
           break;
       }
 
@@ -1175,49 +1173,49 @@ namespace SolnoNex
           break;
 
         case ColorOption.Regular:
-          Color[] colors;
-          Color[] colorsB;
-          Util.GetStandardColors(out colors, out colorsB);
-          ColorRegularState state = new ColorRegularState(colors, colorsB);
-          Util.VisitOutlineNodes(OutlineNodes, ColorRegularVisitor, 0, state);
-          break;
-
-        case ColorOption.Nested:
           Color[] standardColors;
           Color[] standardColorsB;
           Util.GetStandardColors(out standardColors, out standardColorsB);
+          ColorRegularState regularState = new ColorRegularState(standardColors, standardColorsB);
+          Util.VisitOutlineNodes(OutlineNodes, ColorRegularVisitor, 0, regularState);
+          break;
 
-          Color[] hierarchyColors;
-          Color[] hierarchyColorsB;
-          int hierarchyColorsCount;
-          Util.GetNestedColors(out hierarchyColors, out hierarchyColorsB, out hierarchyColorsCount);
+        case ColorOption.Nested:
+          Color[] nestedStandardColors;
+          Color[] nestedStandardColorsB;
+          Util.GetStandardColors(out nestedStandardColors, out nestedStandardColorsB);
 
-          ColorHierarchyState state2 = new ColorHierarchyState(
-                                              standardColors,
-                                              standardColorsB, 
-                                              hierarchyColors,
-                                              hierarchyColorsB,
-                                              hierarchyColorsCount);
-          Util.VisitOutlineNodes(OutlineNodes, ColorHierarchyVisitor, 0, state2);
+          Color[] nestedColors;
+          Color[] nestedColorsB;
+          int nestedColorCount;
+          Util.GetNestedColors(out nestedColors, out nestedColorsB, out nestedColorCount);
+
+          ColorHierarchyState nestedState = new ColorHierarchyState(
+                                              nestedStandardColors,
+                                              nestedStandardColorsB, 
+                                              nestedColors,
+                                              nestedColorsB,
+                                              nestedColorCount);
+          Util.VisitOutlineNodes(OutlineNodes, ColorHierarchyVisitor, 0, nestedState);
           break;
 
         case ColorOption.Sequential:
-          Color[] standardColors2;
-          Color[] standardColorsB2;
-          Util.GetStandardColors(out standardColors2, out standardColorsB2);
+          Color[] sequentialStandardColors;
+          Color[] sequentialStandardColorsB;
+          Util.GetStandardColors(out sequentialStandardColors, out sequentialStandardColorsB);
 
-          Color[] hierarchyColors2;
-          Color[] hierarchyColorsB2;
-          int hierarchyColorsCount2;
-          Util.GetSequentialColors(out hierarchyColors2, out hierarchyColorsB2, out hierarchyColorsCount2);
+          Color[] sequentialColors;
+          Color[] sequentialColorsB;
+          int sequentialColorCount;
+          Util.GetSequentialColors(out sequentialColors, out sequentialColorsB, out sequentialColorCount);
 
-          ColorHierarchyState state3 = new ColorHierarchyState(
-                                              standardColors2,
-                                              standardColorsB2,
-                                              hierarchyColors2,
-                                              hierarchyColorsB2,
-                                              hierarchyColorsCount2);
-          Util.VisitOutlineNodes(OutlineNodes, ColorHierarchyVisitor, 0, state3);
+          ColorHierarchyState sequentialState = new ColorHierarchyState(
+                                              sequentialStandardColors,
+                                              sequentialStandardColorsB,
+                                              sequentialColors,
+                                              sequentialColorsB,
+                                              sequentialColorCount);
+          Util.VisitOutlineNodes(OutlineNodes, ColorHierarchyVisitor, 0, sequentialState);
           break;
 
         default:
