@@ -21,7 +21,7 @@ namespace SolnoNex
 
             this.ViewModel = viewModel;
 
-            this.Loaded += OutlineControl_Loaded;
+            this.Loaded += OutlineView_Loaded;
             this.Unloaded += OutlineView_Unloaded;
 
             // Any mouse-up inside the drop-down closes it, so choosing a color option also
@@ -29,7 +29,7 @@ namespace SolnoNex
             ColorOptionsDropDownButton.MouseUp += (s, e) => { ColorOptionsDropDownButton.IsOpen = false; };
         }
 
-        private void OutlineControl_Loaded(object sender, RoutedEventArgs e)
+        private void OutlineView_Loaded(object sender, RoutedEventArgs e)
         {
             // The handler is attached on Loaded and detached on Unloaded, so a view-model that
             // outlives the view holds no reference to it while it is off screen.
@@ -76,7 +76,7 @@ namespace SolnoNex
             }
 
             // Walk the TreeViewItems going down the tree from root-to-parent.
-            System.Windows.Controls.ItemsControl itemsControl = OutlineTreeView;
+            ItemsControl itemsControl = OutlineTreeView;
             while (parents.Count > 0 && itemsControl != null)
             {
                 // A container is found only if its parent item has generated containers; a
