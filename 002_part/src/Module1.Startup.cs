@@ -239,24 +239,24 @@ internal partial class Module1
 		{
 			return;
 		}
-		delegate*<void>* ptr;
+		delegate*<void>* begin;
 		while (true)
 		{
-			ptr = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
-			delegate*<void>* ptr2 = (delegate*<void>*)DecodePointer(*__ponexitend_e);
-			while ((nint)ptr2 > (nint)ptr && *(delegate*<void>*)((nint)ptr2 - 4) == null)
+			begin = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
+			delegate*<void>* end = (delegate*<void>*)DecodePointer(*__ponexitend_e);
+			while ((nint)end > (nint)begin && *(delegate*<void>*)((nint)end - 4) == null)
 			{
-				ptr2 = (delegate*<void>*)((nint)ptr2 - 4);
+				end = (delegate*<void>*)((nint)end - 4);
 			}
-			if ((nint)ptr2 <= (nint)ptr)
+			if ((nint)end <= (nint)begin)
 			{
 				break;
 			}
-			delegate*<void> func = *(delegate*<void>*)((nint)ptr2 - 4);
-			*(delegate*<void>*)((nint)ptr2 - 4) = null;
+			delegate*<void> func = *(delegate*<void>*)((nint)end - 4);
+			*(delegate*<void>*)((nint)end - 4) = null;
 			func();
 		}
-		System.Runtime.InteropServices.Marshal.FreeHGlobal(new System.IntPtr(ptr));
+		System.Runtime.InteropServices.Marshal.FreeHGlobal(new System.IntPtr(begin));
 		*__ponexitbegin_e = (delegate*<void>*)_encoded_null();
 		*__ponexitend_e = *__ponexitbegin_e;
 		*__pexit_list_size = 0u;
@@ -289,8 +289,8 @@ internal partial class Module1
 		}
 		else
 		{
-			System.Runtime.InteropServices.GCHandle gCHandle = System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(__lock_handle));
-			gCHandle.Target = value;
+			System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(__lock_handle));
+			handle.Target = value;
 		}
 	}
 

@@ -1050,7 +1050,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterGlobalExitDestructor()
 	{
-		_atexit_m((delegate*<void>)(&GlobalExitDestructor));
+		_atexit_m(&GlobalExitDestructor);
 	}
 
 	internal static unsafe void CCmpComboBox_dtor(CCmpComboBox* comboBox)
@@ -1060,8 +1060,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* abz()
 	{
-		CRuntimeClass* result = CRuntimeClass_InitTableEntry();
-		return result;
+		return CRuntimeClass_InitTableEntry();
 	}
 
 	/// <summary>
@@ -1142,14 +1141,12 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)sheet + 12688 + 32) != 0)
 		{
-			int nCmdShow = (bShow ? 5 : 0);
-			CWnd_ShowWindow((CWnd*)((nint)sheet + 12688), nCmdShow);
+			CWnd_ShowWindow((CWnd*)((nint)sheet + 12688), bShow ? 5 : 0);
 			CWnd_EnableWindow((CWnd*)((nint)sheet + 12688), bShow ? 1 : 0);
 		}
 		if (*(int*)((nint)sheet + 12804 + 32) != 0)
 		{
-			int nCmdShow2 = (bShow ? 5 : 0);
-			CWnd_ShowWindow((CWnd*)((nint)sheet + 12804), nCmdShow2);
+			CWnd_ShowWindow((CWnd*)((nint)sheet + 12804), bShow ? 5 : 0);
 			CWnd_EnableWindow((CWnd*)((nint)sheet + 12804), bShow ? 1 : 0);
 		}
 	}
@@ -1199,8 +1196,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* CComponentFileProperties_GetMessageMap(CComponentFileProperties* sheet)
 	{
-		AFX_MSGMAP* result = CComponentFileProperties_GetThisMessageMap();
-		return result;
+		return CComponentFileProperties_GetThisMessageMap();
 	}
 
 	/// <summary>
@@ -1226,8 +1222,7 @@ internal partial class Module1
 
 	internal static unsafe int CComponentFileProperties_QueryDragIcon(CComponentFileProperties* sheet, uint wParam, int lParam)
 	{
-		int result = CPropertySheet_QueryDragIcon((CPropertySheet*)sheet, wParam, lParam);
-		return result;
+		return CPropertySheet_QueryDragIcon((CPropertySheet*)sheet, wParam, lParam);
 	}
 
 	internal static unsafe void CComponentFileProperties_EnableFourthPage(CComponentFileProperties* sheet)
@@ -1308,36 +1303,36 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void CComponentFilePropertiesPage_ShowHelp(CComponentFilePropertiesPage* page)
 	{
-		int num = -1;
+		int helpId = -1;
 		switch (*(int*)((nint)page + 1944))
 		{
 		case 107:
-			num = 55;
+			helpId = 55;
 			break;
 		case 10961:
-			num = 57;
+			helpId = 57;
 			break;
 		default:
 			switch (*(int*)((nint)page + 1944) - 10962)
 			{
 			case 0:
-				num = 59;
+				helpId = 59;
 				break;
 			case 5:
-				num = 56;
+				helpId = 56;
 				break;
 			case 6:
-				num = 58;
+				helpId = 58;
 				break;
 			case 2:
-				num = 60;
+				helpId = 60;
 				break;
 			}
 			break;
 		}
-		if (num != -1)
+		if (helpId != -1)
 		{
-			ShowHelp((CWnd*)page, num);
+			ShowHelp((CWnd*)page, helpId);
 		}
 	}
 
@@ -1445,8 +1440,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* CComponentFilePropertiesPage_GetMessageMap(CComponentFilePropertiesPage* page)
 	{
-		AFX_MSGMAP* result = CComponentFilePropertiesPage_GetThisMessageMap();
-		return result;
+		return CComponentFilePropertiesPage_GetThisMessageMap();
 	}
 
 	internal static unsafe void adr(CComponentFilePropertiesPage* page)
@@ -1466,13 +1460,12 @@ internal partial class Module1
 		{
 			aeo(page);
 		}
-		byte nShowFlagsIn = ((*(int*)((nint)page + 1944) == 10968) ? ((byte)1) : ((byte)0));
+		bool showExtraControls = *(int*)((nint)page + 1944) == 10968;
 		// The parent sheet is reached through the native parent of this page's window. The page
 		// window handle at +32 must be valid here.
 		CComponentFileProperties* wnd = (CComponentFileProperties*)GetParentAsCWnd(GetParent((HWND__*)(*(int*)((nint)page + 32))));
-		CComponentFileProperties_ShowExtraControls(wnd, nShowFlagsIn != 0);
-		int result = 1;
-		return result;
+		CComponentFileProperties_ShowExtraControls(wnd, showExtraControls);
+		return 1;
 	}
 
 	internal static unsafe void CComponentFilePropertiesPage_RefreshControls(CComponentFilePropertiesPage* page)
@@ -1485,8 +1478,7 @@ internal partial class Module1
 	{
 		CPropertyPage_OnSetActive((CPropertyPage*)page);
 		CWnd_SendMessage((CWnd*)page, 1);
-		int result = 1;
-		return result;
+		return 1;
 	}
 
 	/// <summary>
@@ -1566,8 +1558,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* CCompManFolioPropDlg_GetMessageMap(CCompManFolioPropDlg* dialog)
 	{
-		AFX_MSGMAP* result = CCompManFolioPropDlg_GetThisMessageMap();
-		return result;
+		return CCompManFolioPropDlg_GetThisMessageMap();
 	}
 
 	/// <summary>
@@ -1575,15 +1566,12 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe CWinApp* AfxGetApp()
 	{
-		AFX_MODULE_STATE* ptr = AfxGetModuleState();
-		CWinApp* result = (CWinApp*)(*(int*)((nint)ptr + 4));
-		return result;
+		return (CWinApp*)(*(int*)((nint)AfxGetModuleState() + 4));
 	}
 
 	internal static unsafe CRuntimeClass* afk()
 	{
-		CRuntimeClass* result = CRuntimeClass_InitTableEntry();
-		return result;
+		return CRuntimeClass_InitTableEntry();
 	}
 
 	/// <summary>
@@ -1660,8 +1648,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* CComponentFilePropsMult_GetMessageMap(CComponentFilePropsMult* sheet)
 	{
-		AFX_MSGMAP* result = CComponentFilePropsMult_GetThisMessageMap();
-		return result;
+		return CComponentFilePropsMult_GetThisMessageMap();
 	}
 
 	internal static unsafe void CComponentFilePropsMult_OnSysCommand(CComponentFilePropsMult* sheet, uint nID, int lParam)
@@ -1746,36 +1733,36 @@ internal partial class Module1
 
 	internal static unsafe void CComponentFilePropsMultPage_ShowHelp(CComponentFilePropsMultPage* page)
 	{
-		int num = -1;
+		int helpId = -1;
 		switch (*(int*)((nint)page + 2152))
 		{
 		case 107:
-			num = 55;
+			helpId = 55;
 			break;
 		case 10961:
-			num = 57;
+			helpId = 57;
 			break;
 		default:
 			switch (*(int*)((nint)page + 2152) - 10962)
 			{
 			case 0:
-				num = 59;
+				helpId = 59;
 				break;
 			case 5:
-				num = 56;
+				helpId = 56;
 				break;
 			case 6:
-				num = 58;
+				helpId = 58;
 				break;
 			case 2:
-				num = 60;
+				helpId = 60;
 				break;
 			}
 			break;
 		}
-		if (num != -1)
+		if (helpId != -1)
 		{
-			ShowHelp((CWnd*)page, num);
+			ShowHelp((CWnd*)page, helpId);
 		}
 	}
 
@@ -1885,8 +1872,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* CComponentFilePropsMultPage_GetMessageMap(CComponentFilePropsMultPage* page)
 	{
-		AFX_MSGMAP* result = CComponentFilePropsMultPage_GetThisMessageMap();
-		return result;
+		return CComponentFilePropsMultPage_GetThisMessageMap();
 	}
 
 	/// <summary>
@@ -1906,8 +1892,7 @@ internal partial class Module1
 		{
 			agx(page);
 		}
-		int result = 1;
-		return result;
+		return 1;
 	}
 
 	/// <summary>
@@ -1934,8 +1919,7 @@ internal partial class Module1
 
 	internal static unsafe int aha(CComponentFilePropsMultPage* page)
 	{
-		int result = 1;
-		return result;
+		return 1;
 	}
 
 	internal static unsafe void ahc(CComponentFilePropsMultPage* page)
@@ -2004,8 +1988,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe System.Guid FromGUID(_GUID* guid)
 	{
-		System.Guid result = new System.Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
-		return result;
+		return new System.Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
 	}
 
 	/// <summary>
@@ -2051,22 +2034,22 @@ internal partial class Module1
 
 	internal static void ResetCurrentDomainInitializedVtables()
 	{
-		CurrentDomain_InitializedVtables = (CrtImplementationDetails.Progress.State)0;
+		CurrentDomain_InitializedVtables = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetCurrentDomainInitializedNative()
 	{
-		CurrentDomain_InitializedNative = (CrtImplementationDetails.Progress.State)0;
+		CurrentDomain_InitializedNative = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetCurrentDomainInitializedPerProcess()
 	{
-		CurrentDomain_InitializedPerProcess = (CrtImplementationDetails.Progress.State)0;
+		CurrentDomain_InitializedPerProcess = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetCurrentDomainInitializedPerAppDomain()
 	{
-		CurrentDomain_InitializedPerAppDomain = (CrtImplementationDetails.Progress.State)0;
+		CurrentDomain_InitializedPerAppDomain = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	[SecurityCritical]
@@ -2182,13 +2165,13 @@ internal partial class Module1
 	[DebuggerStepThroughAttribute]
 	internal unsafe static void LanguageSupport_Initialize(CrtImplementationDetails.LanguageSupport* lptr)
 	{
-		bool flag = false;
+		bool referenceTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
 			StringGCRoot_assign((StringGCRoot*)lptr, "The C++ module failed to load.\n");
 			// The increment sits in a finally block of a constrained region, so it cannot be cut
-			// off by an asynchronous abort. This keeps flag in step with the count in AppDomainCount.
+			// off by an asynchronous abort. This keeps referenceTaken in step with the count in AppDomainCount.
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -2196,7 +2179,7 @@ internal partial class Module1
 			finally
 			{
 				System.Threading.Interlocked.Increment(ref AppDomainCount);
-				flag = true;
+				referenceTaken = true;
 			}
 			LanguageSupport_RunInitializationSteps(lptr);
 		}
@@ -2204,7 +2187,7 @@ internal partial class Module1
 		{
 			// Undo the reference only if it was actually taken; otherwise the count would go below
 			// its true value.
-			if (flag)
+			if (referenceTaken)
 			{
 				LanguageSupport_Cleanup(lptr, ex);
 			}
@@ -2212,11 +2195,11 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (referenceTaken)
 			{
 				LanguageSupport_Cleanup(lptr, null);
 			}
-			ThrowModuleLoadException(StringGCRoot_GetString((StringGCRoot*)lptr), (System.Exception)null);
+			ThrowModuleLoadException(StringGCRoot_GetString((StringGCRoot*)lptr), null);
 		}
 	}
 
@@ -2240,8 +2223,8 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static void StringGCRoot_dtor(StringGCRoot* gcroot)
 	{
-		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
-		gCHandle.Free();
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
+		handle.Free();
 		*(int*)gcroot = 0;
 	}
 
@@ -2253,16 +2236,16 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static StringGCRoot* StringGCRoot_assign(StringGCRoot* gcroot, string value)
 	{
-		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
-		gCHandle.Target = value;
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
+		handle.Target = value;
 		return gcroot;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static string StringGCRoot_GetString(StringGCRoot* gcroot)
 	{
-		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
-		return (string)gCHandle.Target;
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)gcroot);
+		return (string)handle.Target;
 	}
 
 	/// <summary>
@@ -2274,8 +2257,7 @@ internal partial class Module1
 	{
 		if (__lock_handle != null)
 		{
-			System.IntPtr value = new System.IntPtr(__lock_handle);
-			return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(value);
+			return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(__lock_handle));
 		}
 		return null;
 	}
@@ -2404,25 +2386,24 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
 	{
-		bool flag = true;
 		if (func == null)
 		{
 			return -1;
 		}
-		bool flag2 = false;
-		if (EnterLockIfPresent() == flag)
+		bool added = false;
+		if (EnterLockIfPresent())
 		{
 			try
 			{
-				delegate*<void>* ptr = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
-				delegate*<void>* ptr2 = (delegate*<void>*)DecodePointer(*__ponexitend_e);
+				delegate*<void>* begin = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
+				delegate*<void>* end = (delegate*<void>*)DecodePointer(*__ponexitend_e);
 				// Byte distance between the decoded begin and end pointers; each entry is 4 bytes,
-				// so num >> 2 is the count of entries in use.
-				int num = (int)((nint)ptr2 - (nint)ptr);
+				// so usedBytes >> 2 is the count of entries in use.
+				int usedBytes = (int)((nint)end - (nint)begin);
 				// True when the slots in use have reached the capacity in *__pexit_list_size. A
 				// capacity of zero wraps to uint.MaxValue under the unsigned subtraction, so it
 				// never triggers a grow.
-				if ((uint)(*__pexit_list_size - 1) < (uint)(num >> 2))
+				if (*__pexit_list_size - 1 < (uint)(usedBytes >> 2))
 				{
 					try
 					{
@@ -2431,32 +2412,32 @@ internal partial class Module1
 						// step adds 2048 bytes.
 						uint currentBytes = *__pexit_list_size * 4;
 						uint growBytes = ((currentBytes < 2048) ? currentBytes : 2048u);
-						System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(ptr), new System.IntPtr((int)(currentBytes + growBytes)));
+						System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(begin), new System.IntPtr((int)(currentBytes + growBytes)));
 						// The end pointer is rebuilt from the new base plus the old byte offset,
 						// because ReAllocHGlobal may move the block.
-						ptr2 = (delegate*<void>*)((nint)intPtr.ToPointer() + num);
-						ptr = (delegate*<void>*)intPtr.ToPointer();
+						end = (delegate*<void>*)((nint)intPtr.ToPointer() + usedBytes);
+						begin = (delegate*<void>*)intPtr.ToPointer();
 						*__pexit_list_size += ((*__pexit_list_size < 512) ? *__pexit_list_size : 512);
 					}
 					catch (System.OutOfMemoryException)
 					{
 						// Fallback when the larger grow fails: it tries a grow of just four entries
-						// (16 bytes). If this also throws, the outer catch leaves flag2 false and
+						// (16 bytes). If this also throws, the outer catch leaves added false and
 						// the call returns -1.
-						System.IntPtr intPtr2 = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(ptr), new System.IntPtr((int)(*__pexit_list_size * 4 + 16)));
+						System.IntPtr intPtr2 = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr(begin), new System.IntPtr((int)(*__pexit_list_size * 4 + 16)));
 						// The end pointer is rebased by the same offset it had in the old block.
-						ptr2 = (delegate*<void>*)((nint)intPtr2.ToPointer() - (nint)ptr + (nint)ptr2);
-						ptr = (delegate*<void>*)intPtr2.ToPointer();
+						end = (delegate*<void>*)((nint)intPtr2.ToPointer() - (nint)begin + (nint)end);
+						begin = (delegate*<void>*)intPtr2.ToPointer();
 						*__pexit_list_size += 4;
 					}
 				}
-				*ptr2 = func;
+				*end = func;
 				// Advances by one 4-byte slot, matching the 32-bit pointer size this layout
 				// assumes.
-				ptr2 = (delegate*<void>*)((nint)ptr2 + 4);
-				flag2 = true;
-				*__ponexitbegin_e = (delegate*<void>*)EncodePointer(ptr);
-				*__ponexitend_e = (delegate*<void>*)EncodePointer(ptr2);
+				end = (delegate*<void>*)((nint)end + 4);
+				added = true;
+				*__ponexitbegin_e = (delegate*<void>*)EncodePointer(begin);
+				*__ponexitend_e = (delegate*<void>*)EncodePointer(end);
 			}
 			catch (System.OutOfMemoryException)
 			{
@@ -2468,16 +2449,15 @@ internal partial class Module1
 				ExitLockIfPresent();
 			}
 		}
-		return flag2 ? 0 : (-1);
+		return added ? 0 : (-1);
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThroughAttribute]
 	internal unsafe static int _initatexit_m()
 	{
-		bool result = true;
 		int num = 0;
-		if (AllocateLock() == result)
+		if (AllocateLock())
 		{
 			// The initial list is 128 bytes, which holds 32 four-byte entries; this is why the
 			// size field is set to 32.
@@ -2495,8 +2475,7 @@ internal partial class Module1
 	[DebuggerStepThroughAttribute]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (AllocateLock() == flag)
+		if (AllocateLock())
 		{
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
@@ -2520,8 +2499,6 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static delegate*<void*> GetFunctionPointerFromToken(delegate*<void*> methodToken)
 	{
-		RuntimeMethodHandle value = GetThisModuleHandle().ResolveMethodHandle((int)methodToken);
-		System.IntPtr functionPointer = value.GetFunctionPointer();
-		return (delegate*<void*>)functionPointer.ToPointer();
+		return (delegate*<void*>)GetThisModuleHandle().ResolveMethodHandle((int)methodToken).GetFunctionPointer().ToPointer();
 	}
 }
