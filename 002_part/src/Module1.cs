@@ -1791,8 +1791,8 @@ internal partial class Module1
 			DDX_Control(pDX, 10823, (CWnd*)((nint)page + 2032));
 			DDX_Control(pDX, 11098, (CWnd*)((nint)page + 928));
 			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)16);
-			// Each call to ago binds one shared preference type, and the order of the calls
-			// follows the order the page lists them in.
+			// Each call to CComponentFilePropsMultPage_BindSharedPref binds one shared preference type, and
+			// the order of the calls follows the order the page lists them in.
 			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)17);
 			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)18);
 			CComponentFilePropsMultPage_BindSharedPref(page, pDX, (CCEPrefsShared.SharedPrefType)19);
