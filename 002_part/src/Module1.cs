@@ -1463,8 +1463,8 @@ internal partial class Module1
 		bool showExtraControls = *(int*)((nint)page + 1944) == 10968;
 		// The parent sheet is reached through the native parent of this page's window. The page
 		// window handle at +32 must be valid here.
-		CComponentFileProperties* wnd = (CComponentFileProperties*)GetParentAsCWnd(GetParent((HWND__*)(*(int*)((nint)page + 32))));
-		CComponentFileProperties_ShowExtraControls(wnd, showExtraControls);
+		CComponentFileProperties* parentSheet = (CComponentFileProperties*)GetParentAsCWnd(GetParent((HWND__*)(*(int*)((nint)page + 32))));
+		CComponentFileProperties_ShowExtraControls(parentSheet, showExtraControls);
 		return 1;
 	}
 
