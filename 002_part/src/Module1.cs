@@ -331,7 +331,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?SendMessage@CWnd@@QAEHIIJ@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int CWnd_SendMessage(CWnd* p0, int p1);
+	internal static extern unsafe int CWnd_UpdateData(CWnd* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?UpdateData@CWnd@@UAEHH@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -626,7 +626,7 @@ internal partial class Module1
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnInitDialog@CPropertySheet@@UAEHXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void CPropertySheet_OnInitDialog(CPropertySheet* p0, int p1);
+	internal static extern unsafe void CPropertySheet_EndDialog(CPropertySheet* p0, int p1);
 
 	[DllImport("PropertiesModule.dll", EntryPoint = "?OnOK@CPropertySheet@@MAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -1095,7 +1095,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Refreshes each page through CComponentFilePropertiesPage_Refresh, then calls CWnd_SendMessage with 0
+	/// Refreshes each page through CComponentFilePropertiesPage_Refresh, then calls CWnd_UpdateData with 0
 	/// only when the page window handle at +32 exists. Pages that are not yet created get only the
 	/// CComponentFilePropertiesPage_Refresh step.
 	/// </summary>
@@ -1104,32 +1104,32 @@ internal partial class Module1
 		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 868));
 		if (*(int*)((nint)sheet + 868 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 868), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 868), 0);
 		}
 		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 2836));
 		if (*(int*)((nint)sheet + 2836 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 2836), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 2836), 0);
 		}
 		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 4804));
 		if (*(int*)((nint)sheet + 4804 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 4804), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 4804), 0);
 		}
 		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 6772));
 		if (*(int*)((nint)sheet + 6772 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 6772), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 6772), 0);
 		}
 		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 8740));
 		if (*(int*)((nint)sheet + 8740 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 8740), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 8740), 0);
 		}
 		CComponentFilePropertiesPage_Refresh((CComponentFilePropertiesPage*)((nint)sheet + 10708));
 		if (*(int*)((nint)sheet + 10708 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 10708), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 10708), 0);
 		}
 	}
 
@@ -1172,7 +1172,7 @@ internal partial class Module1
 	internal static unsafe void CComponentFileProperties_EndDialog(CComponentFileProperties* sheet, int nRet)
 	{
 		CWnd_EnableWindow((CWnd*)(*(int*)((nint)sheet + 192)), 1);
-		CPropertySheet_OnInitDialog((CPropertySheet*)sheet, nRet);
+		CPropertySheet_EndDialog((CPropertySheet*)sheet, nRet);
 	}
 
 	/// <summary>
@@ -1454,7 +1454,7 @@ internal partial class Module1
 	internal static unsafe int CComponentFilePropertiesPage_OnCancel(CComponentFilePropertiesPage* page)
 	{
 		CPropertyPage_OnCancel((CPropertyPage*)page);
-		CWnd_SendMessage((CWnd*)page, 0);
+		CWnd_UpdateData((CWnd*)page, 0);
 		aeb(page);
 		if (*(int*)((nint)page + 1944) == 10967)
 		{
@@ -1471,13 +1471,13 @@ internal partial class Module1
 	internal static unsafe void CComponentFilePropertiesPage_RefreshControls(CComponentFilePropertiesPage* page)
 	{
 		CComponentFilePropertiesPage_Refresh(page);
-		CWnd_SendMessage((CWnd*)page, 0);
+		CWnd_UpdateData((CWnd*)page, 0);
 	}
 
 	internal static unsafe int CComponentFilePropertiesPage_OnSetActive(CComponentFilePropertiesPage* page)
 	{
 		CPropertyPage_OnSetActive((CPropertyPage*)page);
-		CWnd_SendMessage((CWnd*)page, 1);
+		CWnd_UpdateData((CWnd*)page, 1);
 		return 1;
 	}
 
@@ -1487,7 +1487,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void aec(CComponentFilePropertiesPage* page)
 	{
-		CWnd_SendMessage((CWnd*)page, 1);
+		CWnd_UpdateData((CWnd*)page, 1);
 		CComponentFilePropertiesPage_RefreshControls(page);
 		aeb(page);
 		if (*(int*)((nint)page + 1944) == 10967 && *(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
@@ -1498,7 +1498,7 @@ internal partial class Module1
 
 	internal static unsafe void aed(CComponentFilePropertiesPage* page)
 	{
-		CWnd_SendMessage((CWnd*)page, 1);
+		CWnd_UpdateData((CWnd*)page, 1);
 		adk(page);
 	}
 
@@ -1535,11 +1535,11 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)page + 1944) == 10967)
 		{
-			CWnd_SendMessage((CWnd*)page, 1);
+			CWnd_UpdateData((CWnd*)page, 1);
 			String_Concat((ATL.CStringT*)(*(int*)((nint)page + 1940) + 280), varName);
 			if (*(int*)((nint)page + 1684 + 32) != 0 && IsWindow((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0 && IsWindowEnabled((HWND__*)(*(int*)((nint)page + 1684 + 32))) != 0)
 			{
-				CWnd_SendMessage((CWnd*)page, 0);
+				CWnd_UpdateData((CWnd*)page, 0);
 				aeo(page);
 			}
 		}
@@ -1601,34 +1601,34 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)sheet + 668 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 668), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 668), 0);
 		}
 		if (*(int*)((nint)sheet + 2840 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 2840), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 2840), 0);
 		}
 		if (*(int*)((nint)sheet + 5012 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 5012), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 5012), 0);
 		}
 		if (*(int*)((nint)sheet + 7184 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 7184), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 7184), 0);
 		}
 		if (*(int*)((nint)sheet + 9356 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 9356), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 9356), 0);
 		}
 		if (*(int*)((nint)sheet + 11528 + 32) != 0)
 		{
-			CWnd_SendMessage((CWnd*)((nint)sheet + 11528), 0);
+			CWnd_UpdateData((CWnd*)((nint)sheet + 11528), 0);
 		}
 	}
 
 	internal static unsafe void CComponentFilePropsMult_EndDialog(CComponentFilePropsMult* sheet, int nRet)
 	{
 		CWnd_EnableWindow((CWnd*)(*(int*)((nint)sheet + 192)), 1);
-		CPropertySheet_OnInitDialog((CPropertySheet*)sheet, nRet);
+		CPropertySheet_EndDialog((CPropertySheet*)sheet, nRet);
 	}
 
 	internal static unsafe int CComponentFilePropsMult_PreTranslateMessage(CComponentFilePropsMult* sheet, tagMSG* pMsg)
@@ -1883,7 +1883,7 @@ internal partial class Module1
 	{
 		if (*(int*)((nint)page + 156) != 0)
 		{
-			CWnd_SendMessage((CWnd*)page, 0);
+			CWnd_UpdateData((CWnd*)page, 0);
 			*(sbyte*)((nint)page + 2169) = 1;
 		}
 		CPropertyPage_OnCancel((CPropertyPage*)page);
